@@ -1,0 +1,8 @@
+using BravaTia.Ldap.Models.Class;
+
+namespace BravaTia.Ldap.Nis
+{
+    public class NisSyncSettings : DirectorySyncSettings
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace BravaTia.CloudBrokerAgent.Domain.Enums;
+
+/// <summary>
+/// Outcome of a hub connection test.
+/// </summary>
+public enum BrokerhubreceiverConnectionStatus
+{
+    Ok,
+    Failed,
+    Unknown
+}

@@ -1,0 +1,39 @@
+namespace BravaTia.CloudBrokerAgent.Application.Common.Services.InternalServices;
+
+/// <summary>
+/// HTTP calls to a receiver, with paths given relative to it.
+/// </summary>
+public interface IHttpRequestService
+{
+    /// <summary>
+    /// Data may be null for POST, but PUT and PATCH below require it.
+    /// </summary>
+    Task PostAsync<T>(int receiverId, string methodPath, T? data, CancellationToken cancellationToken = default);
+    Task PutAsync<T>(int receiverId, string methodPath, T data, CancellationToken cancellationToken = default);
+    Task PatchAsync<T>(int receiverId, string methodPath, T data, CancellationToken cancellationToken = default);
+    
+    /// <summary>
+    /// Result tells whether the call succeeded. Check it before trusting Data.
+    /// </summary>
+    Task<(bool Result, TResult Data)> GetAsync<TResult>(int receiverId, string methodPath,
+        CancellationToken cancellationToken = default);
+
+    /// <summary>
+    /// Returns the file name and its SHA-256 hash together with the bytes, so the content can be
+    /// verified.
+    /// </summary>
+    Task<(bool Result, byte[] Data, string FileName, string FileSha256Hash)> GetFileAsync(int receiverId,
+        string methodPath, CancellationToken cancellationToken = default);
+
+    /// <summary>
+    /// Counterparts of Post, Put and Patch that all accept null data.
+    /// </summary>
+    Task PostithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
+        CancellationToken cancellationToken = default);
+
+    Task PutithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
+        CancellationToken cancellationToken = default);
+
+    Task PatchithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
+        CancellationToken cancellationToken = default);
+}

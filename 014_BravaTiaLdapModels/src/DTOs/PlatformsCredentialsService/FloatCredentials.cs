@@ -1,0 +1,7 @@
+namespace BravaTia.Ldap.Models.DTOs.PlatformsCredentialsService
+{
+    public class FloatCredentials
+    {
+        public string ApiKey { get; set; }
+    }
+}

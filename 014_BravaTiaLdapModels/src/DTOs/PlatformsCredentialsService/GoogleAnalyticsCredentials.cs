@@ -1,0 +1,7 @@
+namespace BravaTia.Ldap.Models.DTOs.PlatformsCredentialsService
+{
+    public class GoogleAnalyticsCredentials
+    {
+        public string AccountId { get; set; }
+    }
+}

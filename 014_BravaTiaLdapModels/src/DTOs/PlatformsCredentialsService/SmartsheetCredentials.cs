@@ -1,0 +1,7 @@
+namespace BravaTia.Ldap.Models.DTOs.PlatformsCredentialsService
+{
+    public class SmartsheetCredentials
+    {
+        public string ApiKey { get; set; }
+    }
+}

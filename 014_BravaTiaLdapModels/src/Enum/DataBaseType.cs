@@ -1,0 +1,31 @@
+namespace BravaTia.Ldap.Models.Enum
+{
+    /// <summary>
+    /// Represents database types supported by the system.
+    /// Note: Values must match database enum table for proper database storage.
+    /// </summary>
+    public enum DataBaseType
+    {
+        /// <summary>
+        /// Microsoft SQL Server with Windows Authentication
+        /// </summary>
+        MsSqlWindowsAuth = 1,
+        /// <summary>
+        /// Microsoft SQL Server with database authentication
+        /// </summary>
+        MsSqlDbAuth = 2,
+        /// <summary>
+        /// MySQL database
+        /// </summary>
+        MySql = 3,
+        /// <summary>
+        /// Firebird database
+        /// </summary>
+        Firebird = 4,
+        /// <summary>
+        /// MariaDB database
+        /// </summary>
+        MariaDb = 5
+
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+namespace BravaTia.Shared.DIDependencies.Logging;
+
+/// <summary>
+/// Flags enum, so values combine with bitwise OR; for example, AgentsHub | Controllers is 6.
+/// </summary>
+[Flags]
+public enum FunctionalPart
+{
+    None = 0,
+    ServerCommunication = 1 << 0,
+    AgentsHub = 1 << 1,    
+    Controllers = 1 << 2,
+    Services = 1 << 3,
+    ProjectManager = 1 << 4,
+    PushController = 1 << 5,
+    ArcGisManager,
+    SocketNotificationsHub,
+    LogWindowHub,
+    PersonalDashboardAgentActionsHub,
+    PushNotifications,
+    Startup,
+    RedisStorage,
+    RedisSubscriptionService,
+    RedisProcessPublisher,
+    LogWindowHubConnectionManager,
+    LogsManager,
+    DashboardService,
+}

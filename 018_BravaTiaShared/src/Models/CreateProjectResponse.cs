@@ -1,0 +1,11 @@
+namespace BravaTia.Shared.Models;
+
+public class CreateProjectResponse
+{
+    public int Data { get; set; }
+
+    public CreateProjectResponse(int id)
+    {
+        Data = id;
+    }
+}

@@ -1,0 +1,6 @@
+namespace BravaTia.Shared.Models;
+
+public class LicenseActivityResponse
+{
+    public List<LicenseActivityModel> Activity { get; set; }
+}

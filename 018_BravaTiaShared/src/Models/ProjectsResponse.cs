@@ -1,0 +1,7 @@
+namespace BravaTia.Shared.Models;
+
+public class ProjectsResponse
+{
+    public int ActiveProjectId { get; set; }
+    public List<Project> Data { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace BravaTia.Shared.Models;
+
+public class ProjectsSettingsResponse
+{
+    public ProjectsSettings ProjectsSettings { get; set; }
+}

@@ -1,0 +1,13 @@
+namespace BravaTia.Shared.Models.Redis;
+
+/// <summary>
+/// Kinds of keys the Redis store uses.
+/// </summary>
+public enum RedisStoreKeyType
+{
+    Agent,
+    LogWindow,
+    PersonalDashboardAgentActions,
+    SocketNotification,
+    PushSubscription
+}

@@ -1,0 +1,6 @@
+namespace BravaTia.Shared.Models;
+
+public class UserDenialsResponse
+{
+    public List<UserDenialsModel> Activity { get; set; }
+}

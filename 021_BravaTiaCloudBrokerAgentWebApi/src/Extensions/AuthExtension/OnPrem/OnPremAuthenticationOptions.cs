@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Authentication;
+
+namespace BravaTia.CloudBrokerAgent.WebApi.Extensions.AuthExtension.OnPrem;
+
+public class OnPremAuthenticationOptions : AuthenticationSchemeOptions
+{
+
+}

@@ -1,0 +1,5 @@
+namespace BravaTia.BrokerClient.Models.AIProxy.Asset;
+
+public class AIProxyAssetDeleted : AIProxyAssetInfo
+{
+}

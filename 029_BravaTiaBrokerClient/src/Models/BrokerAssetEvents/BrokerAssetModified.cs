@@ -1,0 +1,8 @@
+namespace BravaTia.BrokerClient.Models.BrokerAssetEvents;
+
+/// <summary>
+/// Marker type: the class name identifies the event, and it adds no fields.
+/// </summary>
+public class BrokerAssetModified : BrokerAsset
+{
+}

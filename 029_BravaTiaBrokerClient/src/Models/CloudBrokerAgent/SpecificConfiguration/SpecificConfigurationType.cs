@@ -1,0 +1,11 @@
+namespace BravaTia.BrokerClient.Models.CloudBrokerAgent.SpecificConfiguration;
+
+/// <summary>
+/// Members with no SpecificConfiguration attribute carry no configuration type.
+/// </summary>
+public enum SpecificConfigurationType
+{
+    Generic,
+    [SpecificConfiguration(typeof(ListTenantsConfiguration))]
+    AutodescCloud
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace BravaTia.BrokerClient.Models.LAC.DeployLacRulesCommand.AutodeskCloud
+{
+    /// <summary>
+    /// A product change set with add and delete reservation lists.
+    /// </summary>
+    public class Product
+    {
+        public string ProductName { get; set; } = null;
+
+        public string ProductId { get; set; } = null;
+
+        public List<User> AddReservations { get; set; } = new List<User>();
+
+        public List<User> DeleteReservations { get; set; } = new List<User>();
+    }
+}

@@ -1,0 +1,9 @@
+namespace BravaTia.BrokerClient.Models.NewBrokerCommand.Response
+{
+    /// <summary>
+    /// Adds no members; carries only the fields of BrokerCommandResponseBase.
+    /// </summary>
+    public class StopMonitoringLacResponse : BrokerCommandResponseBase
+    {
+    }
+}

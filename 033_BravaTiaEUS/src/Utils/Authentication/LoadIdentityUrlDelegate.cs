@@ -1,0 +1,4 @@
+namespace BravaTia.EUS.Utils.Authentication
+{
+    public delegate string LoadIdentityUrlDelegate();
+}

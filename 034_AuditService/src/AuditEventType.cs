@@ -1,0 +1,11 @@
+namespace AuditService;
+
+/// <summary>
+/// Severity of an audit event; serialized as 0, 1 or 2 in the published JSON.
+/// </summary>
+public enum AuditEventType
+{
+    Information,
+    Warning,
+    Error
+}

@@ -1,0 +1,30 @@
+using Microsoft.Extensions.DependencyInjection;
+using Quartz;
+using Quartz.Spi;
+using System;
+
+namespace BravaTia.ExtPlatformService.Jobs
+{
+    public class SyncJobFactory : IJobFactory
+    {
+        private readonly IServiceProvider _serviceProvider;
+
+        public SyncJobFactory(IServiceProvider serviceProvider)
+        {
+            _serviceProvider = serviceProvider;
+        }
+
+        public IJob NewJob(TriggerFiredBundle bundle, IScheduler scheduler)
+        {
+            return _serviceProvider.GetService<SyncJob>();
+        }
+
+        public void ReturnJob(IJob job)
+        {
+            if (job is IDisposable disposable)
+            {
+                disposable.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BravaTia.Ldap.DbTools
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class JalderenDbMigrationService
+    {
+    }
+}

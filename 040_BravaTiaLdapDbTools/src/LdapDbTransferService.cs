@@ -1,0 +1,10 @@
+namespace BravaTia.Ldap.DbTools
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class LdapDbTransferService
+    {
+
+    }
+}

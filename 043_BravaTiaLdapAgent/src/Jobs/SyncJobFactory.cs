@@ -1,0 +1,29 @@
+using System;
+using Quartz;
+using Quartz.Spi;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace BravaTia.Ldap.Agent.Jobs
+{
+    public class SyncJobFactory : IJobFactory
+    {
+        private readonly IServiceProvider _serviceProvider;
+
+        public SyncJobFactory(IServiceProvider serviceProvider)
+        {
+            _serviceProvider = serviceProvider;
+        }
+
+        public IJob NewJob(TriggerFiredBundle bundle, IScheduler scheduler)
+        {
+            return _serviceProvider.GetService<LdapSyncJob>();
+        }
+
+        public void ReturnJob(IJob job)
+        {
+            var disposable = job as IDisposable;
+            disposable?.Dispose();
+        }
+    }
+
+}

@@ -1,0 +1,11 @@
+using CloudBrokerAgentUI.Core.Models;
+
+namespace CloudBrokerAgentUI.Core.Interfaces;
+
+public interface ITroubleshootService
+{
+    /// <summary>
+    /// Looks the credential up by plugin name.
+    /// </summary>
+    Task<CredentialsConvertedDto> TroubleshootAsync(string plugin);
+}
