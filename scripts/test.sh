@@ -1,0 +1,17 @@
+#!/usr/bin/env bash
+# The README's test command: installs and starts the services the tests need,
+# restores and builds the whole solution, then runs every test project.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1 DOTNET_SKIP_FIRST_TIME_EXPERIENCE=1
+
+# Each file in scripts/services.d installs (apt-get, when missing) and starts one service.
+for f in scripts/services.d/*.sh; do
+  [ -e "$f" ] || continue
+  echo "== service: $f"
+  bash "$f"
+done
+
+dotnet restore BravaTia.sln
+dotnet build BravaTia.sln --no-restore -c Debug -v minimal -clp:ErrorsOnly
+dotnet test BravaTia.sln --no-build -c Debug -v minimal
