@@ -1,4 +1,4 @@
-namespace SaasService {
+namespace BravaTia.Shared.Public.Enums {
     using System.Runtime.Serialization;
     
     
