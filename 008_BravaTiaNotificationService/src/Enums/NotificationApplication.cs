@@ -13,6 +13,7 @@ namespace BravaTia.NotificationService.Enums
         Server,
         [Description("BravaTia Directory Synchronization Service Application")]
         DSS,
+        DirectorySyncService = DSS,
         [Description("BravaTia Broker Application")]
         Broker,
         [Description("BravaTia OneDirectorySync")]

@@ -12,5 +12,7 @@ public enum NotificationLevel
     [Description("Info notification level")]
     Info,
     [Description("Error notification level")]
-    Error
+    Error,
+    [Description("Detailed notification level")]
+    Detailed
 }

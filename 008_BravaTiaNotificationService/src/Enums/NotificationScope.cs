@@ -9,6 +9,7 @@ public enum NotificationScope
 {
     [Description("Email Notification")]
     EmailNotification,
+    Email = EmailNotification,
     [Description("Push Notification")]
     PushNotification,
     [Description("Ticketing Notification")]

@@ -66,6 +66,21 @@ public abstract class AppConfig
         return string.IsNullOrEmpty(Auth?[name]) ? defaultValue : Auth[name];
     }
 
+    private IConfigurationSection PostInstall => Config.GetSection("PostInstall");
+
+    protected string GetPostInstallValue(string name, string defaultValue = "")
+    {
+        return string.IsNullOrEmpty(PostInstall?[name]) ? defaultValue : PostInstall[name];
+    }
+
+    /// <summary>
+    /// A missing or unconvertible value yields default(T).
+    /// </summary>
+    protected T GetSectionValue<T>(string section, string name)
+    {
+        return Config.GetSection(section).GetValue<T>(name);
+    }
+
     #endregion
 
     #region Kafka
@@ -104,6 +119,9 @@ public abstract class AppConfig
     /// </summary>
     public ConsumerConfig GetConsumerConfig() =>
         KafkaSettings.GetSection("ConsumerConfig").Get<ConsumerConfig>();
+
+    public ConsumerConfig GetConsumerConfig(string section) =>
+        KafkaSettings.GetSection(section).Get<ConsumerConfig>();
 
     public ProducerConfig GetProducerConfig() =>
         KafkaSettings.GetSection("ProducerConfig").Get<ProducerConfig>();

@@ -47,7 +47,7 @@ public class BravaTiaKafkaBatchProducer
     }
 
     /// <summary>
-    /// Failures never throw; any exception aborts the transaction and yields Unsuccessfully.
+    /// Failures never throw; any exception aborts the transaction and yields Failure.
     /// </summary>
     public async Task<ProduceResult> ProduceAsync<TKey, TValue>(
         ICollection<ProducerBatchMessage<TKey, TValue>> messages,
@@ -89,7 +89,7 @@ public class BravaTiaKafkaBatchProducer
 
             return new ProduceResult
             {
-                Result = Abstractions.Enums.Result.Successfully,
+                Result = Abstractions.Enums.Result.Success,
                 RawResult = null
             };
         }
@@ -97,7 +97,7 @@ public class BravaTiaKafkaBatchProducer
         {
             Logger.LogError(ex, "BravaTiaKafkaBatchProducer::ProduceAsync. Transaction ABORTED due to error. ProducerIdentifier: {ProducerIdentifier}.", Identifier);
 
-            // A failed abort is only logged, so the caller still receives Unsuccessfully rather
+            // A failed abort is only logged, so the caller still receives Failure rather
             // than the abort error.
             try
             {
@@ -110,7 +110,7 @@ public class BravaTiaKafkaBatchProducer
 
             return new ProduceResult
             {
-                Result = Abstractions.Enums.Result.Unsuccessfully,
+                Result = Abstractions.Enums.Result.Failure,
                 RawResult = null
             };
         }

@@ -41,7 +41,7 @@ public class BravaTiaKafkaProducer : BravaTiaKafkaProducerBase, IBravaTiaKafkaPr
             Logger.LogError(ex, "BravaTiaKafkaProducer::ProduceAsync. Error producing message with value of type {Type} to topic {TopicName}; ProducerIdentifier {ProducerIdentifier}", typeof(TValue).FullName, TopicName, Identifier);
             return new ProduceResult()
             {
-                Result = Abstractions.Enums.Result.Unsuccessfully,
+                Result = Abstractions.Enums.Result.Failure,
                 RawResult = null
             };
         }
@@ -66,11 +66,11 @@ public class BravaTiaKafkaProducer : BravaTiaKafkaProducerBase, IBravaTiaKafkaPr
             Logger.LogError(ex, "BravaTiaKafkaProducer::Produce. Error producing message with value of type {Type} to topic {TopicName}; ProducerIdentifier {ProducerIdentifier}", typeof(TValue).FullName, TopicName, Identifier);
             var result = new ProduceResult()
             {
-                Result = Abstractions.Enums.Result.Unsuccessfully,
+                Result = Abstractions.Enums.Result.Failure,
                 RawResult = null
             };
             // When building or queuing the message fails, the callback still runs with
-            // Unsuccessfully, so a caller waiting on it is not left hanging.
+            // Failure, so a caller waiting on it is not left hanging.
             callback?.Invoke(result);
         }
     }
