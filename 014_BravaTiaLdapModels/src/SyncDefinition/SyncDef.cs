@@ -174,6 +174,16 @@ namespace BravaTia.Ldap.Models.SyncDefinition
         public virtual SyncCycle Cycle { get; set; }
 
         /// <summary>
+        /// The cycle as stored in SyncCycleJson; without stored JSON, Cycle as it is.
+        /// </summary>
+        public virtual SyncCycle GetDecryptedCycle()
+        {
+            return string.IsNullOrEmpty(SyncCycleJson)
+                ? Cycle
+                : Newtonsoft.Json.JsonConvert.DeserializeObject<SyncCycle>(SyncCycleJson);
+        }
+
+        /// <summary>
         /// For Azure AD, syncing objects from OUs still takes groups into account; other domain
         /// types only use the membership rule.
         /// </summary>

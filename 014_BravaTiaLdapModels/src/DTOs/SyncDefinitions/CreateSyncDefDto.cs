@@ -1,6 +1,5 @@
 using BravaTia.Ldap.Models.Enum;
-using BravaTia.Ldap.Models.DTOs.SyncSchedule;
-using static BravaTia.Ldap.Models.SyncDefinition;
+using BravaTia.Ldap.Models.SyncDefinition;
 
 namespace BravaTia.Ldap.Models.DTOs.SyncDefinitions
 {

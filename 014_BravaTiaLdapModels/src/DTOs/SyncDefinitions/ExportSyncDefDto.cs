@@ -1,4 +1,3 @@
-using BravaTia.Ldap.Models.Entity;
 using System;
 
 namespace BravaTia.Ldap.Models.DTOs.SyncDefinitions

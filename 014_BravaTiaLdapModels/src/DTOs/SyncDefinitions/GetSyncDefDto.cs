@@ -1,9 +1,8 @@
 using BravaTia.Ldap.Models.DTOs.LdapDomains;
 using BravaTia.Ldap.Models.Config;
 using System;
-using BravaTia.Ldap.Models.DTOs.SyncSchedule;
 using BravaTia.Ldap.Models.Enum;
-using static BravaTia.Ldap.Models.SyncDefinition;
+using BravaTia.Ldap.Models.SyncDefinition;
 
 namespace BravaTia.Ldap.Models.DTOs.SyncDefinitions
 {

@@ -1,6 +1,6 @@
 using BravaTia.Ldap.Models.Enum;
 using System;
-using static BravaTia.Ldap.Models.SyncDefinition;
+using BravaTia.Ldap.Models.SyncDefinition;
 
 namespace BravaTia.Ldap.Models.DTOs.SyncDefinitions
 {

@@ -1,5 +1,4 @@
 using BravaTia.Ldap.Models.Class;
-using BravaTia.Ldap.Models.DTOs.ScanResult;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
