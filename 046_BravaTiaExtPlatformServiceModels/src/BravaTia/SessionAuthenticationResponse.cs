@@ -1,0 +1,7 @@
+namespace BravaTia.ExtPlatformService.Models.BravaTia
+{
+    public class SessionAuthenticationResponse : BaseResponse
+    {
+        public string SessionId { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BravaTia.ExtPlatformService.Models.BravaTia
+{
+    public class SuccessResponse : BaseResponse
+    {
+    }
+}

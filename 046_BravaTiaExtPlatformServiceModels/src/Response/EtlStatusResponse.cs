@@ -1,0 +1,7 @@
+namespace BravaTia.ExtPlatformService.Models.Response
+{
+    public class EtlStatusResponse : BaseApiResponse
+    {
+        public bool IsRunning { get; set; }
+    }
+}

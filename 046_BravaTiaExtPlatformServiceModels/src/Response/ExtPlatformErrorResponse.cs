@@ -1,0 +1,6 @@
+namespace BravaTia.ExtPlatformService.Models.Response
+{
+    public class ExtPlatformErrorResponse : global::BravaTia.ApiModels.Common.Response.ErrorResponse
+    {
+    }
+}
