@@ -108,7 +108,7 @@ namespace BravaTia.Infrastructure.Caching.Helpers
                     continue;
                 }
 
-                var deserializedValue = JsonSerializer.Deserialize<TValue>(redisValue!);
+                var deserializedValue = JsonSerializer.Deserialize<TValue>((byte[])redisValue!);
 
                 if (deserializedValue != null)
                 {
