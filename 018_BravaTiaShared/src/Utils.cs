@@ -6,7 +6,7 @@ namespace BravaTia.Shared;
 
 public static class Utils
 {
-    public static string GetEnumValueName<T>(T enumValue) where T : System.Enum
+    public static string GetEnumValueName<T>(this T enumValue) where T : System.Enum
     {
         return Enum.GetName(typeof(T), enumValue);
     }

@@ -33,5 +33,9 @@ public enum HubMessageType
     /// <summary>
     /// Tells clients to switch from browser push to socket notifications.
     /// </summary>
-    SwitchToSocketNotifications
+    SwitchToSocketNotifications,
+    Client,
+    SetArcGisLevel,
+    RestartTheAgent = RestartAgent,
+    SendShowLogSettings = SendLogs
 }

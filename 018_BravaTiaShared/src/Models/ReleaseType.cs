@@ -7,5 +7,8 @@ public enum ReleaseType
 {
     Suspend,
     Script,
-    Extension
+    Extension,
+    Closed,
+    Forbidden,
+    Release
 }

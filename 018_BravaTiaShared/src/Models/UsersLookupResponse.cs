@@ -1,5 +1,3 @@
-using BravaTia.Shared.Models.UserManagement;
-
 namespace BravaTia.Shared.Models;
 
 /// <summary>
