@@ -1,6 +1,4 @@
 using System.Text.Json.Serialization;
-using BravaTia.BrokerClient.Models.Constants;
-using BravaTia.BrokerClient.Models.Data;
 using BravaTia.CloudBrokerAgent.Domain.ValueObjects;
 
 
@@ -31,4 +29,5 @@ public class Credential : BaseEntityExt
     /// Plugin metadata JSON, read and written through CredentialMetadataService.
     /// </summary>
     public string? AdditionalData { get; set; }
+    public byte[]? ProtectedData { get; set; }
 }

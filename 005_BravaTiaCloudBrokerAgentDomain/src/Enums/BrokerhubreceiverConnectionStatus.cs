@@ -7,5 +7,11 @@ public enum BrokerhubreceiverConnectionStatus
 {
     Ok,
     Failed,
-    Unknown
+    Unknown,
+    Disabled,
+    Success = Ok,
+    SUCCESS = Ok,
+    Failure = Failed,
+    ConnectionFailed = Failed,
+    NOT_FOUND = Failed
 }

@@ -11,5 +11,13 @@ public enum ExecutionStatus
     New,
     OnProcess,
     SendError,
-    SendSucess
+    SendSucess,
+    Succeeded,
+    Failed,
+    Pending = New,
+    Processing = OnProcess,
+    InProgress = OnProcess,
+    Sent = SendSucess,
+    Completed = Succeeded,
+    Success = Succeeded
 }

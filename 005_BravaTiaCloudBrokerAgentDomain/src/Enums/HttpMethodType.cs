@@ -6,5 +6,7 @@ namespace BravaTia.CloudBrokerAgent.Domain.Enums;
 public enum HttpMethodType
 {
     Post,
-    Patch
+    Patch,
+    POST = Post,
+    PATCH = Patch
 }

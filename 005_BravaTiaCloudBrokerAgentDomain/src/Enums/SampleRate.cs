@@ -9,5 +9,6 @@ namespace BravaTia.CloudBrokerAgent.Domain.Enums;
 public enum SampleRate
 {
     Hourly,
-    Daily
+    Daily,
+    FiveMinutes
 }

@@ -12,5 +12,14 @@ public enum SyncStatus
     Error,
     Up,
     Disabled,
-    DisabledAccount
+    DisabledAccount,
+    Exception = Error,
+    DefaultExceptionScan,
+    NotMonitored,
+    Pending,
+    Processing = Pending,
+    Success = Up,
+    Ok = Up,
+    Succeeded = Up,
+    Sync = Up
 }

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BravaTia.BrokerClient.Clients;
 using BravaTia.BrokerClient.Options;
 using BravaTia.Infrastructure.Caching;
 using BravaTia.Infrastructure.GenericConfiguration;

@@ -15,6 +15,6 @@ public record BrokerClientSettings
     /// <summary>
     /// Commands are published to this topic unless configuration overrides it.
     /// </summary>
-    public CommandProducerConfig CommandProducerConfig { get; set; } = new(Topic: "broker-commands-request");
-    public CommandConsumerConfig CommandConsumerConfig { get; set; } = new(Topic: "broker-commands-results");
+    public CommandProducerConfig CommandProducerConfig { get; set; } = new(topicName: "broker-commands-request");
+    public CommandConsumerConfig CommandConsumerConfig { get; set; } = new(topicName: "broker-commands-results");
 }

@@ -14,5 +14,8 @@ public enum BrokerCommandResultStatus
 {
     OK,
     ERROR,
-    PENDING
+    PENDING,
+    SUCCESS,
+    Error = ERROR,
+    Success = SUCCESS
 }

@@ -44,5 +44,6 @@ public enum BrokerCommands
     [EnumMember(Value = "add_asset")] AddAsset,
     [EnumMember(Value = "remove_asset")] RemoveAsset,
     [EnumMember(Value = "enable_option_file")] EnableOptionFile,
-    [EnumMember(Value = "stop_watch_option_file")] StopWatchOptionFile
+    [EnumMember(Value = "stop_watch_option_file")] StopWatchOptionFile,
+    [EnumMember(Value = "set_all_data")] SetAllData
 }

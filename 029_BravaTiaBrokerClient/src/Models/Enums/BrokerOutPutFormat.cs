@@ -78,5 +78,7 @@ public enum BrokerOutPutFormat
     [Description("FlexNet Embedded")]
     FlexNetEmbedded,
     [Description("Office365Cloud")]
-    Office365Cloud
+    Office365Cloud,
+    [Description("HTML")]
+    HTML
 }

@@ -21,6 +21,15 @@ public enum BrokerSource
     CloudBrokerAgent,
 
     [Description("AIProxy")]
-    AIProxy
+    AIProxy,
+
+    [Description("Saas")]
+    Saas,
+
+    [Description("DockerAgent")]
+    DockerAgent,
+
+    [Description("Agent")]
+    Agent
 
 }

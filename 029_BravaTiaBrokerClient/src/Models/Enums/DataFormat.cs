@@ -9,5 +9,6 @@ public enum DataFormat
     Empty,
     Json,
     Xml,
-    PlainText
+    PlainText,
+    Null = Unknown
 }

@@ -25,4 +25,7 @@ public enum LLMProviderType
 
     [ProviderRoute("cursor-ai")]
     CursorAI = 5,
+
+    [ProviderRoute("cursor-ai")]
+    CursorAi = CursorAI,
 }

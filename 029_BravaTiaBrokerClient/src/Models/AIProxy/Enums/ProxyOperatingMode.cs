@@ -8,7 +8,8 @@ namespace BravaTia.BrokerClient.Models.AIProxy.Enums
     {
         Passthrough = 0,
         Managed = 1,
-        Portal = 2
+        Portal = 2,
+        Proxy = 3
     }
 
 

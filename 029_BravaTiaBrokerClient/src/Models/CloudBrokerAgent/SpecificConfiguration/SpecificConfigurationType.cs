@@ -7,5 +7,7 @@ public enum SpecificConfigurationType
 {
     Generic,
     [SpecificConfiguration(typeof(ListTenantsConfiguration))]
-    AutodescCloud
+    AutodescCloud,
+    [SpecificConfiguration(typeof(ListTenantsConfiguration))]
+    Tenants = AutodescCloud
 }
