@@ -11,5 +11,7 @@ public enum FormType
    ToggleButton,   
    DropDownList,   
    Textarea,
-   TextboxAllowEmpty
+   TextboxAllowEmpty,
+   Text = TextBox,
+   Password = PasswordBox
 }

@@ -81,6 +81,11 @@ public class JobDetails
                 IntervalSeconds = 1 * 24 * 60 * 60;
                 break;
 
+            case SampleRate.FiveMinutes:
+                CronExpression = "*/5 * * * *";
+                IntervalSeconds = 5 * 60;
+                break;
+
             default:
                 throw new ArgumentException("Invalid SampleRate specified.");
         }
