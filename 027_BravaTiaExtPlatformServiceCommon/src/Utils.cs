@@ -51,11 +51,12 @@ namespace BravaTia.ExtPlatformService.Common
                             if (IPAddress.IsLoopback(address.Address))
                                 continue;
 
-                            if (address.PrefixOrigin == PrefixOrigin.Dhcp)
+                            // Linux reports neither the prefix origin nor DNS eligibility.
+                            if (OperatingSystem.IsWindows() && address.PrefixOrigin == PrefixOrigin.Dhcp)
                             {
                                 return address.Address.ToString();
                             }
-                            if (mostSuitableIp == null || !mostSuitableIp.IsDnsEligible)
+                            if (mostSuitableIp == null || OperatingSystem.IsWindows() && !mostSuitableIp.IsDnsEligible)
                                 mostSuitableIp = address;
                         }
                     }

@@ -99,7 +99,7 @@ namespace BravaTia.ExtPlatformService
                 });
             });
             //So that we can use IClientAccessTokenCache within our JalderenApiWorker;
-            services.AddClientAccessTokenClient(savedConfig.AuthClientName);
+            services.AddClientAccessTokenHttpClient(savedConfig.AuthClientName, "auth", client => { });
         }
     }
 }

@@ -6,6 +6,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://127.0.0.1:5100");
 builder.Services.AddControllers();
 builder.Services.AddSingleton<BravaTiaServer.Identity.TokenIssuer>();
+builder.Services.AddSingleton<BravaTiaServer.ExtPlatform.ExtPlatformStore>();
 var app = builder.Build();
 app.MapControllers();
 app.Run();

@@ -53,9 +53,13 @@ public class WritableOptions<T> : IWritableOptions<T> where T : class, new()
 
 		applyChanges(sectionObject);
 
-		// Round-tripping through JSON replaces the whole section. Keys that T does not model are
-		// dropped.
-		jObject[_section] = JObject.Parse(JsonConvert.SerializeObject(sectionObject));
+		// T's properties are merged into the section, so keys that T does not model (another
+		// options class may read the same section) are kept.
+		var updated = JObject.Parse(JsonConvert.SerializeObject(sectionObject));
+		if (jObject[_section] is JObject existing)
+			existing.Merge(updated, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace, MergeNullValueHandling = MergeNullValueHandling.Merge });
+		else
+			jObject[_section] = updated;
 		File.WriteAllText(physicalPath, JsonConvert.SerializeObject(jObject, Formatting.Indented));
 
 		// The reload makes IOptionsMonitor pick up the change even when file watching is off.

@@ -1,7 +1,6 @@
 using System;
 using BravaTia.ExtPlatformService.Common;
 using BravaTia.ExtPlatformService.Common.Configuration;
-using BravaTia.ExtPlatformService.Common.Exceptions;
 using BravaTia.ExtPlatformService.Models.Configuration;
 
 using BravaTia.ApiModels;

@@ -246,7 +246,7 @@ namespace BravaTia.ExtPlatformService.Workers
                     opt.UserName = _cryptoService.Encrypt(request.UserName);
                     opt.Password = _cryptoService.Encrypt(request.Password);
                 });
-                Utils.ApplyProxySettings(_writableProxySettings.Value, _cryptoService);
+                Common.Utils.ApplyProxySettings(_writableProxySettings.Value, _cryptoService);
             }
             catch (Exception e)
             {

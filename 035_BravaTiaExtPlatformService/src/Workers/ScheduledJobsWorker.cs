@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using Quartz;
 using BravaTia.ExtPlatformService.Common;
 using BravaTia.ExtPlatformService.Common.Configuration;
 using BravaTia.ExtPlatformService.Jobs;
