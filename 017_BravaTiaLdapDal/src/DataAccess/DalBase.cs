@@ -393,7 +393,7 @@ namespace BravaTia.Ldap.Dal.DataAccess {
             // The count runs on the filtered query before Skip and Take, so it is the total across
             // all pages; CalculateCurrentPage needs it before the offset is built.
             var itemCount = queryable.Count();
-            parameters.CalculateCurrentPage(itemCount);
+            PaginationParameters.CalculateCurrentPage(parameters, itemCount);
 
             // PageNumber is one-based: page 3 with a page size of 20 skips 40 rows and takes the
             // next 20.
@@ -426,7 +426,7 @@ namespace BravaTia.Ldap.Dal.DataAccess {
                               : queryable.OrderByDescending(sortExpression);
 
             var itemCount = queryable.Count();
-            parameters.CalculateCurrentPage(itemCount);
+            PaginationParameters.CalculateCurrentPage(parameters, itemCount);
 
             queryable = queryable
                        .Skip((parameters.PageNumber - 1) * parameters.PageSize)
@@ -472,7 +472,7 @@ namespace BravaTia.Ldap.Dal.DataAccess {
             // Counting after ProjectTo keeps the count on the same joined and filtered query that
             // the page is read from.
             var itemCount = await finalQuery.CountAsync();
-            parameters.CalculateCurrentPage(itemCount);
+            PaginationParameters.CalculateCurrentPage(parameters, itemCount);
 
             finalQuery = finalQuery
                         .Skip((parameters.PageNumber - 1) * parameters.PageSize)

@@ -1,7 +1,6 @@
 using AutoMapper;
 using Microsoft.Extensions.Logging;
 using NHibernate.Criterion;
-using BravaTia.Ldap.Dal.DataAccess.Extensions;
 using BravaTia.Ldap.Dal.Infrastructure;
 using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Class;

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Linq;
-using BravaTia.Ldap.Dal.DataAccess.Extensions;
 using BravaTia.Ldap.Dal.Infrastructure;
 using BravaTia.Ldap.Models.Interface.Dal;
 using System;

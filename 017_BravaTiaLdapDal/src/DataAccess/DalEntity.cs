@@ -15,6 +15,7 @@ using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.DTOs.DbProjections.Entities;
 using BravaTia.Ldap.Models.DTOs.Entities;
+using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Interface.Dal;
 using BravaTia.Ldap.Models.LdapModels;
 using BravaTia.Ldap.Models.Pagination;

@@ -12,8 +12,6 @@ using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Dal.Infrastructure;
 using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Class;
-using BravaTia.Ldap.Models.DTOs.DbProjections.FeatureGroups.GetGroups;
-using BravaTia.Ldap.Models.DTOs.DbProjections.FeatureGroups.GetGroupsForSync;
 using BravaTia.Ldap.Models.DTOs.DbProjections.SyncJobs;
 using BravaTia.Ldap.Models.DTOs.SyncHistory;
 using BravaTia.Ldap.Models.Enum;

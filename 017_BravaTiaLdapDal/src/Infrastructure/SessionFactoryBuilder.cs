@@ -145,7 +145,7 @@ namespace BravaTia.Ldap.Dal.Infrastructure
             {
                 // Only the inner exception is logged, which is null when the failure has no inner
                 // cause.
-                _logger.LogError(ex.InnerException,"BuildSessionFactory error");
+                _logger?.LogError(ex.InnerException,"BuildSessionFactory error");
                 throw;
             }
 
@@ -185,13 +185,13 @@ namespace BravaTia.Ldap.Dal.Infrastructure
             if (create)
             {
                 // Create drops and recreates every mapped table, so all data in them is lost.
-                new SchemaExport(config).Create(scriptAction: true, export: true);
+                new SchemaExport(config).Create(useStdOut: true, execute: true);
             }
             else
             {
                 // With update false, the change script is only produced, and the database is left
                 // as it is.
-                new SchemaUpdate(config).Execute(scriptAction: true, doUpdate: update);
+                new SchemaUpdate(config).Execute(useStdOut: true, doUpdate: update);
             }
         }
 

@@ -206,6 +206,27 @@ namespace BravaTia.Ldap.DbTools.DbServersImplementation
             return Version;
         }
 
+        /// <summary>
+        /// Creates the database file unless it exists. Customer databases, the only ones whose
+        /// entity relations are cleared on creation, are MySQL ones, so the flag is not used here.
+        /// </summary>
+        public override void CreateDb(bool clearEntitiesRelations = false)
+        {
+            try
+            {
+                FbConnection.CreateDatabase(ConnectionString, overwrite: false);
+            }
+            catch (FbException e)
+            {
+                Logger.Debug(e, "Firebird database was not created; it may exist already");
+            }
+        }
+
+        public override void DeleteDb()
+        {
+            FbConnection.DropDatabase(ConnectionString);
+        }
+
         public override bool UpdateVersion()
         {
             return UpdateVersion(_ldapServiceVersion);

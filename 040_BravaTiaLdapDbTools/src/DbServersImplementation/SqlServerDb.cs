@@ -6,7 +6,7 @@ using BravaTia.Ldap.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -122,7 +122,7 @@ namespace BravaTia.Ldap.DbTools.DbServersImplementation
                 script = streamReader.ReadToEnd();
             }
             // The timeout applies to the whole script text sent in one ExecuteNonQuery call.
-            server.ConnectionContext.StatementTimeout = this.CommandTimeout; ;
+            server.ConnectionContext.StatementTimeout = CommandTimeout; ;
             // The count comes from the whole batch, so it is the total across all statements in
             // the script.
             int result = server.ConnectionContext.ExecuteNonQuery(script);

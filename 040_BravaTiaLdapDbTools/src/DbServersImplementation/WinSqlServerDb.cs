@@ -1,6 +1,6 @@
 using System;
 using System.Data.Common;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using BravaTia.Ldap.DbTools.Interface;
 using Version = System.Version;
 using SMO = Microsoft.SqlServer.Management.Smo;
