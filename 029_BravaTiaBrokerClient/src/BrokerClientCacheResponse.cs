@@ -1,4 +1,5 @@
 using BravaTia.BrokerClient.Constants;
+using BravaTia.Infrastructure.Caching.Helpers;
 using BravaTia.Infrastructure.Caching.Services.Interfaces;
 using StackExchange.Redis;
 using BravaTia.BrokerClient.Interfaces;
@@ -176,7 +177,9 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
         var endpoint = _connectionMultiplexer.GetEndPoints()[0];
         var server = _connectionMultiplexer.GetServer(endpoint);
         var typeOfMessage = string.Empty;
-        var pattern = CacheConstants.KeyPattern(tenantId, commandId);
+        // The cache service stores every key under its service-name prefix, so the scan pattern
+        // carries the same prefix.
+        var pattern = CacheKeyBuilder.BuildFullKey(CacheKeyBuilder.ResolveServiceNamePrefix(), CacheConstants.KeyPattern(tenantId, commandId));
         // Keys enumerates the server keyspace, so its cost grows with the number of keys stored
         // there.
         var keys = server.Keys(pattern: pattern).ToArray();

@@ -3,17 +3,21 @@
 // response consumer (020/023). The example caches and reads a value through the memory cache and
 // the Redis cache, then produces one broker command. No Kafka broker can be had here: the producer
 // settings carry librdkafka's mock cluster (Example:ProducerConfigExtras). The response consumer
-// is registered as a hosted service, which only a host runs; this console does not start it.
+// is registered as a hosted service, which only a host runs; this console does not start it, and
+// hands one reply to the consumer's handler itself.
 using BravaTia.BrokerClient.Extensions;
 using BravaTia.BrokerClient.Interfaces;
 using BravaTia.BrokerClient.Models.Enums;
+using BravaTia.BrokerClient.Models.NewBrokerCommand.Response;
 using BravaTia.BrokerClient.Options;
 using BravaTia.Infrastructure.Caching.Services.Interfaces;
+using BravaTia.Infrastructure.Messaging.Abstractions.Models;
 using BravaTia.Shared.Public.Enums;
 using Microsoft.Extensions.Caching.Distributed;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using System.Text.Json;
 
 var configuration = new ConfigurationBuilder()
     .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "appsettings.json"))
@@ -38,6 +42,14 @@ using (var scope = provider.CreateScope())
         BrokerCommands.Status, "", "example-user", "example-workstation", "", CheckoutPolicy.None, "", tenantId,
         LicenseServerId: 1);
     Console.WriteLine($"broker command {commandId} ({BrokerCommands.Status}) produced for tenant {tenantId}");
+
+    // What the response consumer does with a BrokerHub reply (no broker sends one here): the handler
+    // caches it under tenant and command id, and the reader collects it once.
+    await scope.ServiceProvider.GetRequiredService<IBrokerHubCommandConsumerHandler>().HandleCommandResponseAsync(
+        JsonSerializer.Serialize(new EnableLacResponse { Id = commandId }),
+        new BravaTiaMessageMetadata(tenantId, typeOfMessage: typeof(EnableLacResponse).FullName), CancellationToken.None);
+    var response = await scope.ServiceProvider.GetRequiredService<IBrokerClientCacheResponse>().GetResponseAsync(tenantId, commandId);
+    Console.WriteLine($"response to {commandId} collected from the cache: {response.GetType().Name}");
 }
 
 IServiceProvider Register(IConfiguration config)
