@@ -34,7 +34,7 @@ public class ExtPlatformController(ExtPlatformStore store) : ControllerBase
         if (sessionId == null || !store.Sessions.ContainsKey(sessionId))
             return Reply(Error("Session does not exist or expired. Please login"));
 
-        store.Messages.Enqueue((type, message.Value));
+        store.Messages.Enqueue((type, message.Value, Request.Headers.Authorization.ToString().StartsWith("Bearer ")));
         switch (type)
         {
             case "ExternalPlatformKeepAlive":

@@ -27,5 +27,6 @@ public class ExtPlatformStore(IConfiguration configuration)
     public int NextSyncId() => Interlocked.Increment(ref _syncId);
 
     public ConcurrentDictionary<string, DateTime> Sessions { get; } = new();
-    public ConcurrentQueue<(string Type, string Content)> Messages { get; } = new();
+    // Bearer: whether the message came with an access token (the service's Auth:EnableSecurity).
+    public ConcurrentQueue<(string Type, string Content, bool Bearer)> Messages { get; } = new();
 }
