@@ -147,7 +147,7 @@ namespace BravaTia.EUS
 
             services.AddApiVersioning(o =>
             {
-                o.DefaultApiVersion = new Microsoft.AspNetCore.Mvc.ApiVersion(1, 0);
+                o.DefaultApiVersion = new Asp.Versioning.ApiVersion(1, 0);
                 o.ReportApiVersions = true;
                 o.AssumeDefaultVersionWhenUnspecified = true;
             });

@@ -109,7 +109,7 @@ namespace BravaTia.EUS.Services
         /// <param name="classObject"></param>
         /// <param name="useLegacyApiUrl">Use api/action url due to, APIs that are not exposed (/legacy), in containerized scenarios.</param>
         /// <returns></returns>
-        public async Task<ServiceResult<T1>> PostJsonAsync<T1, T2>(string actionMethod, T2 classObject, bool useLegacyApiUrl = false) where T1 : class
+        public async Task<ServiceResult<T1>> PostJsonAsync<T1, T2>(string actionMethod, T2 classObject, bool useLegacyApiUrl = false, bool useApiKey = false) where T1 : class
         {
             try
             {
@@ -117,6 +117,8 @@ namespace BravaTia.EUS.Services
 
                 if (Config.UseSecurity)
                     await AppendAccessTokenToHeadersAsync();
+                if (useApiKey && !string.IsNullOrEmpty(Config.AuthToken))
+                    HttpClient.DefaultRequestHeaders.TryAddWithoutValidation("ApiKey", Config.AuthToken);
 
                 var serverPath = await GetServerPath(useLegacyApiUrl).ConfigureAwait(false);
                 Logger.Debug(FunctionalPart.Diagnostics, "SENDING: " + JsonConvert.SerializeObject(classObject), serverPath + actionMethod);

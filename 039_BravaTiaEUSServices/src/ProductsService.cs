@@ -1,7 +1,6 @@
 using System.Net;
 using BravaTia.Shared.DI;
 using BravaTia.Shared.Domain;
-using BravaTia.Shared.Domain.Requests;
 using BravaTia.Shared.Models;
 
 namespace BravaTia.EUS.Services;

@@ -3,7 +3,6 @@ using BravaTia.Shared;
 using BravaTia.Shared.Domain;
 using BravaTia.Shared.Models.Pagination;
 using BravaTia.Shared.Models.Server.Requests;
-using BravaTia.Shared.Helpers;
 using Microsoft.AspNetCore.Authentication;
 using BravaTia.Shared.Models.Config.Responses;
 using BravaTia.Shared.Models;

@@ -1,4 +1,3 @@
-using BravaTia.Shared.Authentication;
 using BravaTia.Shared.DI;
 using BravaTia.Shared.DIDependencies.Logging;
 using BravaTia.Shared.Domain;

@@ -5,7 +5,7 @@ using BravaTia.PushNotifications.Service.Models;
 using BravaTia.Shared.DI;
 using BravaTia.Shared.DIDependencies.Logging;
 using BravaTia.Shared.Models.Notifications;
-using BravaTia.Shared.Utils;
+using static BravaTia.Shared.Utils;
 using OperationCanceledException = System.OperationCanceledException;
 using PushSubscriptionApiModel = BravaTia.PushNotifications.Service.Models.PushSubscriptionApiModel;
 

@@ -15,6 +15,7 @@ public interface IConfig
     bool ServerUseLocalProxySettings { get; }
     int ServerRequestTimeout { get; }
     string ServerBaseAddress { get; }
+    string AuthToken { get; }
     bool IsCloudMode { get; }
     bool UseSecurity { get; set; }
     bool UsePkceFlow { get; set; }

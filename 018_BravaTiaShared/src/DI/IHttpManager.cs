@@ -12,7 +12,7 @@ public interface IHttpManager
     /// <summary>
     /// T1 is the response type and T2 is the request body type.
     /// </summary>
-    Task<ServiceResult<T1>> PostJsonAsync<T1, T2>(string actionMethod, T2 classObject, bool useLegacyApiUrl = false)
+    Task<ServiceResult<T1>> PostJsonAsync<T1, T2>(string actionMethod, T2 classObject, bool useLegacyApiUrl = false, bool useApiKey = false)
         where T1 : class;
     Task<ServiceResult<T>> GetJsonAsync<T>(string actionMethod, bool useLegacyApiUrl = false) where T : class;
     Task<ServiceResult<string>> PutJsonAsync(string actionMethod, string message, bool useLegacyApiUrl = false);

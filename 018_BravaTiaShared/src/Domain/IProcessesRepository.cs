@@ -11,9 +11,9 @@ namespace BravaTia.Shared.Domain;
 public interface IProcessesRepository
 {
     /// <summary>
-    /// The predicate receives the owning (username, customerId) pair and the process.
+    /// The predicate receives the (processGuid, customerId) key and the process.
     /// </summary>
-    List<IReleasedProcess> GetReleasedProcesses(Func<(string username, string customerId), IReleasedProcess, bool> predicate);
+    List<IReleasedProcess> GetReleasedProcesses(Func<(string processGuid, string customerId), IReleasedProcess, bool> predicate);
     public List<IReleasedProcess> GetReleasedProcesses(string customerId);
     Task AddReleasedProcess(IReleasedProcess entry, string customerId);
     Task RemoveReleasedProcess(string processGuid, string customerId);

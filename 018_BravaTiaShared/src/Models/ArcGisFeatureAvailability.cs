@@ -7,7 +7,7 @@ public class ArcGisFeatureAvailability
     }
 
     public ArcGisFeatureAvailability(string featureName, string featureDisplayName, string featureKey,
-        long? availability, int? totalNumberOfLicenses)
+        long? availability = null, int? totalNumberOfLicenses = null)
     {
         FeatureName = featureName;
         FeatureDisplayName = featureDisplayName;

@@ -7,7 +7,6 @@ using BravaTia.Shared.Domain;
 using BravaTia.Shared.Models;
 using BravaTia.Shared.Models.Pagination;
 using BravaTia.Shared.Models.Server.Requests;
-using BravaTia.Shared.Validations;
 using Asp.Versioning;
 using BravaTia.Shared.DIDependencies.Logging;
 using BravaTia.Shared.Enums;

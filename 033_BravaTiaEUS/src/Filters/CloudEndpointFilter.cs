@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.OpenApi.Models;
-using BravaTia.EUS.Services.Config;
 using BravaTia.Shared;
 using BravaTia.Shared.Config;
 using BravaTia.Shared.DI;
@@ -64,7 +63,7 @@ public class CloudEndpointFilter : IDocumentFilter
                         if (pathItem.Operations.Count > 1)
                         {
                             pathItem.Operations = pathItem.Operations
-                                                          .Where(o => !httpMethodsToHide.Contains(Utils.GetEnumValueName(o.Key).ToLowerInvariant()))
+                                                          .Where(o => !httpMethodsToHide.Contains(o.Key.GetEnumValueName().ToLowerInvariant()))
                                                           .ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 
                             // Remove the path and add the updated path item

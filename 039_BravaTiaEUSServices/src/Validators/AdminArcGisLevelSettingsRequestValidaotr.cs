@@ -24,8 +24,8 @@ namespace BravaTia.EUS.Services.Validators
                 // With Stop cascade a null value fails only NotNull, so Must never runs on a
                 // missing location.
                 RuleFor(x => x.DefaultArcGisLevelLocation)
-                    .NotNull()
                     .Cascade(CascadeMode.Stop)
+                    .NotNull()
                     .Must(x => Enum.IsDefined(typeof(Shared.Enums.ArcGisLevelLocationType), x))
                     .WithErrorCode("400")
                     .WithMessage("Provided ArcGIS level location is invalid");

@@ -9,5 +9,6 @@ public enum RedisStoreKeyType
     LogWindow,
     PersonalDashboardAgentActions,
     SocketNotification,
+    SocketNotifications = SocketNotification,
     PushSubscription
 }

@@ -11,7 +11,7 @@ public class AgentsHubMethodsRedisMessage : RedisMessageBase
     public HubMessageType HubMessageType { get; }
     public RedisStoreKey Key { get; }
     public string HostName { get; }
-    public object Data { get; }
+    public dynamic Data { get; }
 
     [JsonProperty]
     private Type DataType { get; }

@@ -9,7 +9,7 @@ public class LogWindowRedisMessage : RedisMessageBase
 {
     public LogWindowRedisMessageType MessageType { get; }
     public BravaTia.Shared.Models.Redis.RedisStoreKey Key { get; }
-    public object Data { get; }
+    public dynamic Data { get; }
 
     [JsonProperty]
     private Type DataType { get; }

@@ -10,7 +10,7 @@ public class PersonalDashboardAgentActionsRedisMessage : RedisMessageBase
 {
     public PersonalDashboardAgentActionsRedisMessageType MessageType { get; }
     public RedisStoreKey Key { get; }
-    public object Data { get; }
+    public dynamic Data { get; }
 
     [JsonProperty]
     private Type DataType { get; }

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BravaTia.Shared.Models.Notifications;
 using BravaTia.Shared.Models.Redis;
-using BravaTia.Shared.Services;
 
 namespace BravaTia.EUS.Orchestration.Models.Redis;
 

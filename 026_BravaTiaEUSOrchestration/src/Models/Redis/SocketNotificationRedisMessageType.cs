@@ -7,5 +7,6 @@ namespace BravaTia.EUS.Orchestration.Models.Redis;
 public enum SocketNotificationRedisMessageType
 {
     Remove,
-    SendSocketNotification
+    SendSocketNotification,
+    SendNotification = SendSocketNotification
 }

@@ -5,7 +5,7 @@ namespace BravaTia.EUS.Orchestration.Models.SignalR;
 /// <summary>
 /// Built per EUS instance: connection ids found locally, plus whether Redis holds any connection.
 /// </summary>
-public class HubConnectionCheckResult(ICollection<string> connectionIds, bool connectionExistsInRedis)
+public class HubConnectionCheckResult(ICollection<string> connectionIds, bool connectionExistsInRedis = false)
 {
 	/// <summary>
 	/// Null or empty ids both mean no local connection.

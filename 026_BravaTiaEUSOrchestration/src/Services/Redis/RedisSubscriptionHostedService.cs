@@ -188,7 +188,7 @@ public class RedisSubscriptionHostedService : IHostedService
             
             if (ShouldHandlePublishedMessage(message.EusInstanceIdentifier))
             {
-                _ = HandleRedisSocketNotificationSubscription(message);
+                HandleRedisSocketNotificationSubscription(message);
             }
         });
     }

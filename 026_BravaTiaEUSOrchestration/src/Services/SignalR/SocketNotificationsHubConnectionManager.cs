@@ -5,7 +5,6 @@ using BravaTia.EUS.Orchestration.Models.Redis;
 using BravaTia.EUS.Orchestration.Models.SignalR;
 using BravaTia.EUS.Orchestration.Services.Redis;
 using BravaTia.Shared.DI;
-using BravaTia.Shared.Models.Common;
 using BravaTia.Shared.Models.Notifications;
 using BravaTia.Shared.Models.Redis;
 using StackExchange.Redis;
