@@ -75,11 +75,13 @@ public sealed class ExtPlatformHost : IAsyncLifetime
         new { ServiceNowUrl = "http://127.0.0.1", AuthenticationMethod = method, UserName = "admin", Password = "admin", ClientId = "bravatia", ClientSecret = "secret" });
 
     /// <summary>Waits up to 30 s for the condition.</summary>
-    public static async Task<bool> Eventually(Func<bool> condition)
+    public static Task<bool> Eventually(Func<bool> condition) => Eventually(() => Task.FromResult(condition()));
+
+    public static async Task<bool> Eventually(Func<Task<bool>> condition)
     {
-        for (var i = 0; i < 300 && !condition(); i++)
+        for (var i = 0; i < 300 && !await condition(); i++)
             await Task.Delay(100);
-        return condition();
+        return await condition();
     }
 
     public async Task DisposeAsync()

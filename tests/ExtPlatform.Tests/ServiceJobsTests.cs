@@ -88,7 +88,7 @@ public class ServiceJobsTests(ExtPlatformHost host)
         var details = new { DbType = "MariaDB", Host = "127.0.0.1", Port = "3306", DbName = "bravatia", UserName = "bravatia", Password = "bravatia", SyncId = 4242 };
         Assert.False((bool)(await host.PostAsync("api/sync", details))["hasError"]);
 
-        Assert.True(await ExtPlatformHost.Eventually(() => host.GetAsync("api/sync/etlstatus").Result["isRunning"].GetValue<bool>()));
+        Assert.True(await ExtPlatformHost.Eventually(async () => (bool)(await host.GetAsync("api/sync/etlstatus"))["isRunning"]));
         var again = await host.PostAsync("api/sync", details);
         Assert.Equal("ProcessAlreadyRunning", (string)again["errorCode"]);
 
