@@ -1,0 +1,9 @@
+namespace BravaTia.Cloud.RestApi.Models
+{
+    public enum CloudPortalActivationStatus
+    {
+        Pending = 0,
+        Done = 1,
+        Failed = 2
+    }
+}
