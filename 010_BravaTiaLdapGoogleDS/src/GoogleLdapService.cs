@@ -64,11 +64,10 @@ namespace BravaTia.Ldap.GoogleDS
         /// </summary>
         public DirectoryService GetService()
         {
-            // The file must sit next to this assembly; the backslash joins the path in Windows
-            // form only.
+            // The file must sit next to this assembly.
             var jsonCredentialsPath =
                 Path.GetDirectoryName(Assembly.GetAssembly(typeof(GoogleLdapService)).Location) +
-                @"\credentials.json";
+                Path.DirectorySeparatorChar + "credentials.json";
             var credentialsJson = Encryptor.SafeDecrypt(File.ReadAllText(jsonCredentialsPath));
             // Delegated access: the service account acts as the domain user, so that user needs
             // admin read rights.

@@ -52,8 +52,8 @@ public static class GoogleRoutes
             var index = 0;
             foreach (var part in body.Split("--" + boundary).Skip(1).Where(p => !p.StartsWith("--")))
             {
-                // The part's own headers, a blank line, then the inner request line.
-                var requestLine = part.Split('\n').Select(l => l.Trim()).SkipWhile(l => l.Length > 0).Skip(1).First(l => l.Length > 0);
+                // After the boundary line: the part's own headers, a blank line, the inner request line.
+                var requestLine = part.Split('\n').Select(l => l.Trim()).Skip(1).SkipWhile(l => l.Length > 0).First(l => l.Length > 0);
                 var target = new Uri(new Uri("http://inner"), requestLine.Split(' ')[1]);
                 var query = Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(target.Query).ToDictionary(q => q.Key, q => q.Value.ToString());
                 var (status, json) = target.AbsolutePath.StartsWith(Base)
