@@ -6,6 +6,8 @@ namespace BravaTia.Ldap.Models.Enum
     public enum ActiveObjectType
     {
         Users = 0,
-        Computers = 1
+        Computers = 1,
+        User = Users,
+        Computer = Computers
     }
 }

@@ -14,5 +14,21 @@ namespace BravaTia.Ldap.Models.Enum
         DssConfigChanged = 6,
         DssDbConfigChanged = 7,
         UploadCertificate = 8,
+        // The service's names for the events above.
+        AgentUpdated = AgentUpdate,
+        AgentDeleted = AgentDelete,
+        LdapDomainCreate = DomainCreate,
+        LdapDomainUpdate = DomainUpdate,
+        LdapDomainDelete = DomainDelete,
+        DssEntitiesAndRelationsDeletedFromDss = EntitiesRelationsAllDelete,
+        DssConfigurationChanged = DssConfigChanged,
+        DssCertificateUploaded = UploadCertificate,
+        AgentCreated = 9,
+        NewAgentCreated = 10,
+        AgentSyncsUpdated = 11,
+        AgentGetConfiguration = 12,
+        AgentPostStatistics = 13,
+        AgentUpdated2 = 14,
+        AgentAlert = 15,
     }
 }

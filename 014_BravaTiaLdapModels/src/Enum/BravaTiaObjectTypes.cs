@@ -8,6 +8,8 @@ namespace BravaTia.Ldap.Models.Enum
         User,
         Group,
         Computer,
-        Project
+        Project,
+        MicrosoftUser,
+        UserGroup = Group
     }
 }

@@ -12,6 +12,9 @@ namespace BravaTia.Ldap.Models.Enum
         /// </summary>
         First = 1,
         Medium = 2,
-        Last = 3
+        Last = 3,
+        Start = First,
+        Full = Medium,
+        End = Last
     }
 }

@@ -25,7 +25,21 @@ namespace BravaTia.Ldap.Models.Enum
         /// <summary>
         /// MariaDB database
         /// </summary>
-        MariaDb = 5
+        MariaDb = 5,
 
+        // Other parts' names for the same databases. Each switch over this enum (017's DalBase
+        // and PersistenceConfigFactory, 040's DbServerCreator) names one member per value.
+        MSSql2008 = MsSqlWindowsAuth,
+        MsSql2005_32Express = MsSqlWindowsAuth,
+        MsSql = MsSqlDbAuth,
+        MSSql2012 = MsSqlDbAuth,
+        SqlServer = MsSqlDbAuth,
+        MySQL = MySql,
+        mysql = MySql,
+        FireBird = Firebird,
+        MariaDB = MariaDb,
+        MySql8 = MariaDb,
+        MySqlReadOnly = MariaDb,
+        MySqlWindowsAuth = MariaDb
     }
 }

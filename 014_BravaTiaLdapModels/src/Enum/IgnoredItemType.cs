@@ -6,6 +6,10 @@ namespace BravaTia.Ldap.Models.Enum
     public enum IgnoredItemType
     {
         Entities = 1,
-        Relations = 2
+        Relations = 2,
+        Entity = Entities,
+        /// <summary>Relations are named by their sync entity path.</summary>
+        Relation = Relations,
+        Path = Relations
     }
 }

@@ -12,6 +12,7 @@ namespace BravaTia.Ldap.Models.Enum
         Completed = 4,
         Stopped = 5,
         Finished = 6,
-        Ignored = 7
+        Ignored = 7,
+        InProcess = Required
     }
 }

@@ -14,5 +14,12 @@ namespace BravaTia.Ldap.Models.Enum
         TestConnection = 6,
         RequestApprove = 7,
         LdapServiceGetCurrentApprovedRequest = 8,
+        // The service's names for the requests above.
+        SaveLdapStructure = SaveEntities,
+        ActiveObjectsRequest = GetActiveObjects,
+        JobStatus = CheckJobStatus,
+        JalderenApprove = RequestApprove,
+        GetApprovedDssInfo = LdapServiceGetCurrentApprovedRequest,
+        SaveStructureResult = 9,
     }
 }

@@ -19,5 +19,18 @@ namespace BravaTia.Ldap.Models.Enum
         /// Combines all group kinds except NoContainer.
         /// </summary>
         CustomSchemaGroup = Flat | OuGroup | SecurityGroup | DistributionGroup | Attribute,
+
+        // The agent's names (GroupSync, UsersOnlyGroupSync), matching those of LdapSyncType.
+        FlatFix = Flat,
+        AttributeHierarchical = Attribute,
+        PureHierarchical = OuGroup,
+        OrganizationUnit = OuGroup,
+        NestedContents = SecurityGroup,
+        Group = SecurityGroup,
+        RolesHierarchical = DistributionGroup,
+        FlatHierarchical = CustomSchemaGroup,
+        /// <summary>No group sync type converts to these two.</summary>
+        Users = 1 << 7,
+        Computers = 1 << 8,
     }
 }

@@ -18,5 +18,13 @@ namespace BravaTia.Ldap.Models.Enum
         SecurityGroup = 1 << 4,
         DistributionGroup = 1 << 5,
         CustomSchemaGroup = 1 << 6,
+
+        // The agent's names (SyncLogicFactory.CreateProjectSyncLogic).
+        FlatFix = FlatFixProject,
+        Attribute = AttributeProject,
+        PureHierarchical = OuGroup,
+        NestedContents = SecurityGroup,
+        AttributeHierarchical = DistributionGroup,
+        FlatHierarchical = CustomSchemaGroup,
     }
 }

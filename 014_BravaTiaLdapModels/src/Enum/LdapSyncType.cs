@@ -18,6 +18,16 @@ namespace BravaTia.Ldap.Models.Enum
         SecurityGroup = 1 << 4,
         DistributionGroup = 1 << 5,
         AttributeGroup = 1 << 6,
-        CustomSchemaGroup = 1 << 7
+        CustomSchemaGroup = 1 << 7,
+
+        // The agent's names (SyncLogicFactory): Attribute picks the plain SimpleSync, FlatFix the
+        // fixed group, AttributeHierarchical the attribute groups, the other four the group tree.
+        Attribute = NoGroup,
+        FlatFix = FlatFixGroup,
+        AttributeHierarchical = AttributeGroup,
+        PureHierarchical = OuGroup,
+        NestedContents = SecurityGroup,
+        RolesHierarchical = DistributionGroup,
+        FlatHierarchical = CustomSchemaGroup
     }
 }

@@ -6,6 +6,7 @@ namespace BravaTia.Ldap.Models.Enum
     public enum OrderDir
     {
         Asc = 1,
-        Desc = 2
+        Desc = 2,
+        Ascending = Asc
     }
 }

@@ -47,7 +47,50 @@ namespace BravaTia.Ldap.Models.Enum
         /// </summary>
         JobFinished = 12,
         JobFailed = 13,
-        JobStopped = 14
+        JobStopped = 14,
 
+        // The agent (043), the service (037) and the DAL (017) name the same stages in their own
+        // words; each name below shares the value of the stage it stands for. Statuses travel
+        // between agent and service as numbers.
+        /// <summary>A sync-now request queued for the agent (SyncNowWorker, GetSyncNowJobsForAgent); the agent's idle cache state.</summary>
+        Pending = SyncNow,
+        NewJobCreated = SyncNow,
+        Scheduled = SyncNow,
+        /// <summary>The agent asks for a job (Requested) and the service creates it (JobCreated); FailedSyncCleanupJob's pre-scan range starts here.</summary>
+        JobCreated = JobStarted,
+        JobsCreated = JobStarted,
+        Initial = JobStarted,
+        Requested = JobStarted,
+        Started = JobStarted,
+        Starting = JobStarted,
+        /// <summary>The agent scans the directory.</summary>
+        Working = ScanStarted,
+        QueryData = ScanStarted,
+        /// <summary>The scan is done; the last pre-scan status of FailedSyncCleanupJob.</summary>
+        Ready = ScanCompleted,
+        WaitUserApprove = ScanCompleted,
+        /// <summary>The agent uploads the scan result chunks; FailedSyncCleanupJob compares the stored chunk count.</summary>
+        Saving = UploadStarted,
+        Uploading = UploadStarted,
+        ScanDataRetrieved = UploadStarted,
+        /// <summary>
+        /// The agent has sent every chunk (Success). The service checks the chunks of this status
+        /// (CreateJobForFailed) and ScanResultJob picks it up (WaitingJALDEREN) for processing.
+        /// </summary>
+        Success = UploadCompleted,
+        CreateJobForFailed = UploadCompleted,
+        ReadyForProcessing = UploadCompleted,
+        WaitingJALDEREN = UploadCompleted,
+        ScanResultProcessed = StructureResultStarted,
+        ReadyForPublishingStructureResult = StructureResultCompleted,
+        StructureResultPublished = UploadFromDssStarted,
+        /// <summary>Left for the upload to the BravaTia server; ScanResultJob picks it up to finish the job.</summary>
+        ReadyForUploadDataToJalderen = UploadFromDssCompleted,
+        WaitingJALDERENForServerCreation = UploadFromDssCompleted,
+        WaitingJALDERENForServerDeletion = 15,
+        Finished = JobFinished,
+        Failed = JobFailed,
+        Fail = JobFailed,
+        FailedOnServer = JobFailed
     }
 }

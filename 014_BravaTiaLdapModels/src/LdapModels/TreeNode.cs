@@ -25,17 +25,17 @@ namespace BravaTia.Ldap.Models.LdapModels
         /// <summary>
         /// Constructor for path-based browsing. Dn starts out equal to Path.
         /// </summary>
-        public TreeNode(string path, string name, string directoryEntryUrl, string schemaClassName,
-            Func<bool, string, HashSet<string>, IEnumerable<TreeNode>> getChildren, Func<string, string[]> getAttributes, string dn,
+        public TreeNode(string path, string name, string url, string schemaClassName,
+            Func<bool, string, HashSet<string>, IEnumerable<TreeNode>> getChildren, Func<string, string[]> getProperty, string dn,
             HashSet<string> visitedNodes)
         {
             _getChildren = getChildren;
-            _getAttributes = getAttributes;
+            _getAttributes = getProperty;
             _dn = dn;
             _visitedNodes = visitedNodes;
             Path = path;
             _name = name;
-            _directoryEntryUrl = directoryEntryUrl;
+            _directoryEntryUrl = url;
             _schemaClass = schemaClassName;
             Dn = path;
         }
@@ -78,6 +78,12 @@ namespace BravaTia.Ldap.Models.LdapModels
 
         public string[] GetValues(string name)
         {
+            // Nodes built from an attribute map (Novell, Azure, Google, Okta, NIS) have no value
+            // delegate; their values come from the map.
+            if (_getAttributes == null)
+            {
+                return GetAttribute(name)?.GetStringValues() ?? Array.Empty<string>();
+            }
             return _getAttributes.Invoke(name);
         }
 
@@ -133,14 +139,14 @@ namespace BravaTia.Ldap.Models.LdapModels
 
         //end Nov
 
-        public TreeNode(string dn, IDictionary<string, ILdapAttribute> attributes, Func<IEnumerable<TreeNode>> getChildren,
-            Func<bool> hasChildContainerFunc, Func<IList<TreeNode>> getChildrenContainers)
+        public TreeNode(string path, IDictionary<string, ILdapAttribute> attributes, Func<IEnumerable<TreeNode>> childrenNodesFactory,
+            Func<bool> hasSubGroups, Func<IList<TreeNode>> groups)
         {
-            _getChildrenAzure = getChildren;
+            _getChildrenAzure = childrenNodesFactory;
             _attributes = attributes;
-            _hasChildContainerFuncAzure = hasChildContainerFunc;
-            _getChildrenContainersAzure = getChildrenContainers;
-            Dn = dn;
+            _hasChildContainerFuncAzure = hasSubGroups;
+            _getChildrenContainersAzure = groups;
+            Dn = path;
         }
 
         private readonly Func<IEnumerable<TreeNode>> _getChildrenAzure;
@@ -208,7 +214,7 @@ namespace BravaTia.Ldap.Models.LdapModels
         private WeakReference _childrenOkta;
         
         /// <summary>
-        /// Only TreeNodeType.Okta fills the node. Any other value leaves Dn, the attributes and the
+        /// Only TreeNodeType.Okta and Domain fill the node. Any other value leaves Dn, the attributes and the
         /// child delegate null.
         /// </summary>
         public TreeNode(string dn, IDictionary<string, ILdapAttribute> attributes,Func<IEnumerable<TreeNode>> getChildren, TreeNodeType treeNodeType)
@@ -216,6 +222,7 @@ namespace BravaTia.Ldap.Models.LdapModels
             switch(treeNodeType)
             {
                 case TreeNodeType.Okta:
+                case TreeNodeType.Domain:
                     Dn = dn;
                     _attributes = attributes;
                     _getChildrenOkta = getChildren; 

@@ -6,8 +6,10 @@ namespace BravaTia.Ldap.Models.LdapModels
     public enum TreeNodeType
     {
         /// <summary>
-        /// The only value defined is 0.
+        /// Okta is 0.
         /// </summary>
-        Okta = 0
+        Okta = 0,
+        /// <summary>The Okta connector's root node.</summary>
+        Domain = 1
     }
 }

@@ -9,6 +9,11 @@ namespace BravaTia.Ldap.Models.SyncDefinition
         /// The values start at 1, so the default of 0 is not a valid cycle type.
         /// </summary>
         Time = 1,
-        Interval = 2
+        Interval = 2,
+        /// <summary>Week days at set times.</summary>
+        Weekly = Time,
+        WeekDay = Time,
+        /// <summary>Every IntervalHours hours.</summary>
+        Hourly = Interval
     }
 }
