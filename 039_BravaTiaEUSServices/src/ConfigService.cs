@@ -87,7 +87,7 @@ public class ConfigService : IConfigService
         // SSL already on, every save asks for a restart, even an unchanged one.
         var requiresRestart = settings.Certificate != null ||
                               (settings.Certificate == null && _config.UseSsl) ||
-                             settings.CertificatePassword != Encryptor.Decrypt(_config.CertificatePassword) ||
+                             settings.CertificatePassword != _config.CertificatePassword ||
                              settings.UseSsl != _config.UseSsl;
 
         _logger.Info(FunctionalPart.Host, test);

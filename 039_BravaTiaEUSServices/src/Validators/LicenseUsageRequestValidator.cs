@@ -17,7 +17,7 @@ namespace BravaTia.EUS.Services.Validators
                 .NotEmpty()
                 .WithErrorCode("400")
                 .WithMessage("Please provide a FeatureId")
-                .MustAsync(async (featureId, cancellationToken) =>
+                .Must(featureId => Task.Run(async () =>
                 {
                     // If showing named license usage is allowed, we don't need to check anything else
                     if (config.ShowNamedLicenseUsageInformation) return true;
@@ -31,7 +31,7 @@ namespace BravaTia.EUS.Services.Validators
                     // data the type is null and the request passes.
                     var licenseType = licenses.Data?.Data?.FirstOrDefault()?.LicenseType;
                     return licenseType is not ("NamedUser" or "NamedUserCasual");
-                })
+                }).GetAwaiter().GetResult())
                 .WithMessage("Show usage information for named user license is disabled");
         }
     }

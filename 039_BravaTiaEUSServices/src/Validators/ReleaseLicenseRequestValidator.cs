@@ -19,12 +19,12 @@ namespace BravaTia.EUS.Services.Validators
             // Throttles repeat requests from the same requestor; the data service decides what
             // counts as recent.
             RuleFor(request => request.RequestorUsername)
-                .MustAsync((username, _) => releaseLicenseRequestsDataService.CanSendRequest(username))
+                .Must(username => releaseLicenseRequestsDataService.CanSendRequest(username).GetAwaiter().GetResult())
                 .WithMessage("You've sent a release license request recently. Try again later");
             
             // Rejects a target username that resolves to no user ID, naming it in the message.
             RuleFor(request => request.UsernameToReleaseLicense)
-                .MustAsync(async (username, _) => (await userService.GetUserId(username))!=null)
+                .Must(username => userService.GetUserId(username).GetAwaiter().GetResult()!=null)
                 .WithMessage(request=> "There is no user for the provided username " + request.UsernameToReleaseLicense);
         }
     }

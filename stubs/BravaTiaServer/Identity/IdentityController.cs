@@ -32,7 +32,7 @@ public class IdentityController(TokenIssuer issuer) : ControllerBase
         var scopes = (form["scope"].FirstOrDefault() ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
         var claims = new List<Claim> { new("client_id", clientId), new("sub", form["username"].FirstOrDefault() ?? clientId) };
         claims.AddRange(scopes.Select(s => new Claim("scope", s)));
-        var customer = form["client_customer_name"].FirstOrDefault() ?? form["customer"].FirstOrDefault();
+        var customer = form["client_customer_name"].FirstOrDefault() ?? form["customer"].FirstOrDefault() ?? "default-customer";
         if (!string.IsNullOrEmpty(customer))
             claims.Add(new Claim("client_customer_name", customer));
         var lifetime = TimeSpan.FromHours(1);
