@@ -186,15 +186,17 @@ namespace BravaTia.Ldap.Dal.DataAccess {
             using (var s = ApplicationSession.OpenSession()) {
                using var tx = s.BeginTransaction();
 
-               foreach (var obj in filteredObjects)
-                  await s.SaveOrUpdateAsync(obj);
-
                try {
+                  // With identity keys (MySQL, SQL Server) a new object is inserted as it is
+                  // saved, so a duplicate key can fail here as well as at commit.
+                  foreach (var obj in filteredObjects)
+                     await s.SaveOrUpdateAsync(obj);
+
                   await tx.CommitAsync();
                }
                catch (Exception ex)
                {
-                  // A duplicate key fails the whole transaction at commit, so every object is
+                  // A duplicate key fails the whole transaction, so every object is
                   // retried in its own session with errors swallowed; objects already saved by
                   // other callers are updated rather than rejected. The codes are SQL Server's
                   // unique index and unique constraint violations and MySQL's duplicate key

@@ -81,7 +81,7 @@ public class LdapDomainMapping: Profile
             .ForMember(dest => dest.DomainName, opt => opt.MapFrom(src => src.QueriedEntity.DomainName))
             .ForMember(dest => dest.Port, opt => opt.MapFrom(src => src.QueriedEntity.Port))
             .ForMember(dest => dest.Ssl, opt => opt.MapFrom(src => src.QueriedEntity.LdapOverSsl == '1'))
-            .ForMember(dest => dest.Type, opt => opt.MapFrom(src => src.QueriedEntity.Type))
+            .ForMember(dest => dest.Type, opt => opt.MapFrom(src => (int?)src.QueriedEntity.Type))
             .ForMember(dest => dest.UserName, opt => opt.MapFrom(src => src.QueriedEntity.UserName))
             .ForMember(dest => dest.SyncCount, opt => opt.MapFrom(src => src.RelatedQueriedEntities.Count(s => src.QueriedEntity.DomainId == s.Domain.DomainId)))
             .ForMember(dest => dest.RecentSyncUtc, opt => opt.MapFrom(src => src.RelatedQueriedEntities.Where(s => src.QueriedEntity.DomainId == s.Domain.DomainId).Max(s => s.RecentSyncUtc)))
