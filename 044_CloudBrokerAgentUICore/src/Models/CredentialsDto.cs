@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Domain.ValueObjects;
 using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;

@@ -9,6 +9,6 @@ namespace CloudBrokerAgentUI.Core.Models
         /// payload.
         /// </summary>
         [JsonPropertyName("credentialsList")]
-        public List<Credential> CredentialsList { get; set; }
+        public List<ExternalCredentialsDto> CredentialsList { get; set; }
     }
 }

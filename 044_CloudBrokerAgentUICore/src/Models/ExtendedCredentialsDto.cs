@@ -21,14 +21,14 @@ namespace CloudBrokerAgentUI.Core.Models
         public bool IsLogScreenshotEnable { get; set; }
 
         /// <summary>
-        /// Names differ between entity and DTO, so both members need explicit mapping; the rest map
-        /// by matching names.
+        /// Id becomes CredentialId and the stored Credentials JSON an ExpandoObject (empty when no
+        /// JSON is stored); the rest map by matching names.
         /// </summary>
         public void MappingFrom(Profile profile)
         {
             profile.CreateMap<BravaTia.CloudBrokerAgent.Domain.Entities.Credential, ExtendedCredentialsDto>()
                 .ForMember(x => x.CredentialId, cfg => cfg.MapFrom(x => x.Id))
-                .ForMember(x => x.Credentials, x=>x.MapFrom(y => y.EncryptedCredentials));
+                .ForMember(x => x.Credentials, x=>x.MapFrom(y => Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(y.Credentials.StartsWith('{') ? y.Credentials : "{}")));
         }
     }
 }

@@ -10,6 +10,7 @@ namespace CloudBrokerAgentUI.Core.Models;
 /// </summary>
 public record ExternalCredentialsDto : CredentialsDto, IMapFrom<Credential>
 {
+    [System.Text.Json.Serialization.JsonPropertyName("credentialId")]
     public int CredentialId { get; set; }
 
     public bool IsProtectedCredentialStore { get; set; }

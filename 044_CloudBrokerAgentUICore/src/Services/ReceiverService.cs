@@ -60,10 +60,9 @@ namespace CloudBrokerAgentUI.Core.Services
         {
             try
             {
-                string url = _apiSettings.BaseUrl + "/api/v1/BrokerhubReceivers/brokerhubReceiver";
-                // The id is passed as the second argument to GetAsync rather than placed in the
-                // URL; how it is sent depends on IApiService.
-                return await _apiService.GetAsync<BrokerHubReceiverDto>(url, receiverId);
+                // The agent reads the id from the query string.
+                string url = _apiSettings.BaseUrl + $"/api/v1/BrokerhubReceivers/brokerhubReceiver?receiverId={receiverId}";
+                return await _apiService.GetAsync<BrokerHubReceiverDto>(url, null);
             }
             catch (Exception ex)
             {

@@ -16,6 +16,7 @@ using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Models;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Settings;
 using BravaTia.CloudBrokerAgent.Domain.Enums;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Interfaces;
+using ScanStatus = BravaTia.CloudBrokerAgent.Domain.ValueObjects.ScanStatus;
 
 namespace CloudBrokerAgentUI.Core.Services
 {
@@ -91,7 +92,7 @@ namespace CloudBrokerAgentUI.Core.Services
             // Throws if the plugin type has no PluginOptionAttribute, because GetCustomAttribute
             // returns null.
             var credentialType = extendedCredential.PluginType.GetCustomAttribute<PluginOptionAttribute>().CredentialType;
-            extendedCredential.Credentials.PluginType = extendedCredential.PluginType;
+            ((dynamic)extendedCredential.Credentials).PluginType = extendedCredential.PluginType;
             // The mapped Credentials member must be an ExpandoObject, or this cast throws at
             // runtime.
             ICredential credentialsObj = ((ExpandoObject)extendedCredential.Credentials).ConvertToObjectType<ICredential>(credentialType);
