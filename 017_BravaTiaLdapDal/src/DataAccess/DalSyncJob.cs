@@ -19,7 +19,6 @@ using BravaTia.Ldap.Models.Interface.Dal;
 using BravaTia.Ldap.Models.Pagination;
 using BravaTia.Ldap.Models.Pagination.Handlers;
 using BravaTia.Ldap.Models.Request;
-using FluentNHibernate.Utils;
 
 namespace BravaTia.Ldap.Dal.DataAccess
 {
