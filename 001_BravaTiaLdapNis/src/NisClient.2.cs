@@ -12,7 +12,7 @@ namespace BravaTia.Ldap.Nis
     public interface INisClient
     {
         Task<bool> CheckConnection();
-        Task<(object, PathType)> GetHierarchy(string? startPath = null);
+        Task<(object result, PathType pathType)> GetHierarchy(string? startPath = null);
         Task<List<NisUser>> GetUsersByGroup(string groupName);
         Task<List<NisGroup>> GetGroups();
         Task<List<NisUser>> GetUsers();

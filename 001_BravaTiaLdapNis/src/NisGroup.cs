@@ -1,12 +1,10 @@
 using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Models;
-using BravaTia.Ldap.Models.Accounts;
-using BravaTia.Ldap.Models.Groups;
 using BravaTia.Ldap.Models.Interface;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using static BravaTia.Ldap.Models.LdapModels;
+using BravaTia.Ldap.Models.LdapModels;
 
 namespace BravaTia.Ldap.Nis;
 

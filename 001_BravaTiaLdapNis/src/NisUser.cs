@@ -18,12 +18,12 @@ namespace BravaTia.Ldap.Nis
         {
             return new Dictionary<string, ILdapAttribute>
             {
-                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Username)), new NisLdapAttribute(Username) },
-                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Uid)), new NisLdapAttribute(Uid) },
-                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Gid)), new NisLdapAttribute(Gid) },
-                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Gecos)), new NisLdapAttribute(Gecos ?? "") },
-                { JsonNamingPolicy.CamelCase.ConvertName(nameof(HomeDir)), new NisLdapAttribute(HomeDir ?? "") },
-                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Shell)), new NisLdapAttribute(Shell ?? "") }
+                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Username)), new NisLdapAttribute([Username]) },
+                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Uid)), new NisLdapAttribute([Uid]) },
+                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Gid)), new NisLdapAttribute([Gid]) },
+                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Gecos)), new NisLdapAttribute([Gecos ?? ""]) },
+                { JsonNamingPolicy.CamelCase.ConvertName(nameof(HomeDir)), new NisLdapAttribute([HomeDir ?? ""]) },
+                { JsonNamingPolicy.CamelCase.ConvertName(nameof(Shell)), new NisLdapAttribute([Shell ?? ""]) }
             };
         }
 

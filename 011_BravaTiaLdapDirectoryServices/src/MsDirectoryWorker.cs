@@ -537,7 +537,7 @@ public class MsDirectoryWorker : BaseLdapServiceImplementation
             // The parent container counts as a group here, and the primary group is added by RID
             // so it matches the RID key written by LoadPrimaryGroups.
             groupPaths = groupPaths.Concat(element.GetGroups())
-                .Concat([primaryGroup != null ? primaryGroup.GetObjectRid() : null]
+                .Concat(new[] { primaryGroup != null ? primaryGroup.GetObjectRid() : null }
                     .Where(r => !string.IsNullOrEmpty(r)))
                 .ToHashSet();
             var primaryGroups = new[] { primaryGroup }.Where(g => g != null).ToArray();
