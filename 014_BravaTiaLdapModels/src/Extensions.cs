@@ -104,7 +104,8 @@ namespace BravaTia.Ldap.Models
         /// <typeparam name="T">Type of element</typeparam>
         /// <param name="items">list of items</param>
         /// <returns>hash set of elements</returns>
-        public static HashSet<T> ToHashSet<T>(this IEnumerable<T> items) => new HashSet<T>(items);
+        // Not an extension: System.Linq's ToHashSet does the same, and both would be ambiguous.
+        public static HashSet<T> ToHashSet<T>(IEnumerable<T> items) => new HashSet<T>(items);
 
         /// <summary>
         /// Maps group sync flags onto the shared enum; each set flag adds its counterpart, so
