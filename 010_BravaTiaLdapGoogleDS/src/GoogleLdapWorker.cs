@@ -6,6 +6,7 @@ using System.Linq;
 using BravaTia.Ldap.Models.Interface;
 using Google.Apis.Requests;
 using BravaTia.Ldap.Models;
+using LdapModels = BravaTia.Ldap.Models.LdapModels;
 using Google.Apis.Services;
 using Google.Apis.Upload;
 using NLog;

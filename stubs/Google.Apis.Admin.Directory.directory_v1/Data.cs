@@ -33,8 +33,6 @@ namespace Google.Apis.Admin.Directory.directory_v1.Data
         [JsonProperty("familyName")] public virtual string FamilyName { get; set; }
         [JsonProperty("fullName")] public virtual string FullName { get; set; }
         [JsonProperty("displayName")] public virtual string DisplayName { get; set; }
-
-        public override string ToString() => FullName;
     }
 
     public class Users : IDirectResponseSchema
