@@ -3,6 +3,7 @@ using NLog;
 using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.LdapModels;
+using LdapAttribute = BravaTia.Ldap.Models.LdapModels.LdapAttribute;
 using System;
 using System.Collections.Generic;
 using System.Linq;
