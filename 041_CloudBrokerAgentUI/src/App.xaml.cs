@@ -274,11 +274,11 @@ public partial class App : Application
         // Use auto-closing message box (8 seconds) with warning icon, always on top
         messageBoxService.Show(
             message,
-            displayTime: 8000,
+            timeoutMs: 8000,
             title: "User Credentials Warning",
-            button: MessageBoxButton.OK,
+            buttons: MessageBoxButton.OK,
             icon: Views.CustomMessageBox.MessageBoxIcon.Warning,
-            alwaysOnTop: true);
+            topmost: true);
     }
 
     protected override void OnExit(ExitEventArgs e)

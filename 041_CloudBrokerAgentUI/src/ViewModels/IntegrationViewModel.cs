@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using MediatR;
 using CommunityToolkit.Mvvm.ComponentModel;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
+using IntegrationRequests = CloudBrokerAgentUI.Core.Services.SaaSIntegrationServices.IntegrationRequests;
 
 namespace CloudBrokerAgentUI.ViewModels
 {
@@ -533,7 +534,7 @@ namespace CloudBrokerAgentUI.ViewModels
                     StatusMessage = $"Force installing prerequisites: {status.OverallStatus}";
                 });
 
-                var installationResult = _playwrightPrerequisiteService.InstallPrerequisitesAsync(true, progress);
+                _playwrightPrerequisiteService.InstallPrerequisitesAsync(true, progress);
 
                 ShowMessage("Installation in Progress", "Installation Success", false);
             }

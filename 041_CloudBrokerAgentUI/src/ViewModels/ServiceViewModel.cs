@@ -22,6 +22,7 @@ using Microsoft.Extensions.Logging;
 using System.Windows;
 using CloudBrokerAgentUI.Core.Utils;
 using System.Windows.Threading;
+using ScanStatus = CloudBrokerAgentUI.Core.Models.ScanStatus;
 
 namespace CloudBrokerAgentUI.ViewModels
 {

@@ -8,11 +8,22 @@ namespace CloudBrokerAgentUI.Views
     public partial class MonitoredServicesView : UserControl
     {
         /// <summary>
-        /// Holds only the generated initialisation; the buttons and password box have no handlers.
+        /// Holds the generated initialisation; the buttons are bound to commands.
         /// </summary>
         public MonitoredServicesView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A PasswordBox cannot be bound, so the typed secret is handed to the selected service here.
+        /// </summary>
+        private void ClientSecretBox_PasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (ClientSecretBox.DataContext is ViewModels.ServiceViewModel service)
+            {
+                service.ClientSecret = ClientSecretBox.Password;
+            }
         }
     }
 }

@@ -1,16 +1,13 @@
-using CloudBrokerAgent.Plugins.Contracts;
 using CloudBrokerAgentUI.Core.Interfaces;
 using CloudBrokerAgentUI.Core.Models;
 using CloudBrokerAgentUI.Core.Services;
 using CloudBrokerAgentUI.Core.Services.SaaSIntegrationServices;
 using CloudBrokerAgentUI.Interfaces;
 using CloudBrokerAgentUI.Services;
-using CloudBrokerAgentUI.Services.ApplicationServices;
 using CloudBrokerAgentUI.ViewModels;
 using CloudBrokerAgentUI.ViewModels.Dialogs;
 using MediatR;
 using Microsoft.Extensions.Logging;
-using BravaTia.CloudBrokerAgent.Domain.Features.CloudServices;
 
 namespace CloudBrokerAgentUI.ViewModels.ViewModelsFactories;
 

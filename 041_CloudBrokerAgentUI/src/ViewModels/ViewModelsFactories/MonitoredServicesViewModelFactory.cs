@@ -1,7 +1,5 @@
-using CloudBrokerAgent.Plugins.Contracts;
 using CloudBrokerAgentUI.Core.Interfaces;
 using CloudBrokerAgentUI.Core.Services;
-using CloudBrokerAgentUI.Helpers;
 using CloudBrokerAgentUI.Interfaces;
 using CloudBrokerAgentUI.ViewModels;
 using MediatR;

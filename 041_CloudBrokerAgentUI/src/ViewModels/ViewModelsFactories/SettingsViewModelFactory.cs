@@ -2,7 +2,6 @@ using CloudBrokerAgentUI.Core.Interfaces;
 using CloudBrokerAgentUI.Core.Services;
 using CloudBrokerAgentUI.Interfaces;
 using CloudBrokerAgentUI.Services;
-using CloudBrokerAgentUI.Services.ApplicationServices;
 using CloudBrokerAgentUI.ViewModels;
 using CloudBrokerAgentUI.ViewModels.Dialogs;
 using MediatR;
