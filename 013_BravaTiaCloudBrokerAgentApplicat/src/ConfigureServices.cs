@@ -10,6 +10,15 @@ using BravaTia.CloudBrokerAgent.Application.Common.Models;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Settings;
 using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 using BravaTia.CloudBrokerAgent.Application.Common.Models.Profiles;
+using BravaTia.CloudBrokerAgent.Application.Behaviours;
+using BravaTia.CloudBrokerAgent.Application.Common.Interfaces;
+using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Services;
+using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Workers;
+using BravaTia.CloudBrokerAgent.Application.Services;
+using BravaTia.CloudBrokerAgent.Application.Validators;
+using BravaTia.CloudBrokerAgent.Application.Workers;
+using FluentValidation;
+using System.Reflection;
 
 namespace BravaTia.CloudBrokerAgent.Application;
 
@@ -66,6 +75,45 @@ public static class ConfigureServices
         // Binds from a top-level section named after the type, not from inside Plugins.
         services.Configure<CountriesSettings>(configuration.GetSection(nameof(CountriesSettings)));
 
+        return services;
+    }
+
+    /// <summary>
+    /// Registers the request handlers with their logging behaviour, the mappings, the validators,
+    /// the workers and services of this part, its options and the Hangfire job store.
+    /// </summary>
+    public static IServiceCollection AddApplicationServices(this IServiceCollection services, IConfiguration configuration)
+    {
+        Assembly[] assemblies = [typeof(ConfigureServices).Assembly, typeof(PluginsSettings).Assembly];
+        services.AddMediatR(cfg =>
+        {
+            cfg.RegisterServicesFromAssembly(typeof(ConfigureServices).Assembly);
+            cfg.AddOpenBehavior(typeof(LoggingPipelineBehaviour<,>));
+        });
+        services.AddAutoMapper(cfg =>
+        {
+            cfg.AddMappingProfileFromAssemblies(assemblies);
+            cfg.AddProfile<BrokerHubMappingProfile>();
+        });
+        services.AddValidatorsFromAssemblies(assemblies);
+
+        services.AddScoped<IAssetManagementEventsWorker, AssetManagementEventsWorker>();
+        services.AddScoped<ICommandsWorker, CommandsWorker>();
+        services.AddScoped<ICredentialsWorker, CredentialsWorker>();
+        services.AddScoped<IPluginLicScannerWorker, PluginLicScannerWorker>();
+        services.AddScoped<IPluginLicScannerWithLACWorker, PluginLicScannerWithLACWorker>();
+        services.AddScoped<IPluginSyncStatusWorker, PluginSyncStatusWorker>();
+        services.AddScoped<IPluginsAllocationExternalWorker, PluginsAllocationExternalWorker>();
+        services.AddScoped<IServiceRequestSettings, ServiceRequestSettings>();
+        services.AddScoped<IProtectedDataService, ProtectedDataService>();
+        services.AddScoped<IMsiValidator, MsiValidator>();
+
+        services.Configure<GeneralSettings>(configuration.GetSection(GeneralSettings.SectionName));
+        services.Configure<LocalStorageSettings>(configuration.GetSection(LocalStorageSettings.SectionName));
+        services.Configure<SaaSAgentUpdaterSettings>(configuration.GetSection(SaaSAgentUpdaterSettings.SectionName));
+        services.Configure<AuthSettings>(configuration.GetSection(AuthSettings.SectionName));
+
+        services.AddHangfire(configuration);
         return services;
     }
 

@@ -14,7 +14,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using BravaTia.CloudBrokerAgent.Helpers.Extensions.ChromeExtention;
 using BravaTia.Infrastructure.Logging;
-using BravaTia.CloudBrokerAgent.Plugins.Extensions.PuppeteerExtension;
 
 public class Program
 {
@@ -46,6 +45,8 @@ public class Program
         Environment.SetEnvironmentVariable("Plugins__PuppeteerOptions__ChromePath", chromePath);
 
         Environment.SetEnvironmentVariable("CLOUDBROKERAGENTPROTECTED", Path.Combine(Environment.GetEnvironmentVariable("CUOLDBROKERAGENTDBDIR").ToString(), "Data.dat"));
+        // Variables set after CreateBuilder reach configuration only through a new source.
+        builder.Configuration.AddEnvironmentVariables();
 
         //Configuring Serilog
         builder.Host.UseSerilog((context, configuration) =>

@@ -1,6 +1,7 @@
 // Stands in for the vendors' SaaS plug-ins (browser scrapers of the vendor portals), which are not
-// part of the code base: the credential every stand-in plug-in is built from. Url is the vendor
-// endpoint the plug-in reads (the BrokerHub stand-in serves one per plug-in under /vendor/{name}).
+// part of the code base: the credential every stand-in plug-in is built from. The plug-in reads the
+// vendor endpoint Url, else {Plugins:VendorEndpoint}/{plugin type} (the BrokerHub stand-in serves one
+// per plug-in under /vendor/{name}).
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Helpers.Enums;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
@@ -32,6 +33,9 @@ public abstract class VendorEndpointCredential : ICredential
 
     [JsonIgnore]
     public CustomerInfo Customer { get; set; }
+
+    [JsonIgnore]
+    public string EndpointUrl => !string.IsNullOrEmpty(Url) ? Url : $"{PluginsSettings?.VendorEndpoint}/{PluginType.ToString().ToLowerInvariant()}";
 
     [JsonIgnore]
     public IPlugin Plugin => _plugin ??= CreatePlugin();

@@ -1,6 +1,6 @@
 // Stands in for the vendors' SaaS plug-ins (browser scrapers of the vendor portals), which are not
 // part of the code base and whose portals cannot be reached here. This plug-in reads the vendor's
-// licences (with their users), tenants and AI usage as JSON from the credential's Url and computes
+// licences (with their users), tenants and AI usage as JSON from the credential's endpoint and computes
 // every answer the agent asks for from them; LAC rules are posted back to the same endpoint.
 using System.Net.Http.Headers;
 using System.Text;
@@ -69,7 +69,7 @@ public class VendorEndpointPlugin : IPlugin
 
     public Task<Server> GetServerAsync()
     {
-        var url = new Uri(_credential.Url);
+        var url = new Uri(_credential.EndpointUrl);
         return Task.FromResult(new Server
         {
             Name = url.Host,
@@ -187,7 +187,7 @@ public class VendorEndpointPlugin : IPlugin
 
     private async Task<HttpResponseMessage> SendAsync(HttpMethod method, string path, string body, string userId, string password)
     {
-        var request = new HttpRequestMessage(method, $"{_credential.Url.TrimEnd('/')}/{path}");
+        var request = new HttpRequestMessage(method, $"{_credential.EndpointUrl.TrimEnd('/')}/{path}");
         var user = string.IsNullOrEmpty(userId) ? _credential.UserName : userId;
         if (!string.IsNullOrEmpty(user))
         {

@@ -2,7 +2,6 @@ using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BravaTia.BrokerClient.Models.CloudBrokerAgent.AssetManagement.Events;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Workers;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Workers;
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
-using BravaTia.CloudBrokerAgent.Application.Helpers.Extensions;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Models;
 

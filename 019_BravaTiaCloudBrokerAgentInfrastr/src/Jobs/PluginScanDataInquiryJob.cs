@@ -9,6 +9,7 @@ using Application.Common.Interfaces.Workers;
 using Application.Common.Models;
 using Application.Common.Services.InternalServices;
 using Application.ConfigRequests.Commands.LocalJsonStorage;
+using Application.ConfigRequests.Commands.SaaSAgentUpdater;
 using Application.ConfigRequests.Queries;
 using Application.CredentialsRequests.Commands.UpdateCredentialRequestTimeCommand;
 using Application.CredentialsRequests.Commands.UpdateListedTenantsDataByCredentialId;
@@ -541,6 +542,16 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
         // lock and its busy-profile check.
         BackgroundJob.Schedule(() => ReportDataInquiryAsync(credentialId, tenantId, null),delay);
         _logger.LogInformation("Scheduled one-time execution for job of credential '{CredentialId}' to run after {Delay}.", credentialId, delay);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The SaaS Agent update (StartSaaSAgentUpdatingCommand) runs as a one-off job after the delay.
+    /// </summary>
+    public Task ScheduleOneTimeJobUpdateSaaSAgentAsync(TimeSpan delay)
+    {
+        BackgroundJob.Schedule<IMediator>(mediator => mediator.Send(new StartSaaSAgentUpdatingCommand(), CancellationToken.None), delay);
+        _logger.LogInformation("Scheduled one-time SaaS Agent update to run after {Delay}.", delay);
         return Task.CompletedTask;
     }
 

@@ -334,6 +334,15 @@ public class PersistorService : IPersistorService
 
 
     /// <summary>
+    /// The stored receiver with the same location, client id and secret.
+    /// </summary>
+    public BrokerHubReceiver GetBrokerHubReceiverByData(BrokerHubReceiverDto brokerHubReceiverDto)
+    {
+        return cloudBrokerDatabase.GetBrokerHubReceivers().First(x => x.ClientId == brokerHubReceiverDto.ClientId &&
+            x.ClientSecret == brokerHubReceiverDto.ClientSecret && x.Location == brokerHubReceiverDto.Location);
+    }
+
+    /// <summary>
     /// Check BrokerHubReceiver present by data from local database.
     /// </summary>
     public bool IsBrokerHubReceiverPresentByData(BrokerHubReceiverDto brokerHubReceiverDto)

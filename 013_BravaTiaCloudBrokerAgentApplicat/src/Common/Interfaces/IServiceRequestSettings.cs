@@ -6,7 +6,6 @@ namespace BravaTia.CloudBrokerAgent.Application.Common.Interfaces;
 /// The properties are get-only, and implementations decide where TenantId, Email and Name come
 /// from.
 /// </summary>
-[ExcludeFromCodeCoverage]
 public interface IServiceRequestSettings
 {
     string TenantId { get; }

@@ -21,4 +21,6 @@ public record BrokerHubReceiverDto : MappingExtension.IMapTo<BrokerHubReceiver>
     public bool AllowBuffering { get; set; } = true;
     public int BufferSizeInMb { get; set; } = 3;
     public BrokerhubreceiverConnectionStatus ConnectionStatus { get; set; } = BrokerhubreceiverConnectionStatus.Disabled;
+    public string? ConnectionState { get; set; }
+    public string? ConnectionMessage { get; set; }
 }

@@ -1,9 +1,7 @@
 using AutoMapper;
 using MediatR;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
-using BravaTia.CloudBrokerAgent.Application.ConfigRequests.Commands.TerminationSignalCommands;
 using BravaTia.CloudBrokerAgent.Application.ConfigRequests.Models;
-using BravaTia.CloudBrokerAgent.Domain.Mapping;
 using BravaTia.CloudBrokerAgent.Helpers;
 
 namespace BravaTia.CloudBrokerAgent.Application.ConfigRequests.Queries;
@@ -27,7 +25,7 @@ public class GetAllBrokerhubReceiversHandler : IRequestHandler<GetAllBrokerhubRe
 
     public async Task<List<BrokerHubReceiverDto>> Handle(GetAllBrokerhubReceiversRequest request, CancellationToken cancellationToken)
     {
-        var receivers = _persistorService.GetBrokerHubReceiversAsync();
+        var receivers = _persistorService.GetBrokerHubReceivers();
 
         var result = _mapper.Map<List<BrokerHubReceiverDto>>(receivers);
 

@@ -2,7 +2,6 @@ using AutoMapper;
 using MediatR;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.ConfigRequests.Models;
-using BravaTia.CloudBrokerAgent.Domain.Mapping;
 
 namespace BravaTia.CloudBrokerAgent.Application.ConfigRequests.Queries;
 

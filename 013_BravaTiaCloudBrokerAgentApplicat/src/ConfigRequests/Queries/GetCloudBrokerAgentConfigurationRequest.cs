@@ -9,6 +9,7 @@ using BravaTia.CloudBrokerAgent.Application.Common.Models.Settings.BrokerHubConn
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests;
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
+using BravaTia.CloudBrokerAgent.Domain.Enums;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Helpers.Extensions;
 using BravaTia.CloudBrokerAgent.Helpers.Utils;

@@ -16,9 +16,9 @@ public record CredentialsDto : IMapTo<Credential>
     public PluginType PluginType { get; set; }
     public string Description { get; set; }
     /// <summary>
-    /// Typed as object so each plugin type can carry its own credential shape.
+    /// Typed as dynamic so each plugin type can carry its own credential shape.
     /// </summary>
-    public object Credentials { get; set; }
+    public dynamic Credentials { get; set; }
     public bool IsRelease { get; set; }
     public bool IsEnabled { get; set; }
     public bool LACEnabled { get; set; }

@@ -13,13 +13,13 @@ public record ExtendedCredentialsDto : CredentialsDto, IMapFrom<Credential>
     public bool IsLogScreenshotEnable { get; set; }
 
     /// <summary>
-    /// Id on the entity becomes CredentialId. Credentials is ignored, so this DTO never carries the
-    /// stored secret payload back out.
+    /// Id on the entity becomes CredentialId. Credentials becomes the stored JSON as an ExpandoObject
+    /// (empty when no JSON is stored), ready to be converted to the plugin's credential class.
     /// </summary>
     public void MappingFrom(AutoMapper.Profile profile)
     {
         profile.CreateMap<Credential, ExtendedCredentialsDto>()
             .ForMember(x => x.CredentialId, cfg => cfg.MapFrom(x => x.Id))
-            .ForMember(x => x.Credentials, x => x.Ignore());
+            .ForMember(x => x.Credentials, x => x.MapFrom(y => Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(y.Credentials.StartsWith('{') ? y.Credentials : "{}")));
     }
 }

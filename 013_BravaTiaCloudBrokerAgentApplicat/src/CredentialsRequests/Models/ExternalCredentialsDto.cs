@@ -1,7 +1,7 @@
 using AutoMapper;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
-using static BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
+using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 
 namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 /// <summary>
@@ -29,8 +29,8 @@ public record ExternalCredentialsDto : CredentialsDto, IMapFrom<Credential>
         // value.
         profile.CreateMap<Credential, ExternalCredentialsDto>()
                     .ForMember(x => x.CredentialId, cfg => cfg.MapFrom(x => x.Id))
-                    .ForMember(x => x.IsProtectedCredentialStore, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsProtectedCredentialAvailable(x.PluginType)))
-                    .ForMember(x => x.SSOAvailable, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsSSOAvailable(x.PluginType)))
-                    .ForMember(x => x.IsAccountUrl, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsAccountUrlAvailable(x.PluginType)));
+                    .ForMember(x => x.IsProtectedCredentialStore, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsProtectedCredentialAvailable((Plugins.BaseModels.Enums.PluginType)x.PluginType)))
+                    .ForMember(x => x.SSOAvailable, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsSSOAvailable((Plugins.BaseModels.Enums.PluginType)x.PluginType)))
+                    .ForMember(x => x.IsAccountUrl, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsAccountUrlAvailable((Plugins.BaseModels.Enums.PluginType)x.PluginType)));
     }
 }

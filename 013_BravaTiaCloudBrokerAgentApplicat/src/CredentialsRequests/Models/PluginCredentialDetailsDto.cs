@@ -1,6 +1,7 @@
 using AutoMapper;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
-using static BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
+using BravaTia.CloudBrokerAgent.Helpers.Utils;
+using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 
 namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 public record PluginCredentialDetailsDto : CredentialsDto, IMapFrom<Credential>

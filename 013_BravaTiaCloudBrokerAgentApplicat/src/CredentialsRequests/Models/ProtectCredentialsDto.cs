@@ -1,7 +1,7 @@
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
 using System.Text.Json.Serialization;
-using static BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
+using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 
 namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 /// <summary>

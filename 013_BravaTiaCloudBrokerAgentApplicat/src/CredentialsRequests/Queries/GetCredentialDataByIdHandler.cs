@@ -5,6 +5,7 @@ using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
+using BravaTia.CloudBrokerAgent.Plugins.Extensions;
 using BravaTia.CloudBrokerAgent.Plugins.Plugins.AutodeskCloud.Auth;
 
 namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries

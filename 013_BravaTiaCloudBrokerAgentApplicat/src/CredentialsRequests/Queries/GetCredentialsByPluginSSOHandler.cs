@@ -6,6 +6,7 @@ using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Helpers.Extensions;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
+using BravaTia.CloudBrokerAgent.Plugins.Extensions;
 using BravaTia.CloudBrokerAgent.Plugins.Plugins.AutodeskCloud.Auth;
 
 namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries

@@ -10,7 +10,6 @@ using BravaTia.CloudBrokerAgent.Domain.Enums;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Helpers.Extensions;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
-using BravaTia.CloudBrokerAgent.Plugins.Plugins.Adobe.Auth;
 using BravaTia.CloudBrokerAgent.Plugins.Plugins.AutodeskCloud.Auth;
 
 

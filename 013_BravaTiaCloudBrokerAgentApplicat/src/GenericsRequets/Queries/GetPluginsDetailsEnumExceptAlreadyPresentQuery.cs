@@ -112,7 +112,7 @@ namespace BravaTia.CloudBrokerAgent.Application.GenericsRequets.Queries
 										   item.SSOAvailable,
 										   item.SSO,
 										   item.PluginUrl, 
-										   isAddCredentialForm:true,
+										   isrelease:true,
 										   item.IsCredentialStore,
 										   item.SampleRateOptions,
 										   item.SSODorpDownDto

@@ -94,7 +94,7 @@ public class HttpRequestService : IHttpRequestService
     /// Never throws: any failure, a missing receiver, a non-success status or an empty body yields
     /// (false, default).
     /// </summary>
-    public async Task<(bool success, TResult? result)> GetAsync<TResult>(int receiverId, string methodPath,
+    public async Task<(bool Result, TResult? Data)> GetAsync<TResult>(int receiverId, string methodPath,
         CancellationToken cancellationToken = default)
     {
         try

@@ -22,7 +22,7 @@ internal static class HttpRequestServiceConfig
         services.AddScoped<IHttpRequestService, HttpRequestService>();
 
         services.AddHttpClient<IHttpRequestService, HttpRequestService, BaseServiceSettings>(
-            configureHttpBuilder: null,
+            action: null,
             configureClient: (provider, client) =>
             {
                 var serviceOption = provider.GetRequiredService<IOptions<BrokerHubConnectorSettings>>().Value;

@@ -3,7 +3,7 @@ namespace BravaTia.CloudBrokerAgent.Plugins.BaseModels.Settings;
 /// <summary>
 /// The "Plugins" section: the browser settings the plug-ins and the scan job read.
 /// </summary>
-public class PluginsSettings
+public partial class PluginsSettings
 {
     public PuppeteerOptions PuppeteerOptions { get; set; } = new();
     public PlaywrightOptions PlaywrightOptions { get; set; } = new();

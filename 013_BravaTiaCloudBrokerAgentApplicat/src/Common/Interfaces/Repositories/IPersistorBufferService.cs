@@ -13,7 +13,7 @@ public interface IPersistorBufferService
     /// <summary>
     /// Each message is paired with its stored id.
     /// </summary>
-    List<(BufferMessage bufferMessage, int id)> GetBufferMessagesInBytes();
+    List<(BufferMessage BufferMessage, int SizeInBytes)> GetBufferMessagesInBytes();
 
     void AddBufferMessageAsync(BufferMessage bufferMessage);
 

@@ -9,7 +9,7 @@ public interface IPluginLicScannerWithLACWorker
     /// Returns the server data and, with it, the allocation results and the IDs of the tenants that
     /// were updated. Empty strings stand for values that were not given.
     /// </summary>
-    Task<(Server server, (List<object> lacResult, List<string> updatedTenantsId) lac)> GetServerLicenseDataAsync(
+    Task<(Server server, (List<object> lacData, List<string> expirationData) data)> GetServerLicenseDataAsync(
         CredentialsConvertedDto credential, string userId = "",
         string password = "", string accountUrl = "");
 }

@@ -19,10 +19,9 @@ public interface IHttpRequestService
         CancellationToken cancellationToken = default);
 
     /// <summary>
-    /// Returns the file name and its SHA-256 hash together with the bytes, so the content can be
-    /// verified.
+    /// Returns the file name and its content type together with the bytes.
     /// </summary>
-    Task<(bool Result, byte[] Data, string FileName, string FileSha256Hash)> GetFileAsync(int receiverId,
+    Task<(bool success, byte[] fileBytes, string fileName, string contentType)> GetFileAsync(int receiverId,
         string methodPath, CancellationToken cancellationToken = default);
 
     /// <summary>

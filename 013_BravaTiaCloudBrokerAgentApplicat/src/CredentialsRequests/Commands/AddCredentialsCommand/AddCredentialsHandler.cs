@@ -6,7 +6,6 @@ using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Jobs;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Workers;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
-using BravaTia.CloudBrokerAgent.Domain.Mapping;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Exceptions;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Settings;

@@ -4,7 +4,6 @@ using Microsoft.Extensions.Logging;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Services;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
-using BravaTia.CloudBrokerAgent.Domain.Mapping;
 using BravaTia.CloudBrokerAgent.Helpers.Attributes;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Exceptions;
 

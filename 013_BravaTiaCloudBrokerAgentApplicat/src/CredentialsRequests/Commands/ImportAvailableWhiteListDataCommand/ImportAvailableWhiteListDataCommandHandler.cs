@@ -40,7 +40,7 @@ public class ImportAvailableWhiteListDataCommandHandler : BaseCredentialsExtensi
 		var credential = _persistorService.GetCredentialByIdAsync(request.CredentialId)
 		                 ?? throw new NotFoundException($"Credential with ID {request.CredentialId} not found.");
 		
-		var type = credential.PluginType;
+		var type = (Plugins.BaseModels.Enums.PluginType)credential.PluginType;
 		
 		// Only plugin types that support listed tenants may be scanned; others fail before any
 		// data is written.

@@ -20,8 +20,6 @@ using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Settings;
 using PluginType = BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums.PluginType;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Commands.DeployCommand;
-using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Constants;
 using BravaTia.BrokerClient.Models.LAC.DeployLacRulesCommand;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
 using BrokerCommandResultStatus = BravaTia.BrokerClient.Models.Enums.BrokerCommandResultStatus;

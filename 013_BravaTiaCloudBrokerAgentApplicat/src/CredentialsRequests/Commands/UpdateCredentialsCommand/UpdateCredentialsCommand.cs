@@ -20,7 +20,6 @@ using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Interfaces;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Settings;
-using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Wrappers;
 
 namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Commands.UpdateCredentialsCommand;
 

@@ -1,0 +1,14 @@
+// Stands in for Hangfire.LiteDB (not served): the one call the Cloud Broker Agent makes,
+// UseLiteDbStorage(file), keeps Hangfire's jobs in that file through Hangfire.Storage.SQLite.
+using Hangfire.Storage.SQLite;
+
+namespace Hangfire.LiteDB
+{
+    public static class LiteDbStorageExtensions
+    {
+        public static IGlobalConfiguration<SQLiteStorage> UseLiteDbStorage(this IGlobalConfiguration configuration, string databasePath)
+        {
+            return configuration.UseSQLiteStorage(databasePath);
+        }
+    }
+}
