@@ -71,6 +71,10 @@ public class RestJobsTests(EusFixture eus)
         Assert.Contains("\"defaultArcGisLevelLocation\":1", await (await eus.Send(HttpMethod.Get, OnPrem + "/api/v1/config/arcgis-defaults")).Content.ReadAsStringAsync());
         Assert.Contains("\"defaultArcGisLevelLocation\": \"SystemEnvironmentVariable\"", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
 
+        var prohibited = await eus.Send(HttpMethod.Post, OnPrem + "/api/v1/arcGis/SetArcGisLevel", content: new FormUrlEncodedContent(
+            new Dictionary<string, string> { ["FeatureName"] = "desktopBasicP", ["LocationType"] = "Registry" }));
+        Assert.Equal(HttpStatusCode.BadRequest, prohibited.StatusCode);
+
         var missing = await eus.Send(HttpMethod.Put, OnPrem + "/api/v1/config/arcgis-defaults", content: Json("{\"prohibitUsersFromChangingArcGisLevel\":true}"));
         Assert.Equal(HttpStatusCode.BadRequest, missing.StatusCode);
     }
