@@ -15,6 +15,7 @@ using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Request;
+using SyncDefinition = BravaTia.Ldap.Models.SyncDefinition;
 using Microsoft.Extensions.Configuration;
 using BravaTia.Ldap.Agent.Models.Interface;
 using NLog;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
 using NLog;
 using BravaTia.Ldap.Models.Config;
-using BravaTia.Ldap.Models.LdapObject;
 using BravaTia.Ldap.Models.Response;
 using BravaTia.Ldap.Models.SyncDefinition;
 using BravaTia.Ldap.Models.Class;
@@ -20,7 +19,6 @@ using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Agent.Models.Interface;
 using BravaTia.Ldap.Models.Enum;
 using Quartz.Spi;
-using IJob = BravaTia.Ldap.Models.Interface.AgentWorkers.IJob;
 
 namespace BravaTia.Ldap.Agent.Models
 {
@@ -561,7 +559,7 @@ namespace BravaTia.Ldap.Agent.Models
 
             var serviceCollection = new ServiceCollection();
             serviceCollection.AddTransient<LdapSyncJob>();
-            serviceCollection.AddTransient<BravaTia.Ldap.Models.Interface.AgentWorkers.IDirectoryWorker, BravaTia.Ldap.Agent.Workers.NovellDirectoryWorker>();
+            serviceCollection.AddTransient<BravaTia.Ldap.Agent.Workers.NovellDirectoryWorker>();
             var container = serviceCollection.BuildServiceProvider();
 
             sched.JobFactory = new SyncJobFactory(container);

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.Enum;
-using BravaTia.Ldap.Models.Extensions;
+using static BravaTia.Ldap.Models.Extensions;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.LdapModels;
 using BravaTia.Ldap.Models.SyncDefinition;

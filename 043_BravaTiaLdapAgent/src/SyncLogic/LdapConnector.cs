@@ -8,7 +8,6 @@ using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Interface;
-using BravaTia.Ldap.Models.LdapDataObjects;
 using BravaTia.Ldap.Models.LdapModels;
 using BravaTia.Ldap.Models.SyncDefinition;
 
@@ -269,7 +268,7 @@ namespace BravaTia.Ldap.Agent.SyncLogic
                     // A filter value of 0 means no membership filtering.
                     if (this._syncDef.ObjectMembershipFilter != 0)
                     {
-                        entity.Groups = simpleSync.FilterGroupsByUserMembershipFilter(entity, syncTypeToSync: simpleSync.SyncType).ToList();
+                        entity.Groups = simpleSync.FilterGroupsByUserMembershipFilter(entity, syncDefSyncType: simpleSync.SyncType).ToList();
 
                         if (entity.Groups.Count == 0)
                         {

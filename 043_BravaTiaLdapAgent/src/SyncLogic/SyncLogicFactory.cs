@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using BravaTia.Ldap.Agent.SyncLogic.Base;
-using BravaTia.Ldap.Agent.SyncLogic.Groups;
 using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.LdapModels;

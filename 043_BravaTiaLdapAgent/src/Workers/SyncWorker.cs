@@ -2,7 +2,6 @@ using NLog;
 using BravaTia.Ldap.Agent.SyncLogic;
 using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models.Class;
-using BravaTia.Ldap.Models.Common;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.LdapModels;
@@ -17,12 +16,12 @@ namespace BravaTia.Ldap.Agent.Workers
     /// logic and then the project sync logic and merging both results.
     /// </summary>
     public class SyncWorker
-        : Models.Interface.AgentWorkers.ISyncWorker
+        : Ldap.Models.Interface.AgentWorkers.ISyncWorker
     {
         private readonly ILogger _logger;
         private readonly SyncDef _syncDef;
         private readonly SyncLogic.LdapConnector _ldapConnector;
-        private readonly Models.Class.LdapDomain _ldapDomain;
+        private readonly Ldap.Models.Class.LdapDomain _ldapDomain;
 
         private readonly JalderenActiveObjectsResponse _activeObjects;
 
@@ -42,8 +41,8 @@ namespace BravaTia.Ldap.Agent.Workers
             // Decrypts the stored secrets and resolves the port in place on the domain object
             // taken from the sync definition, so the definition's domain holds the decrypted
             // values afterwards.
-            _ldapDomain.Password = Common.Encryptor.SafeDecrypt(_ldapDomain.Password);
-            _ldapDomain.ClientSecret = Common.Encryptor.SafeDecrypt(_ldapDomain.ClientSecret);
+            _ldapDomain.Password = Encryptor.SafeDecrypt(_ldapDomain.Password);
+            _ldapDomain.ClientSecret = Encryptor.SafeDecrypt(_ldapDomain.ClientSecret);
             _ldapDomain.Port = _ldapDomain.GetPortNumber();
             _ldapConnector = new SyncLogic.LdapConnector();
         }

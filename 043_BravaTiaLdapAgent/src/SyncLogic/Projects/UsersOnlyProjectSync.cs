@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BravaTia.Ldap.Agent.SyncLogic.Base;
 using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Enum;
