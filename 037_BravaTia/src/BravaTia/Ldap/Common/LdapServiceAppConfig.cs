@@ -168,6 +168,12 @@ namespace BravaTia.Ldap.Common
         public string AuthEnableSecurity => GetAuthValue("EnableSecurity", "false");
         public string AuthClientName => GetAuthValue("AuthClientName");
         public string AuthAudience => GetAuthValue("Audience");
+
+        /// <summary>
+        /// True while the file's Auth section still holds settings; Startup moves them to the
+        /// database and then empties the section.
+        /// </summary>
+        public bool AuthSectionExists() => Config.GetSection("Auth").GetChildren().Any();
         public string ToolsFolder => GetPostInstallValue("ToolsFolder");
         public string PostInstallFolder => GetPostInstallValue("PostInstallFolder");
         public string PostInstallScriptName => GetPostInstallValue("PostInstallScriptName");

@@ -23,6 +23,7 @@ using Microsoft.IdentityModel.Tokens;
 using Microsoft.OpenApi.Models;
 using Newtonsoft.Json;
 using NLog;
+using AuditService.Client;
 using BravaTia.Auth;
 using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Models.Config;

@@ -1,11 +1,9 @@
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
+using BravaTia.Ldap.Models.Request;
 using Microsoft.AspNetCore.Mvc;
 
 namespace BravaTia.Ldap.Service.Controllers
 {
-	/// <summary>
-	/// Only the route prefix is set here; no actions are declared in this class.
-	/// </summary>
 	[Route("api/auth")]
 	public class AuthController : BaseController
 	{
@@ -14,6 +12,16 @@ namespace BravaTia.Ldap.Service.Controllers
 		public AuthController(IAuthWorker worker)
 		{
 			_worker = worker;
+		}
+
+		/// <summary>
+		/// The token for the agent, UI or BravaTia-server user (Settings:PostApiAuthPath of the agent).
+		/// </summary>
+		[HttpPost]
+		public IActionResult GetToken(AuthRequest request)
+		{
+			var response = _worker.GetToken(request);
+			return response.HasError ? ErrorResponse(response) : Ok(response);
 		}
 	}
 }

@@ -93,10 +93,9 @@ namespace BravaTia.Ldap.Service.Infrastructure
             // not.
             var logLevel = LogLevel.Debug;
             var ldapServiceAppConfig = new LdapServiceAppConfig(ldapServiceConfigPath);
-            // Enum.TryParse only accepts a name or number, so a "LogLevel." prefix is unlikely to
-            // match any member; when parsing fails the out value is overwritten with
-            // default(LogLevel), Trace, rather than keeping Debug.
-            Enum.TryParse("LogLevel." + ldapServiceAppConfig.LogLevel, out logLevel);
+            // When parsing fails the out value is overwritten with default(LogLevel), Trace,
+            // rather than keeping Debug.
+            Enum.TryParse(ldapServiceAppConfig.LogLevel, out logLevel);
             services.AddLogging(loggingBuilder =>
             {
                 // configure Logging with NLog
@@ -162,6 +161,7 @@ namespace BravaTia.Ldap.Service.Infrastructure
             services.AddScoped<IProductActivationWorker, ProductActivationWorker>();
             services.AddScoped<IAccountStatusChangedWorker, AccountStatusChangedWorker>();
 
+            services.AddScoped<IAuthWorker, AuthWorker>();
             services.AddScoped<IConfigWorker, ConfigWorker>();
             services.AddScoped<IAuditWorker, AuditWorker>();
             services.AddScoped<INotificationWorker, NotificationWorker>();

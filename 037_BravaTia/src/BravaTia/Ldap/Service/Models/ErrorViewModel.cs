@@ -1,4 +1,4 @@
-namespace BravaTia.Ldap.Service.Models;
+namespace BravaTia.Ldap.Service;
 
 public class ErrorViewModel
 {

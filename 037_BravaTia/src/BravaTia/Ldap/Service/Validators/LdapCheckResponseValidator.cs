@@ -1,6 +1,5 @@
 using FluentValidation;
 using Microsoft.AspNetCore.Http;
-using BravaTia.Ldap.Models.Leaf.AgentCheck;
 using BravaTia.Ldap.Models.Response;
 using System.Net;
 

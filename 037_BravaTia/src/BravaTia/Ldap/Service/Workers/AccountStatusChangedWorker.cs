@@ -9,9 +9,6 @@ using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Response;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
-using BravaTia.Ldap.Models.DTOs.UserMappings;
-using BravaTia.Ldap.Models.DTOs.Validation;
-using BravaTia.Ldap.Models.Filter;
 
 namespace BravaTia.Ldap.Service.Workers
 {

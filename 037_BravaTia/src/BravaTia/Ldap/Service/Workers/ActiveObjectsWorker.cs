@@ -4,7 +4,6 @@ using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Interface.Dal;
-using BravaTia.Ldap.Models.Interface.Service;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
 using BravaTia.Ldap.Models.Response;
 using Microsoft.Extensions.Logging;

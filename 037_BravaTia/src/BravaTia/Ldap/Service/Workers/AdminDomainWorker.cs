@@ -193,7 +193,7 @@ namespace BravaTia.Ldap.Service.Workers
 
             var syncDefinitions = await Task.WhenAll(syncDefinitionsTasks);
 
-            return syncDefinitions.SelectMany(xx => xx);
+            return _mapper.Map<IEnumerable<DomainSyncWithRunningJobDto>>(syncDefinitions.SelectMany(xx => xx));
         }
     }
 }

@@ -1,14 +1,41 @@
+using System;
+using System.Net;
+using System.Security.Claims;
+using System.Text;
 using Microsoft.Extensions.Logging;
+using Microsoft.IdentityModel.JsonWebTokens;
+using Microsoft.IdentityModel.Tokens;
 using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Interface;
+using BravaTia.Ldap.Models.Interface.ServiceWorkers;
 using BravaTia.Ldap.Models.Request;
 using BravaTia.Ldap.Models.Response;
 
 namespace BravaTia.Ldap.Service.Workers
 {
-    public class AuthWorker(ILogger<AuthWorker> logger, ILdapServiceAppConfig appConfig) : BaseWorker(logger, appConfig)
+    public class AuthWorker(ILogger<AuthWorker> logger, ILdapServiceAppConfig appConfig) : BaseWorker(logger, appConfig), IAuthWorker
     {
+        /// <summary>
+        /// Issues a JWT (HS256, signed with AuthSecret, valid TokenExpireMinutes) for valid
+        /// credentials; the "Bearer" scheme of the insecure mode checks it.
+        /// </summary>
+        public AuthResponse GetToken(AuthRequest request)
+        {
+            var response = new AuthResponse();
+            if (!ValidateRequest(request, response))
+                return response;
+
+            response.Token = new JsonWebTokenHandler().CreateToken(new SecurityTokenDescriptor
+            {
+                Subject = new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, request.UserName) }),
+                Expires = DateTime.UtcNow.AddMinutes(AppConfig.TokenExpireMinutes),
+                SigningCredentials = new SigningCredentials(new SymmetricSecurityKey(Encoding.ASCII.GetBytes(AppConfig.AuthSecret)), SecurityAlgorithms.HmacSha256)
+            });
+            response.StatusCode = HttpStatusCode.OK;
+            return response;
+        }
+
         /// <summary>
         /// Accepts four credential forms: the agent user with the configured password as stored,
         /// the agent user with the decrypted stored password, the UI user with the decrypted

@@ -5,8 +5,6 @@ using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Interface.Dal;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
 using BravaTia.Ldap.Models.Response;
-using BravaTia.Ldap.Models.Response.InterfaceResponse;
-using BravaTia.Ldap.Service.CommonClasses;
 using System;
 using System.Threading.Tasks;
 

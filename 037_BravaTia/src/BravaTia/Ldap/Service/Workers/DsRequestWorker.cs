@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using AutoMapper;
+using SyncDef = BravaTia.Ldap.Models.SyncDefinition.SyncDef;
 
 namespace BravaTia.Ldap.Service.Workers
 {

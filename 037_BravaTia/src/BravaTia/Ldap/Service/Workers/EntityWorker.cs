@@ -16,7 +16,6 @@ using Microsoft.Extensions.Logging;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using BravaTia.Ldap.Models.DTOs.DbProjections.Entities;
-using BravaTia.Ldap.Models.DTOs.Users;
 using BravaTia.Ldap.Models.Enum;
 
 namespace BravaTia.Ldap.Service.Workers

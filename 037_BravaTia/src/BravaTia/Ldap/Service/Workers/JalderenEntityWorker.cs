@@ -7,7 +7,6 @@ using BravaTia.Ldap.Models.Interface.ServiceWorkers;
 using BravaTia.Ldap.Models.LdapModels;
 using BravaTia.Ldap.Models.Request;
 using BravaTia.Ldap.Models.Response;
-using BravaTia.Ldap.Service.Workers.Abstract;
 using System.Threading.Tasks;
 using System.Web;
 using BravaTia.Ldap.Models.Interface;

@@ -218,7 +218,7 @@ namespace BravaTia.Ldap.Service.Workers
 			}
 			catch (Exception e)
 			{
-				var error = new ErrorResponse();
+				var error = new BravaTia.ApiModels.Common.Response.ErrorResponse();
 
 				// On failure, one error entry is written per entity already in the store for these
 				// unique ids, not per entity that failed; if none exist the error response carries

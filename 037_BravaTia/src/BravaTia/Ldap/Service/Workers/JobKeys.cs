@@ -46,10 +46,11 @@ namespace BravaTia.Ldap.Service.Workers
         /// Jobs of the same type for different customers differ only by group, which keeps their
         /// identities unique.
         /// </summary>
-        public static IJobDetail BuildForDss<T>(this JobBuilder jobBuilder, string customer)
+        public static IJobDetail BuildForDss(this JobBuilder jobBuilder, string customer = "")
         {
+            // Named after the job type, as GetJobName<T> names it.
             var jobDetail = jobBuilder
-                    .WithIdentity(JobKeys.GetJobName<T>(), JobKeys.GetGroupName(customer))
+                    .WithIdentity(jobBuilder.Build().JobType.Name, JobKeys.GetGroupName(customer))
                     .Build();
 
             return jobDetail;

@@ -5,6 +5,7 @@ using System.Net;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
 using AutoMapper;
+using BravaTia.Cloud.RestApi.Models;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using BravaTia.Ldap.Common;

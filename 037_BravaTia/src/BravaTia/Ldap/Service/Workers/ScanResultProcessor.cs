@@ -1,12 +1,8 @@
 using AutoMapper;
-using FluentNHibernate.Utils;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
-using NHibernate.Util;
 using BravaTia.Ldap.Common;
-using BravaTia.Ldap.Common.AmazonS3;
 using BravaTia.Ldap.Common.Comparers;
-using BravaTia.Ldap.Common.Enums;
 using BravaTia.Ldap.Common.Helpers;
 using BravaTia.Ldap.Models;
 using BravaTia.Ldap.Models.Class;

@@ -43,9 +43,10 @@ namespace BravaTia.Ldap.Service.Workers
         {
             if (_appConfig.SaasMode)
             {
-                // In SaaS mode only the configuration job is scheduled here; customer jobs come
-                // from ScheduleCloudJobs.
+                // In SaaS mode the configuration and resource-creation jobs are scheduled here;
+                // customer jobs come from ScheduleCloudJobs.
                 Task.Factory.StartNew(async () => await this.StartCloudJobConfigurationAsync());
+                Task.Factory.StartNew(async () => await this.StartCloudJobCreateResourcesAsync());
 
                 return;
             }

@@ -1,6 +1,5 @@
 using AutoMapper;
 using Microsoft.Extensions.Logging;
-using BravaTia.Ldap.Dal.Exception;
 using BravaTia.Ldap.Models.DTOs.SyncDefinitions;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Interface.Dal;

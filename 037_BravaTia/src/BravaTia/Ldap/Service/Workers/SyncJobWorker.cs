@@ -4,6 +4,7 @@ using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Interface.Dal;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
+using BravaTia.Ldap.Models.Request;
 using BravaTia.Ldap.Models.Response;
 using System;
 using System.Linq;
@@ -351,7 +352,7 @@ namespace BravaTia.Ldap.Service.Workers
         /// </summary>
         public async Task<bool> IsSyncJobRunningAsync()
         {
-            var jobs = await _dalSyncJob.GetJobsAsync();
+            var jobs = await _dalSyncJob.GetJobsAsync(0);
             return jobs.Count != 0;
         }
 

@@ -6,24 +6,25 @@ namespace BravaTia.Ldap.Service.Workers
     public static class TriggerBuilderExt
     {
         /// <summary>
-        /// With withDelay the trigger first fires two minutes from local now; otherwise at once.
-        /// Identity is per job type and customer group.
+        /// With isSaasMode (which the scheduler passes as !SaasMode, so on premise) the trigger first
+        /// fires two minutes from local now; otherwise at once. Identity is per job type and
+        /// customer group.
         /// </summary>
-        public static ITrigger BuildForDss<T>(this TriggerBuilder builder, string customer, Action<SimpleScheduleBuilder> scheduleBuilder, bool withDelay = false)
+        public static ITrigger BuildForDss<T>(this TriggerBuilder builder, string customerName, Action<SimpleScheduleBuilder> scheduleAction, bool isSaasMode = false)
         {
-            if (withDelay)
+            if (isSaasMode)
             {
                 DateTime dateTimeWithDelay = DateTime.Now.AddMinutes(2);
-                return builder.WithIdentity(JobKeys.GetTriggerName<T>(), JobKeys.GetGroupName(customer))
+                return builder.WithIdentity(JobKeys.GetTriggerName<T>(), JobKeys.GetGroupName(customerName))
                     .StartAt(dateTimeWithDelay)
-                    .WithSimpleSchedule(scheduleBuilder)
+                    .WithSimpleSchedule(scheduleAction)
                     .Build();
             }
             else
             {
-                return builder.WithIdentity(JobKeys.GetTriggerName<T>(), JobKeys.GetGroupName(customer))
+                return builder.WithIdentity(JobKeys.GetTriggerName<T>(), JobKeys.GetGroupName(customerName))
                     .StartNow()
-                    .WithSimpleSchedule(scheduleBuilder)
+                    .WithSimpleSchedule(scheduleAction)
                     .Build();
             }
         }

@@ -4,7 +4,6 @@ using BravaTia.Ldap.Models.DTOs.Entities;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
-using BravaTia.Ldap.Models.Interface.Validators;
 using BravaTia.Ldap.Models.Pagination;
 using BravaTia.Ldap.Models.Request;
 using BravaTia.Ldap.Models.Response;

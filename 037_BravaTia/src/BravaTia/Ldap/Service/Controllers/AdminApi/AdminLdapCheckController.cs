@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.DTOs.LdapDomains;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
-using BravaTia.Ldap.Models.Interface.Validators;
 using BravaTia.Ldap.Models.Response;
 using BravaTia.Ldap.Service.Authorization;
 using BravaTia.Ldap.Service.Validators;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Config;
 using FluentValidation.Results;
-using BravaTia.Common.Helpers.NLog;
 using BravaTia.Ldap.Models.Interface.Dal;
 
 namespace BravaTia.Ldap.Service.Validators.Agents

@@ -1,7 +1,6 @@
 using System;
 using FluentValidation;
 using Newtonsoft.Json;
-using BravaTia.Common.Helpers.NLog;
 using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Enum;

@@ -1,7 +1,6 @@
 using FluentValidation;
 using FluentValidation.Results;
 using Newtonsoft.Json;
-using BravaTia.Common.Helpers.NLog;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Interface.Dal;
 

@@ -2,7 +2,6 @@ using FluentValidation;
 using FluentValidation.Results;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Enum;
-using BravaTia.Ldap.Models.Extensions;
 using BravaTia.Ldap.Models.Interface.Dal;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using FluentValidation;
 using FluentValidation.Results;
-using BravaTia.Ldap.Models.DTOs.LdapDomains.Filters;
 using BravaTia.Ldap.Models.Interface.Dal;
 
 namespace BravaTia.Ldap.Service.Validators.Domains
