@@ -147,3 +147,19 @@ public class CommonRulesTests
         Assert.Equal(expected, new PaginationParameters { PageSize = requested }.PageSize);
     }
 }
+
+public class EnumNameTests
+{
+    [Theory]
+    [InlineData(LdapEntityType.OrganizationalUnit, "OrganizationalUnit")]
+    [InlineData(LdapEntityType.Organization, "DistributionGroup")]
+    [InlineData(LdapEntityType.Qubes, "Project")]
+    public void Entity_lists_show_the_first_name_of_a_type_shared_by_several(LdapEntityType type, string shown)
+    {
+        var mapper = new AutoMapper.MapperConfiguration(c => c.AddProfile<BravaTia.Ldap.Models.DTOs.Mappings.EntitiesMapping>()).CreateMapper();
+
+        var dto = mapper.Map<BravaTia.Ldap.Models.DTOs.Entities.LdapEntityWithSyncNameDto>(new LdapEntityDto { EntityType = type });
+
+        Assert.Equal(shown, dto.EntityType);
+    }
+}

@@ -26,21 +26,21 @@ namespace BravaTia.Ldap.Models.DTOs.Mappings
             .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.QueriedEntity.Id))
             .ForMember(dest => dest.LastSyncDate, opt => opt.MapFrom(src => src.QueriedEntity.LastSyncDate))
             .ForMember(dest => dest.Name, opt => opt.MapFrom(src => src.QueriedEntity.Name))
-            .ForMember(dest => dest.EntityType, opt => opt.MapFrom(src => System.Enum.GetName(typeof(LdapEntityType), src.QueriedEntity.EntityType)))
+            .ForMember(dest => dest.EntityType, opt => opt.MapFrom(src => EnumName.Of(typeof(LdapEntityType), src.QueriedEntity.EntityType)))
             .ForMember(dest => dest.ShouldBeSync, opt => opt.MapFrom(src => src.QueriedEntity.ShouldBeSync == 49))
             .ForMember(dest => dest.LdapUniqueId, opt => opt.MapFrom(src => src.QueriedEntity.LdapUniqueId))
-            .ForMember(dest => dest.BravatiaObjectType, opt => opt.MapFrom(src => System.Enum.GetName(typeof(BravaTiaObjectTypes), src.QueriedEntity.BravatiaObjectType)))
+            .ForMember(dest => dest.BravatiaObjectType, opt => opt.MapFrom(src => EnumName.Of(typeof(BravaTiaObjectTypes), src.QueriedEntity.BravatiaObjectType)))
             .ForMember(dest => dest.BravatiaObjectId, opt => opt.MapFrom(src => src.QueriedEntity.BravatiaObjectId))
             .ForMember(dest => dest.WhenChanged, opt => opt.MapFrom(src => src.QueriedEntity.WhenChanged))
             .ForMember(dest => dest.LastSyncName, opt => opt.MapFrom(src => src.QueriedEntity.SyncEntities.OrderByDescending(s => s.LastSyncDate).Select(s => s.LdapSyncDef.Name).FirstOrDefault()))
             .ForMember(dest => dest.SyncJobStatus, opt => opt.MapFrom(src => src.RelatedQueriedEntities.Where(j => j.EntityId == src.QueriedEntity.Id).Select(j => j.Status).FirstOrDefault()));
 
             // ShouldBeSync is stored as a number and is true only when it equals 49; any other
-            // value, including zero, maps to false. Enum names come from Enum.GetName, which
-            // yields null for a value not defined in the enum.
+            // value, including zero, maps to false. Enum names come from EnumName.Of (the first
+            // name of a shared value), which yields null for a value not defined in the enum.
             CreateMap<LdapEntityDto, LdapEntityWithSyncNameDto>()
-          .ForMember(dest => dest.EntityType, opt => opt.MapFrom(src => System.Enum.GetName(typeof(LdapEntityType), src.EntityType)))
-          .ForMember(dest => dest.BravatiaObjectType, opt => opt.MapFrom(src => System.Enum.GetName(typeof(BravaTiaObjectTypes), src.BravatiaObjectType)))
+          .ForMember(dest => dest.EntityType, opt => opt.MapFrom(src => EnumName.Of(typeof(LdapEntityType), src.EntityType)))
+          .ForMember(dest => dest.BravatiaObjectType, opt => opt.MapFrom(src => EnumName.Of(typeof(BravaTiaObjectTypes), src.BravatiaObjectType)))
           .ForMember(dest => dest.ShouldBeSync, opt => opt.MapFrom(src => src.ShouldBeSync == 49));
 
             // The page wrapper needs its own map; its items convert through the LdapSyncEntity map
