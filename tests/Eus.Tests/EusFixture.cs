@@ -22,7 +22,8 @@ public class EusFixture : IAsyncLifetime
     private static readonly string Bin = AppContext.BaseDirectory;
     private readonly List<Process> _processes = new();
     private readonly string _settings = File.ReadAllText(Path.Combine(Bin, "settings.json"));
-    private Task _secured, _cloud;
+    private Task _secured, _cloud, _watch;
+    private readonly CancellationTokenSource _stop = new();
     public HttpClient Http { get; } = new();
 
     public async Task InitializeAsync()
@@ -30,6 +31,15 @@ public class EusFixture : IAsyncLifetime
         await Start("BravaTiaServer.dll", Bin, Server + "/.well-known/openid-configuration", "--urls", Server);
         await Start("WebPushEndpoint.dll", Bin, PushEndpoint + "x", "--urls", "http://127.0.0.1:5600");
         await Start("BravaTia.EUS.dll", Bin, OnPrem + "/Info", "--console");
+        // other test projects may start and stop their own copy of the stand-in server on the same port
+        _watch = Task.Run(async () =>
+        {
+            while (!_stop.IsCancellationRequested)
+            {
+                await Start("BravaTiaServer.dll", Bin, Server + "/.well-known/openid-configuration", "--urls", Server);
+                await Task.Delay(1000);
+            }
+        });
     }
 
     public Task StartSecured() => _secured ??= StartCopy(Secured, s => s["security"]!["enabled"] = true);
@@ -69,7 +79,7 @@ public class EusFixture : IAsyncLifetime
         process.ErrorDataReceived += (_, _) => { };
         process.BeginOutputReadLine();
         process.BeginErrorReadLine();
-        _processes.Add(process);
+        lock (_processes) _processes.Add(process);
         for (var i = 0; i < 120 && !await Answers(probe); i++)
             await Task.Delay(500);
     }
@@ -105,17 +115,20 @@ public class EusFixture : IAsyncLifetime
             {
                 o.SkipNegotiation = true;
                 o.Transports = Microsoft.AspNetCore.Http.Connections.HttpTransportType.WebSockets;
+                if (token != null) o.Headers["User-Agent"] = "Mozilla/5.0 (personal dashboard)"; // as the dashboard's browser
             })
             .AddNewtonsoftJsonProtocol().Build();
         await connection.StartAsync();
         return connection;
     }
 
-    public Task DisposeAsync()
+    public async Task DisposeAsync()
     {
+        _stop.Cancel();
+        await _watch;
         File.WriteAllText(Path.Combine(Bin, "settings.json"), _settings);
-        foreach (var p in _processes)
-            if (!p.HasExited) p.Kill(true);
-        return Task.CompletedTask;
+        lock (_processes)
+            foreach (var p in _processes)
+                if (!p.HasExited) p.Kill(true);
     }
 }
