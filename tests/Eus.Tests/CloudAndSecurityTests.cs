@@ -35,12 +35,15 @@ public class CloudAndSecurityTests(EusFixture eus)
     }
 
     [Theory]
-    [InlineData("alice", HttpStatusCode.OK)]
-    [InlineData("bob", HttpStatusCode.Forbidden)]
-    public async Task SslSettingsAreForAdministrators(string user, HttpStatusCode expected)
+    [InlineData("GET", "sslConfig", "alice", HttpStatusCode.OK)]
+    [InlineData("GET", "sslConfig", "bob", HttpStatusCode.Forbidden)]
+    [InlineData("PUT", "securityConfig", "alice", HttpStatusCode.OK)]
+    [InlineData("PUT", "securityConfig", "bob", HttpStatusCode.Forbidden)]
+    public async Task SettingsAreForAdministrators(string method, string path, string user, HttpStatusCode expected)
     {
         await eus.StartSecured();
-        Assert.Equal(expected, (await eus.Send(HttpMethod.Get, Secured + "/api/v1/config/sslConfig", user)).StatusCode);
+        var content = method == "PUT" ? RestJobsTests.Json("{\"usePkceFlow\":false}") : null;
+        Assert.Equal(expected, (await eus.Send(new HttpMethod(method), Secured + "/api/v1/config/" + path, user, content)).StatusCode);
     }
 
     [Fact]

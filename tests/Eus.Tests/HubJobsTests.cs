@@ -15,7 +15,7 @@ namespace Eus.Tests;
 public class HubJobsTests(EusFixture eus)
 {
     internal static readonly string[] AgentMessages = ["SetActiveProject", "ResumeProcess", "ShowDocument", "SaveArcGisLevel", "GetReleasedProcessScreenshot",
-        "ChangeAgentMinimumLogLevel", "SendLogs()", "RestartAgent()", "OpenAgentLogFilesLocation()"];
+        "ChangeAgentMinimumLogLevel", "UpdateReleasedProcesses", "SendLogs()", "RestartAgent()", "OpenAgentLogFilesLocation()"];
 
     internal static async Task<(HubConnection, Recorder)> Agent(string eusUrl, string user, string host, string customer)
     {
@@ -44,6 +44,8 @@ public class HubJobsTests(EusFixture eus)
         await agent.InvokeAsync("ProcessReleased", process);
         await agent.InvokeAsync("UpdateReleasedProcesses", new List<ReleasedProcess> { cleared });
 
+        await agent.InvokeAsync("SetAgentDetails", new AgentInfo("ws-alice", "10.0.0.5", "alice", "1", "1.0", "0", "on-premise") { MinimumLogEventLevel = "Information" }); // reconnected agent gets its processes back
+        Assert.Equal(2, (await received.Next("UpdateReleasedProcesses")).Count());
         var list = await (await eus.Send(HttpMethod.Post, OnPrem + "/api/v1/process/releasedProcesses")).Content.ReadAsStringAsync();
         Assert.Contains(process.ProcessGuid, list);
         Assert.Contains(cleared.ProcessGuid, list);
@@ -130,6 +132,12 @@ public class HubJobsTests(EusFixture eus)
         var request = RestJobsTests.Json("{\"featureName\":\"desktopAdvP\",\"productName\":\"ArcGIS Pro\",\"usernameToReleaseLicense\":\"bob\",\"requestorUsername\":\"alice\"}");
         Assert.Equal(HttpStatusCode.NoContent, (await eus.Send(HttpMethod.Post, OnPrem + "/api/v1/Dashboard/requestLicenseRelease", content: request)).StatusCode);
         Assert.Equal("bob", (string)(await toSocket.Next("SendNotification"))["username"]);
+        var (bobsAgent, _) = await Agent(OnPrem, "bob", "ws-bob", "on-premise");
+        await using var ___ = bobsAgent;
+        await bobsAgent.InvokeAsync("InvokeProjectsUI");
+        Assert.Equal("InvokeProjectsUI", (string)(await toSocket.Next("SendNotification"))["notification"]["messageType"]);
+        await bobsAgent.InvokeAsync("AppManagerForbiddenToRun", new ForbiddenToRunModel { ProcessName = "game.exe", CheckOutMessage = "not allowed" });
+        Assert.Contains("game.exe", (string)(await toSocket.Next("SendNotification"))["notification"]["body"]);
         var again = await eus.Send(HttpMethod.Post, OnPrem + "/api/v1/Dashboard/requestLicenseRelease", content: RestJobsTests.Json(await request.ReadAsStringAsync()));
         Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
         Assert.Contains("recently", await again.Content.ReadAsStringAsync());

@@ -27,6 +27,7 @@ public class RestJobsTests(EusFixture eus)
     [InlineData("GET", "/api/v1/Dashboard/license-servers-lookup", "\"lmType\":\"FlexLM\"")]
     [InlineData("GET", "/api/v1/Dashboard/pooled-features-lookup", "\"serverName\":\"lic1\"")]
     [InlineData("GET", "/api/v1/products/lookup", "\"name\":\"ArcGIS Pro\"")]
+    [InlineData("GET", "/api/v1/PushNotification/use-push-notifications", "true")]
     [InlineData("GET", "/api/v1/users/lookup", "{\"id\":2,\"name\":\"bob\"}")]
     [InlineData("GET", "/api/v1/Projects/settings", "\"allowCreateProject\":true")]
     [InlineData("GET", "/api/v1/Projects/all-projects-usage?timeFrame=1", "\"usageHoursAsString\":\"1:30:00\"")]
@@ -74,6 +75,12 @@ public class RestJobsTests(EusFixture eus)
         var prohibited = await eus.Send(HttpMethod.Post, OnPrem + "/api/v1/arcGis/SetArcGisLevel", content: new FormUrlEncodedContent(
             new Dictionary<string, string> { ["FeatureName"] = "desktopBasicP", ["LocationType"] = "Registry" }));
         Assert.Equal(HttpStatusCode.BadRequest, prohibited.StatusCode);
+
+        foreach (var show in new[] { "true", "false" })
+        {
+            await eus.Send(HttpMethod.Put, OnPrem + "/api/v1/config/namedUserLicenseUsageConfig", content: Json($"{{\"showUsageInformation\":{show}}}"));
+            Assert.Contains(show, await (await eus.Send(HttpMethod.Get, OnPrem + "/api/v1/config/namedUserLicenseUsageConfig")).Content.ReadAsStringAsync());
+        }
 
         var missing = await eus.Send(HttpMethod.Put, OnPrem + "/api/v1/config/arcgis-defaults", content: Json("{\"prohibitUsersFromChangingArcGisLevel\":true}"));
         Assert.Equal(HttpStatusCode.BadRequest, missing.StatusCode);
