@@ -14,4 +14,9 @@ done
 
 dotnet restore BravaTia.sln
 dotnet build BravaTia.sln --no-restore -c Debug -v minimal -clp:ErrorsOnly
-dotnet test BravaTia.sln --no-build -c Debug -v minimal
+# One test project at a time: several start the same stand-ins on their fixed ports.
+status=0
+for p in $(dotnet sln BravaTia.sln list | grep -E '^tests/.*\.csproj$'); do
+  dotnet test "$p" --no-build -c Debug -v minimal || status=1
+done
+exit $status
