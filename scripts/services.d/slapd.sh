@@ -51,6 +51,7 @@ cn: Alice Adams
 sn: Adams
 givenName: Alice
 mail: alice@bravatia.test
+departmentNumber: Engineering
 
 dn: uid=bob,ou=People,$BASE
 objectClass: inetOrgPerson
@@ -59,6 +60,7 @@ cn: Bob Brown
 sn: Brown
 givenName: Bob
 mail: bob@bravatia.test
+departmentNumber: Engineering
 
 dn: uid=carol,ou=Sales,ou=People,$BASE
 objectClass: inetOrgPerson
@@ -67,6 +69,7 @@ cn: Carol Clark
 sn: Clark
 givenName: Carol
 mail: carol@bravatia.test
+departmentNumber: Sales
 
 dn: cn=developers,ou=Groups,$BASE
 objectClass: groupOfNames
