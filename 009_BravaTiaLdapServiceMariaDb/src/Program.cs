@@ -51,10 +51,9 @@ namespace BravaTia.Ldap.Service.MariaDb
                     backup = argHash["backup"];
                 else
                 {
-                    // Defaults to a file named "backup" in the current directory, using a Windows
-                    // path separator.
+                    // Defaults to a file named "backup" in the current directory.
                     backup = Directory.GetCurrentDirectory();
-                    backup += "\\backup";
+                    backup = Path.Combine(backup, "backup");
                 }
                 if (databaseType == "mssql") 
                 {

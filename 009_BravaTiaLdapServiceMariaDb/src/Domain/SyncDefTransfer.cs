@@ -99,7 +99,7 @@ namespace BravaTia.Ldap.Service.MariaDb.Domain
         /// <summary>
         /// Cycle is not mapped; only SyncCycleJson is persisted.
         /// </summary>
-        public virtual SyncDefinition.SyncCycle Cycle { get; set; }
+        public virtual Models.SyncDefinition.SyncCycle Cycle { get; set; }
 
         /// <summary>
         /// Returns false only for a group-based sync type combined with the WithoutGroup filter;
