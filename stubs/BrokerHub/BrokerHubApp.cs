@@ -68,7 +68,11 @@ public static class BrokerHubApp
         app.MapGet("api/v1/config/security-test", () => Results.Ok("ok"));
         app.MapPost("connect/token", (HttpRequest request) =>
         {
-            var clientId = request.Form["client_id"].ToString();
+            // The client id comes in the form or, by default from IdentityModel, in a Basic header.
+            var basic = request.Headers.Authorization.ToString();
+            var clientId = basic.StartsWith("Basic ")
+                ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(basic[6..])).Split(':')[0]
+                : request.Form["client_id"].ToString();
             if (string.IsNullOrEmpty(clientId))
                 return Results.BadRequest(new { error = "invalid_client" });
             var token = Guid.NewGuid().ToString("N");

@@ -161,7 +161,8 @@ public class VendorEndpointPlugin : IPlugin
     /// </summary>
     public async Task<DeployLacRulesCommandResponse> ProcessDeployCommand(DeployLacRulesCommand command, List<Country> countries, string userId, string password, string accountUrl, List<string> whiteListedTenants)
     {
-        var body = JsonConvert.SerializeObject(new { command.Id, command.Vendor, command.Data, Tenants = whiteListedTenants, Countries = countries?.Count ?? 0 });
+        // The command comes in through System.Text.Json, so its Data goes out the same way.
+        var body = System.Text.Json.JsonSerializer.Serialize(new { command.Id, command.Vendor, command.Data, Tenants = whiteListedTenants, Countries = countries?.Count ?? 0 });
         using var response = await SendAsync(HttpMethod.Post, "lac", body, userId, password);
         var message = await response.Content.ReadAsStringAsync();
         return new DeployLacRulesCommandResponse

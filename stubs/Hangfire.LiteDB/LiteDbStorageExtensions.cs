@@ -1,5 +1,7 @@
 // Stands in for Hangfire.LiteDB (not served): the one call the Cloud Broker Agent makes,
-// UseLiteDbStorage(file), keeps Hangfire's jobs in that file through Hangfire.Storage.SQLite.
+// UseLiteDbStorage(file), keeps Hangfire's jobs in that file through Hangfire.Storage.SQLite,
+// looking for queued jobs every second.
+using System;
 using Hangfire.Storage.SQLite;
 
 namespace Hangfire.LiteDB
@@ -8,7 +10,7 @@ namespace Hangfire.LiteDB
     {
         public static IGlobalConfiguration<SQLiteStorage> UseLiteDbStorage(this IGlobalConfiguration configuration, string databasePath)
         {
-            return configuration.UseSQLiteStorage(databasePath);
+            return configuration.UseSQLiteStorage(databasePath, new SQLiteStorageOptions { QueuePollInterval = TimeSpan.FromSeconds(1) });
         }
     }
 }

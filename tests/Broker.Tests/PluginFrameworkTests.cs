@@ -67,6 +67,7 @@ public class PluginFrameworkTests
     [Theory]
     [InlineData(SampleRate.Hourly, 15, "*/15 * * * *", 900)]
     [InlineData(SampleRate.Hourly, 90, "30 */1 * * *", 5400)]
+    [InlineData(SampleRate.Hourly, 1440, "0 0 */1 * *", 86400)]
     [InlineData(SampleRate.Daily, 0, "30 2 * * *", 86400)]
     [InlineData(SampleRate.FiveMinutes, 0, "*/5 * * * *", 300)]
     public void JobDetails_turn_sample_rates_into_cron_and_interval(SampleRate rate, int minutes, string cron, int seconds)

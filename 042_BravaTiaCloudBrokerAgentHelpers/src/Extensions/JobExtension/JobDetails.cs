@@ -63,7 +63,8 @@ public class JobDetails
                 {
                     var hours = sampleRateOptions.HourlyIntervalMinutes / 60;
                     var minutes = sampleRateOptions.HourlyIntervalMinutes % 60;
-                    CronExpression = minutes == 0 ? $"0 */{hours} * * *" : $"{minutes} */{hours} * * *";
+                    // A day or more does not fit the hour field, so it steps over days instead.
+                    CronExpression = hours >= 24 ? $"{minutes} 0 */{hours / 24} * *" : minutes == 0 ? $"0 */{hours} * * *" : $"{minutes} */{hours} * * *";
                 }
                 else
                 {
