@@ -165,18 +165,21 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
         Assert.Equal(("CursorAI", "Proxy", 1500), ((string)record["LLMProviderType"], (string)record["OperatingMode"], (int)record["TotalTokens"]));
     }
 
-    [Fact]
-    public async Task Deploy_LAC_rules_command_is_fetched_run_by_the_plugin_and_answered()
+    [Theory]
+    [InlineData("Autodesk Cloud", "SUCCESS")]
+    [InlineData("Job Scheduler", "ERROR")]
+    public async Task Deploy_LAC_rules_command_is_fetched_run_by_the_plugin_and_answered(string plugin, string status)
     {
         await f.CredentialOf("AutodeskCloud");
         var data = System.Text.Json.JsonSerializer.Serialize(new { Id = "lac-1", Vendor = "Autodesk", Servers = new[] { new { Port = 443, ServerName = "acad" } }, Data = new { Allow = "alice" } });
-        (await f.HubClient.PostAsJsonAsync("hub/commands", new { Id = "c1", GeneratedId = "g1", BrokerId = "b", HostName = "h", CommandKey = "deploy_lac_rule", PlugInType = "Autodesk Cloud",
+        (await f.HubClient.PostAsJsonAsync("hub/commands", new { Id = plugin, GeneratedId = "g1", BrokerId = "b", HostName = "h", CommandKey = "deploy_lac_rule", PlugInType = plugin,
             CommandName = "BravaTia.BrokerClient.Models.LAC.DeployLacRulesCommand.DeployLacRulesCommand", CommandData = data })).EnsureSuccessStatusCode();
         f.Trigger("CloudBrokerGetCommandJob");
-        await f.Until(async () => { f.Trigger("CloudBrokerProcessCommandJob"); return (await f.Received("commandresults")).Count > 0; }, "the command result");
-        var result = (await f.Received("commandresults"))[0];
-        Assert.Equal(("c1", "SUCCESS"), ((string)result["Id"], (string)result["Status"]));
-        Assert.Equal("alice", (string)(await f.Received("lac-autodeskcloud"))[0]["Data"]["Allow"]);
+        JsonNode result = null;
+        await f.Until(async () => { f.Trigger("CloudBrokerProcessCommandJob"); return (result = (await f.Received("commandresults")).FirstOrDefault(r => (string)r["Id"] == plugin)) != null; }, "the command result");
+        Assert.Equal(status, (string)result["Status"]);
+        if (status == "SUCCESS")
+            Assert.Equal("alice", (string)(await f.Received("lac-autodeskcloud"))[0]["Data"]["Allow"]);
     }
 
     [Fact]
