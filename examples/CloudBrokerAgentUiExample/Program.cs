@@ -4,6 +4,7 @@
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Domain.Enums;
 using BravaTia.CloudBrokerAgent.Domain.ValueObjects;
+using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
 using CloudBrokerAgentUI.Core.Configuration;
 using CloudBrokerAgentUI.Core.Interfaces;
@@ -30,6 +31,8 @@ var services = new ServiceCollection()
     .AddSingleton<IIntegrationService, IntegrationService>()
     .AddSingleton<IListedTenantsService, ListedTenantsService>()
     .AddSingleton<ICredentialStatusPollingService, CredentialStatusPollingService>()
+    .AddSingleton<ITroubleshootService, TroubleshootService>()
+    .AddAutoMapper(o => o.AddMappingProfileFromAssemblies([typeof(ApiService).Assembly, typeof(PluginType).Assembly]))
     .AddCoreMediatR()
     .BuildServiceProvider();
 T Get<T>() => services.GetRequiredService<T>();
@@ -72,6 +75,8 @@ var sync = await Get<ISynchronizeService>().SynchronizeAsync(record.CredentialId
 Show("sync now", sync.Success ? "started" : sync.ErrorMessage);
 Show("protected login", await credentials.AddUpdateProtectCredentialsData(new ProtectCredentialsDto { UserName = "user", Password = Encryption.SafeEncrypt("password"), PluginType = PluginType.AutodeskCloud }));
 Show("protected login read", (await credentials.GetProtectCredentialDataPlugin(plugin)).UserName);
+var troubleshoot = await Get<ITroubleshootService>().TroubleshootAsync(plugin);
+Show("troubleshoot (features)", string.Join(", ", (await troubleshoot.Plugin.GetFeaturesAsync(true, "user", "password", "")).Select(f => f.Name)));
 
 // Whitelist dialog.
 var tenants = Get<IListedTenantsService>();

@@ -16,8 +16,9 @@ namespace CloudBrokerAgentUI.Core.Models
     {
         /// <summary>
         /// The null-forgiving default means Plugin stays null until an initializer or the mapping
-        /// sets it.
+        /// sets it. Not read from the agent's answer (an interface): the plug-in is rebuilt here.
         /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
         public IPlugin Plugin { get; init; } = default!;
 
         public PluginType PluginType { get; set; }

@@ -1,6 +1,7 @@
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Domain.Enums;
 using BravaTia.CloudBrokerAgent.Domain.ValueObjects;
+using BravaTia.CloudBrokerAgent.Helpers.Extensions.MappingExtension;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
 using CloudBrokerAgentUI.Core.Configuration;
 using CloudBrokerAgentUI.Core.Interfaces;
@@ -35,6 +36,8 @@ public class UiServicesTests(UiAgent agent)
         .AddSingleton<IIntegrationService, IntegrationService>()
         .AddSingleton<IListedTenantsService, ListedTenantsService>()
         .AddSingleton<ICredentialStatusPollingService, CredentialStatusPollingService>()
+        .AddSingleton<ITroubleshootService, TroubleshootService>()
+        .AddAutoMapper(o => o.AddMappingProfileFromAssemblies([typeof(ApiService).Assembly, typeof(PluginType).Assembly]))
         .AddCoreMediatR()
         .BuildServiceProvider();
 
@@ -71,7 +74,7 @@ public class UiServicesTests(UiAgent agent)
     }
 
     [Fact]
-    public async Task Services_are_listed_added_paused_synced_protected_and_deleted()
+    public async Task Services_are_listed_added_paused_synced_protected_troubleshot_and_deleted()
     {
         const string plugin = nameof(PluginType.CursorAi);
         var generic = Get<IGenericPluginsService>();
@@ -105,6 +108,10 @@ public class UiServicesTests(UiAgent agent)
             { UserName = "user", Password = Encryption.SafeEncrypt("password"), PluginType = PluginType.CursorAi }));
         var login = await credentials.GetProtectCredentialDataPlugin(plugin);
         Assert.Equal(("user", "password"), (login.UserName, Encryption.SafeDecrypt(login.Password)));
+
+        // Troubleshooting rebuilds the plug-in here from the agent's settings and runs it.
+        var troubleshoot = await Get<ITroubleshootService>().TroubleshootAsync(plugin);
+        Assert.NotEmpty(await troubleshoot.Plugin.GetFeaturesAsync(true, "user", "password", ""));
 
         await Get<IDeleteService>().Delete(plugin);
         Assert.DoesNotContain((await credentials.GetAllRecords()).PluginsRecords, r => r.PluginKey == plugin);
