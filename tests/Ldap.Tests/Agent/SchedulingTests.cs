@@ -1,0 +1,41 @@
+using BravaTia.Ldap.Agent.Jobs;
+using BravaTia.Ldap.Agent.Models;
+using BravaTia.Ldap.Models.SyncDefinition;
+using NLog;
+using Quartz;
+using Xunit;
+
+namespace Ldap.Tests.Agent;
+
+/// <summary>A sync definition's cycle as the agent schedules its LdapSyncJob (times are the Service's, in UTC).</summary>
+public class SchedulingTests
+{
+    [Theory]
+    [InlineData(SyncCycleType.Interval, new[] { 3, 15, 1 }, 6)]
+    [InlineData(SyncCycleType.Time, new[] { 22, 30, 2, 8, 5, 7 }, 0)]
+    public async Task Sync_job_is_scheduled_by_its_cycle(SyncCycleType type, int[] intervals, int intervalHours)
+    {
+        var cycle = new SyncCycle
+        {
+            Type = type,
+            Intervals = intervals.Chunk(3).Select(i => new SyncCycleInterval { StartTimeHours = i[0], StartTimeMinutes = i[1], WeekDay = i[2], IntervalHours = intervalHours }).ToList()
+        };
+        var scheduler = await JobsSchedulingLogic.GetScheduler("AgentSchedulingTest");
+        var name = "job" + Guid.NewGuid().ToString("N");
+        var job = JobBuilder.Create<LdapSyncJob>().WithIdentity(name, JobsConstants.JobLdapSyncDefGroup).Build();
+
+        await JobsSchedulingLogic.ScheduleJobByCycle(new SyncDef { SyncDefId = 5, Cycle = cycle }, scheduler, name, JobsConstants.JobLdapSyncDefGroup, job, "", LogManager.GetCurrentClassLogger());
+
+        var triggers = (await scheduler.GetTriggersOfJob(job.Key)).OrderBy(t => t.GetNextFireTimeUtc()).ToList();
+        Assert.Equal(cycle.Intervals.Count, triggers.Count);
+        foreach (var (trigger, interval) in triggers.Zip(cycle.Intervals.OrderBy(i => i.WeekDay)))
+        {
+            var next = trigger.GetNextFireTimeUtc()!.Value.UtcDateTime;
+            Assert.Equal((interval.StartTimeHours, interval.StartTimeMinutes), (next.Hour, next.Minute));
+            if (type == SyncCycleType.Interval)
+                Assert.Equal(TimeSpan.FromHours(intervalHours), ((ISimpleTrigger)trigger).RepeatInterval);
+            else
+                Assert.Equal((DayOfWeek)(interval.WeekDay - 1), next.DayOfWeek);
+        }
+    }
+}
