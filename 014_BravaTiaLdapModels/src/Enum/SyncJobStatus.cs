@@ -75,19 +75,23 @@ namespace BravaTia.Ldap.Models.Enum
         ScanDataRetrieved = UploadStarted,
         /// <summary>
         /// The agent has sent every chunk (Success). The service checks the chunks of this status
-        /// (CreateJobForFailed) and ScanResultJob picks it up (WaitingJALDEREN) for processing.
+        /// (CreateJobForFailed) and ScanResultJob claims it (WaitingJALDEREN), moving it one value on,
+        /// to ReadyForProcessing, which ScanResultJobWorker processes.
         /// </summary>
         Success = UploadCompleted,
         CreateJobForFailed = UploadCompleted,
-        ReadyForProcessing = UploadCompleted,
         WaitingJALDEREN = UploadCompleted,
+        ReadyForProcessing = StructureResultStarted,
         ScanResultProcessed = StructureResultStarted,
         ReadyForPublishingStructureResult = StructureResultCompleted,
         StructureResultPublished = UploadFromDssStarted,
-        /// <summary>Left for the upload to the BravaTia server; ScanResultJob picks it up to finish the job.</summary>
-        ReadyForUploadDataToJalderen = UploadFromDssCompleted,
+        /// <summary>
+        /// The BravaTia server has taken the structure result (it sets WaitingJALDEREN...); ScanResultJob
+        /// claims the job, one value on, to ReadyForUploadDataToJalderen, and finishes it.
+        /// </summary>
         WaitingJALDERENForServerCreation = UploadFromDssCompleted,
-        WaitingJALDERENForServerDeletion = 15,
+        WaitingJALDERENForServerDeletion = UploadFromDssCompleted,
+        ReadyForUploadDataToJalderen = JalderenProcessingStarted,
         Finished = JobFinished,
         Failed = JobFailed,
         Fail = JobFailed,

@@ -801,8 +801,8 @@ public class LdapServiceConfigWorker : BaseWorker, ILdapServiceConfigWorker
       try
       {
          // The folder and file name are fixed, so each upload replaces the previous certificate.
-         var certificateFolder = _environment.ContentRootPath + "\\dss-certificate";
-         var filePath = certificateFolder + "\\certificate.pfx";
+         var certificateFolder = Path.Combine(_environment.ContentRootPath, "dss-certificate");
+         var filePath = Path.Combine(certificateFolder, "certificate.pfx");
          if (!Directory.Exists(certificateFolder))
          {
             Directory.CreateDirectory(certificateFolder);

@@ -45,10 +45,6 @@ namespace BravaTia.Ldap.Service.Validators.Domains
             return results;
         }
 
-        /// <summary>
-        /// The async running-job rule means this synchronous Validate call would throw; only the
-        /// async single-id method can run it.
-        /// </summary>
         public bool AreDeleteDomainIdsValid(List<int> domainIds, out ValidationResult validationResult,out ICollection<int> domainIdsWithJobs)
         {
             if (domainIds.IsNullOrEmpty())
@@ -59,7 +55,7 @@ namespace BravaTia.Ldap.Service.Validators.Domains
             }
             
             // Each id is validated separately and all failures are merged into one result.
-            var validationResults = domainIds.Select(Validate).ToList();
+            var validationResults = domainIds.Select(id => ValidateAsync(id).GetAwaiter().GetResult()).ToList();
             
             validationResult = new ValidationResult(validationResults.SelectMany(d=>d.Errors));
             

@@ -51,7 +51,7 @@ public class DeleteAndResetSyncValidator : AbstractValidator<int>
 
         // Each id is validated separately and all failures are merged, so one call reports every
         // bad id, not just the first.
-        var validationResults = syncDefIds.Select(Validate).ToList();
+        var validationResults = syncDefIds.Select(id => ValidateAsync(id).GetAwaiter().GetResult()).ToList();
 
         validationResult =
             new FluentValidation.Results.ValidationResult(validationResults.SelectMany(v => v.Errors));

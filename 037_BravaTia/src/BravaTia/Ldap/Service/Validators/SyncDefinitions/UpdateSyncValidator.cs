@@ -44,10 +44,10 @@ namespace BravaTia.Ldap.Service.Validators.SyncDefinitions
                         // on the first failure.
                         var syncDef = await dalSyncDef.GetSyncDefById(m.SyncDefId);
                         // A SyncDef with no agent may always change domain; otherwise its agent
-                        // must be New or WaitingForApproval.
+                        // must not be New, WaitingForApproval or Disabled (as the message says).
                         var isAgentOkay = syncDef.Agent == null ||
                                     dalAgent.Any(a => a.AgentId == syncDef.Agent.AgentId
-                                    && (a.Status == AgentStatus.New || a.Status == AgentStatus.WaitingForApproval));
+                                    && !(a.Status == AgentStatus.New || a.Status == AgentStatus.WaitingForApproval || a.Status == AgentStatus.Disabled));
 
                         return isAgentOkay;
                     }).WithMessage(x => $"Can't change domain of SyncDef for agents in status New/WaitingForApproval/Disabled").WithErrorCode("400");
@@ -61,7 +61,7 @@ namespace BravaTia.Ldap.Service.Validators.SyncDefinitions
                 .Cascade(CascadeMode.Stop)
                 .Must(m => dalAgent.Any(a => a.AgentId == m)).WithMessage(x => $"Agent {x.AgentId} is not found").WithErrorCode("404")
                 .Must(m => dalAgent.Any(a => a.AgentId == m
-                         && (a.Status == AgentStatus.New || a.Status == AgentStatus.WaitingForApproval))).WithMessage(x => $"SyncDef can't be assigned to agent in status New/WaitingForApproval/Disabled").WithErrorCode("400");
+                         && !(a.Status == AgentStatus.New || a.Status == AgentStatus.WaitingForApproval || a.Status == AgentStatus.Disabled))).WithMessage(x => $"SyncDef can't be assigned to agent in status New/WaitingForApproval/Disabled").WithErrorCode("400");
             });
 
             When(w => w.ObjectMembershipFilter != null, () =>
