@@ -127,6 +127,7 @@ namespace BravaTia.Ldap.Agent.Controllers
                 LdapServicePort = Convert.ToInt32(HttpContext.Request.Form["TbServicePort"].ToString()),
                 RequestIntervalSec = Convert.ToInt32(HttpContext.Request.Form["TbRequestIntervalSec"].ToString()),
                 AllowParallel = HttpContext.Request.Form["ChAllowParallel"].ToString() == "on",
+                LogLevel = configOrigin.LogLevel,
                 Kesterel = new KesterelConfig()
                 {
                     CertFileName = configOrigin.Kesterel.CertFileName,
