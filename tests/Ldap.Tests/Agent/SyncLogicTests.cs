@@ -64,11 +64,12 @@ public class SyncLogicTests
     }
 
     [Theory]
-    [InlineData(false, "People<bravatia Sales<People alice<People bravatia< carol<Sales")]
-    [InlineData(true, "nisann<")]
+    // The users-only group and project logics each give the user's chain of containers.
+    [InlineData(false, "People<bravatia People<bravatia Sales<People Sales<People alice<People alice<People bravatia< bravatia< carol<Sales carol<Sales")]
+    [InlineData(true, "nisann< nisann<")]
     public void Active_objects_scan_looks_up_only_the_active_users(bool nis, string expected)
     {
-        var def = Def(nis, LdapSyncType.PureHierarchical, LdapProjectSyncType.NoProject);
+        var def = Def(nis, LdapSyncType.PureHierarchical, LdapProjectSyncType.PureHierarchical);
         def.ActiveObjectsOnly = 1;
         var active = new JalderenActiveObjectsResponse { Objects = (nis ? new[] { "nisann" } : new[] { "alice", "carol" }).Select(n => new ActiveObject { ObjectName = n }).ToList() };
 
