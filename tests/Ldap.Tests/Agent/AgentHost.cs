@@ -5,6 +5,7 @@ using System.Net.Http.Json;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Service.Infrastructure;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
@@ -59,6 +60,8 @@ public sealed class AgentHost : IAsyncLifetime
         File.WriteAllText(Path.Combine(_dir, "BravaTia.Ldap.Service.config"), config.ToJsonString());
         File.WriteAllText(Path.Combine(_dir, "kestrel.config"), $"{{\"Port\":{Port},\"UseSsl\":false}}");
         Environment.CurrentDirectory = _dir;
+        // The Service keeps its security mode in the process-wide cache: start from an empty one, as a new process does.
+        CacheHelper.InitCache();
 
         _service = new ServiceFactory(_dir);
         _service.UseKestrel();
@@ -82,7 +85,12 @@ public sealed class AgentHost : IAsyncLifetime
 
     public async Task<JsonNode> Get(string path) => await Json(await Admin.GetAsync(path));
 
-    public async Task<int> Create(string path, object body) => int.Parse(await (await Admin.PostAsJsonAsync(path, body)).Content.ReadAsStringAsync());
+    public async Task<int> Create(string path, object body)
+    {
+        var response = await Admin.PostAsJsonAsync(path, body);
+        var text = await response.Content.ReadAsStringAsync();
+        return int.TryParse(text, out var id) ? id : throw new InvalidOperationException($"{path}: {(int)response.StatusCode} {text}");
+    }
 
     /// <summary>An agent registered through the agent API, as the agent's first start does; returns its id.</summary>
     public async Task<int> RegisterAgent(string name) =>
@@ -110,6 +118,7 @@ public sealed class AgentHost : IAsyncLifetime
         await _service.DisposeAsync();
         await _standIn.DisposeAsync();
         Environment.CurrentDirectory = _previousDirectory;
+        CacheHelper.InitCache();
         Directory.Delete(_dir, true);
     }
 
