@@ -347,6 +347,14 @@ namespace BravaTia.Ldap.Service
                             "onPremise",
                             c => { });
                 }
+                else
+                {
+                    // In SaaS mode the "saas" scheme is added next to the Jalderen authentication.
+                    services.AddAuthentication()
+                        .AddScheme<SaasAuthenticationOptions, SaasAuthenticationHandler>(
+                            "saas",
+                            c => { });
+                }
             }
             else
             {

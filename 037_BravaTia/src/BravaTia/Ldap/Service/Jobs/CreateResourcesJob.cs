@@ -52,9 +52,9 @@ namespace BravaTia.Ldap.Service.Jobs {
 
                 foreach (var customerName in customersWithMissingResources) {
                     var assemblyName = this.GetType().Assembly.GetName();
-                    // The upgrade path creates the database, using an empty config DTO and this
-                    // assembly's name.
-                    var resultCreatingDb = await _upgradeService.ProcessUpgradeAsync(assemblyName, new LdapServiceDbConfigDto(), customerName);
+                    // The upgrade path creates the database (needCreateDb), using an empty config
+                    // DTO and this assembly's name.
+                    var resultCreatingDb = await _upgradeService.ProcessUpgradeAsync(assemblyName, new LdapServiceDbConfigDto(), customerName, true);
                     if (resultCreatingDb.HasError) {
                         _logger.LogError("An error occured while creating cloud DB for customer " + customerName + ", message: " + resultCreatingDb.ErrorMessage);
                     }

@@ -43,10 +43,14 @@ namespace BravaTia.Ldap.Service.Workers
         {
             if (_appConfig.SaasMode)
             {
-                // In SaaS mode the configuration and resource-creation jobs are scheduled here;
-                // customer jobs come from ScheduleCloudJobs.
-                Task.Factory.StartNew(async () => await this.StartCloudJobConfigurationAsync());
-                Task.Factory.StartNew(async () => await this.StartCloudJobCreateResourcesAsync());
+                // In SaaS mode the configuration and resource-creation jobs are scheduled here, one
+                // after the other on the one cloud scheduler; customer jobs come from
+                // ScheduleCloudJobs.
+                Task.Factory.StartNew(async () =>
+                {
+                    await this.StartCloudJobConfigurationAsync();
+                    await this.StartCloudJobCreateResourcesAsync();
+                });
 
                 return;
             }
