@@ -14,12 +14,12 @@ namespace Ldap.Tests.Service;
 [Collection(ServiceCollection.Name)]
 public class ScanResultTests(ServiceHost host)
 {
-    /// <summary>Runs one of the Service's scheduled jobs now, on the scheduler the Service started for it.</summary>
-    private static async Task Run(string job)
+    /// <summary>Runs one of the Service's scheduled jobs now, on the scheduler the Service started for it (on premise one per job).</summary>
+    public static async Task Run(string job, string schedulerName = null)
     {
         var key = new JobKey(job, JobKeys.DefaultGroupName);
         IScheduler scheduler = null;
-        Assert.True(await ServiceHost.Eventually(async () => (scheduler = SchedulerRepository.Instance.Lookup(job)) != null && await scheduler.CheckExists(key)));
+        Assert.True(await ServiceHost.Eventually(async () => (scheduler = SchedulerRepository.Instance.Lookup(schedulerName ?? job)) != null && await scheduler.CheckExists(key)));
         await scheduler.TriggerJob(key);
     }
 

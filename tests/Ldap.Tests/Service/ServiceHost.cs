@@ -3,12 +3,14 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Service.Infrastructure;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using Quartz.Impl;
 using Xunit;
 using ServiceProgram = BravaTia.Ldap.Service.Program;
 
@@ -23,12 +25,11 @@ namespace Ldap.Tests.Service;
 /// from its binaries' folder, which this test output shares with the agent: the Service's copy stands
 /// there while this collection runs (alone, after the others).
 /// </summary>
-public sealed class ServiceHost : IAsyncLifetime
+public class ServiceHost : IAsyncLifetime
 {
     private static readonly string Root = typeof(ServiceHost).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "RepoRoot").Value;
     public readonly string Customer = "svc" + Guid.NewGuid().ToString("N")[..8];
     public readonly string Dir = Directory.CreateTempSubdirectory("ldapsvc").FullName;
-    private readonly string _previousDirectory = Environment.CurrentDirectory;
     private static readonly string BinSettings = Path.Combine(AppContext.BaseDirectory, "appsettings.json");
     private readonly string _binSettings = File.Exists(BinSettings) ? File.ReadAllText(BinSettings) : null;
     private readonly WebApplicationFactory<global::Program> _server = new();
@@ -38,28 +39,47 @@ public sealed class ServiceHost : IAsyncLifetime
     public HttpClient Anonymous { get; private set; }
     public IServiceProvider Services => _service.Services;
 
+    /// <summary>SaaS mode: the customers come from the cloud portal (stand-in), approval from the config file.</summary>
+    protected virtual bool Saas => false;
+
     public async Task InitializeAsync()
     {
+        // Started from the test binaries' folder with an empty process-wide cache, as a new process
+        // is (the cache holds the Service's security mode and its session factories).
+        Environment.CurrentDirectory = AppContext.BaseDirectory;
+        CacheHelper.InitCache();
         _server.UseKestrel(o => o.Listen(IPAddress.Loopback, 0));
         _server.StartServer();
         ServerUrl = _server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
         var port = new Uri(ServerUrl).Port;
 
-        foreach (var file in new[] { "appsettings.json", "NLog.config", "kafka.json", "quartz.json" })
+        foreach (var file in new[] { "NLog.config", "kafka.json", "quartz.json" })
             File.Copy(Path.Combine(Root, "037_BravaTia", file), Path.Combine(Dir, file));
+        var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "037_BravaTia", "appsettings.json")));
+        if (Saas)
+        {
+            settings["Settings"]["SaasMode"] = "true";
+            settings["Settings"]["CloudCreateResourceJobSeconds"] = "1";
+            settings["Settings"]["SaasApiUrl"] = ServerUrl + "/";
+            settings["Auth"]["Authority"] = ServerUrl;
+        }
+        File.WriteAllText(Path.Combine(Dir, "appsettings.json"), settings.ToJsonString());
         var config = JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "037_BravaTia", "BravaTia.Ldap.Service.config")));
         config["DbName"] = "ldap_db_" + Customer;
         config["JalderenServicePort"] = port;
+        config["LdapServiceApproved"] = Saas;
         File.WriteAllText(Path.Combine(Dir, "BravaTia.Ldap.Service.config"), config.ToJsonString());
         Environment.CurrentDirectory = Dir;
         File.Copy(Path.Combine(Dir, "appsettings.json"), BinSettings, true);
 
         _service = new ServiceFactory(Dir);
         Anonymous = _service.CreateClient();
-        Assert.Equal(HttpStatusCode.NoContent, (await Anonymous.PostAsJsonAsync("api/system/upgrade", new { CustomerName = Customer })).StatusCode);
         var token = await (await Anonymous.PostAsJsonAsync("api/auth", new { UserName = "agent", Password = "agent" })).Content.ReadFromJsonAsync<JsonNode>();
         Client = _service.CreateClient();
-        Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (string)token["token"]);
+        Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(Saas ? "saas" : "Bearer", (string)token["token"]);
+        if (Saas)
+            return;
+        Assert.Equal(HttpStatusCode.NoContent, (await Anonymous.PostAsJsonAsync("api/system/upgrade", new { CustomerName = Customer })).StatusCode);
         var approve = await Client.PatchAsJsonAsync("api/system/config/general", General(port));
         Assert.Equal(HttpStatusCode.OK, approve.StatusCode);
     }
@@ -109,12 +129,24 @@ public sealed class ServiceHost : IAsyncLifetime
 
     public async Task DisposeAsync()
     {
-        await Anonymous.DeleteAsync("api/system/db?customerName=" + Customer);
-        await _service.DisposeAsync();
-        await _server.DisposeAsync();
-        Environment.CurrentDirectory = _previousDirectory;
-        if (_binSettings != null) File.WriteAllText(BinSettings, _binSettings);
-        Directory.Delete(Dir, true);
+        try
+        {
+            if (!Saas && Anonymous != null)
+                await Anonymous.DeleteAsync("api/system/db?customerName=" + Customer);
+            // The Service's schedulers outlive its host; they stop with it here.
+            foreach (var scheduler in SchedulerRepository.Instance.LookupAll())
+                await scheduler.Shutdown();
+            if (_service != null)
+                await _service.DisposeAsync();
+            await _server.DisposeAsync();
+        }
+        finally
+        {
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
+            if (_binSettings != null) File.WriteAllText(BinSettings, _binSettings);
+            CacheHelper.InitCache();
+            Directory.Delete(Dir, true);
+        }
     }
 
     /// <summary>The Service's own web host builder, run as it runs on Linux (Production), from the temp folder.</summary>
@@ -132,4 +164,16 @@ public sealed class ServiceHost : IAsyncLifetime
 public class ServiceCollection : ICollectionFixture<ServiceHost>
 {
     public const string Name = "LDAP Service";
+}
+
+/// <summary>The Service's host in SaaS mode.</summary>
+public sealed class SaasServiceHost : ServiceHost
+{
+    protected override bool Saas => true;
+}
+
+[CollectionDefinition(Name, DisableParallelization = true)]
+public class SaasCollection : ICollectionFixture<SaasServiceHost>
+{
+    public const string Name = "LDAP Service, SaaS mode";
 }
