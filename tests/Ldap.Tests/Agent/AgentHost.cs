@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Quartz.Impl;
 using ServiceProgram = BravaTia.Ldap.Service.Program;
 using Xunit;
 
@@ -115,6 +116,9 @@ public sealed class AgentHost : IAsyncLifetime
     public async Task DisposeAsync()
     {
         await Admin.DeleteAsync("api/system/db?customerName=" + _customer);
+        // The Service's schedulers outlive its host; they stop with it here.
+        foreach (var scheduler in SchedulerRepository.Instance.LookupAll())
+            await scheduler.Shutdown();
         await _service.DisposeAsync();
         await _standIn.DisposeAsync();
         Environment.CurrentDirectory = _previousDirectory;
