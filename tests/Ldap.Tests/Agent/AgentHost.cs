@@ -160,6 +160,7 @@ public sealed class AgentProcess : IDisposable
             File.CreateSymbolicLink(Path.Combine(Dir, Path.GetFileName(file)), file);
         foreach (var dir in new[] { "runtimes", "syncSettings" })
             Directory.CreateSymbolicLink(Path.Combine(Dir, dir), Path.Combine(bin, dir));
+        File.CreateSymbolicLink(Path.Combine(Dir, "credentials.json"), Path.Combine(bin, "credentials.json"));
         foreach (var file in new[] { "BravaTia.Ldap.Agent.dll", "BravaTia.Ldap.Agent.deps.json", "BravaTia.Ldap.Agent.runtimeconfig.json" })
             File.Copy(Path.Combine(bin, file), Path.Combine(Dir, file));
         File.Copy(Path.Combine(AgentHost.Root, "043_BravaTiaLdapAgent", "NLog.config"), Path.Combine(Dir, "NLog.config"));

@@ -7,6 +7,7 @@ using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.Interface.ServiceWorkers;
 using BravaTia.Ldap.Models.SyncDefinition;
+using Ldap.Tests.Cloud;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MySqlConnector;
@@ -17,7 +18,7 @@ namespace Ldap.Tests.Agent;
 
 /// <summary>The agent's jobs, each from a started agent against the started Service.</summary>
 [Collection(AgentCollection.Name)]
-public class AgentJobsTests(AgentHost host)
+public class AgentJobsTests(AgentHost host) : IClassFixture<CloudDirectoriesFixture>
 {
     private static object Weekly(DateTime utc) =>
         new { Type = 1, Intervals = new[] { new { StartTimeHours = utc.Hour, StartTimeMinutes = utc.Minute, WeekDay = (int)utc.DayOfWeek + 1 } } };
@@ -71,6 +72,28 @@ public class AgentJobsTests(AgentHost host)
 
         Assert.False((await scope.ServiceProvider.GetRequiredService<ISyncNowWorker>().SyncNowForSyncDef(syncDefId)).HasError);
         Assert.Superset(new HashSet<string> { "nisflat", "nisann", "nisben" }, (await host.Entities("nisflat")).ToHashSet());
+    }
+
+    [Theory]
+    [InlineData(LdapServerType.Azure, "onPremisesSamAccountName", new[] { "alice", "bob", "carol", "dave", "erin" })]
+    [InlineData(LdapServerType.Google, "primaryemail", new[] { "anna@bravatia.test", "ben@bravatia.test", "chris@bravatia.test", "dora@bravatia.test" })]
+    [InlineData(LdapServerType.Okta, "login", new[] { "frank@bravatia.test", "gina@bravatia.test", "hugo@bravatia.test", "ida@bravatia.test" })]
+    public async Task Cloud_directory_is_synced_through_its_connector_stored_and_its_tree_browsed(LdapServerType type, string nameAttribute, string[] users)
+    {
+        var agentId = await host.RegisterAgent("cloud" + type);
+        using var agent = new AgentProcess(host.Port, agentId);
+        var domain = CloudDirectoriesFixture.SyncDef(type, "").Domain;
+        var domainId = await host.Create("api/admin/domains", new { domain.DomainName, domain.UserName, domain.TenantId, domain.ClientId, domain.ClientSecret, Type = (int)type });
+        var syncDefId = await host.Create("api/admin/syncDef", new
+        {
+            DomainId = domainId, AgentId = agentId, Name = "cloud" + type, Enabled = true, SyncType = 4, FlatFixGroupName = "flat" + type, StartNodePath = "", AttributesToSync = nameAttribute,
+            ObjectNameAttribute = nameAttribute, Cycle = Weekly(DateTime.UtcNow.AddDays(3))
+        });
+        using var scope = host.Services.CreateScope();
+
+        Assert.False((await scope.ServiceProvider.GetRequiredService<ISyncNowWorker>().SyncNowForSyncDef(syncDefId)).HasError);
+        Assert.Superset(users.Append("flat" + type).ToHashSet(), (await host.Entities("flat" + type)).ToHashSet());
+        Assert.True((bool)(await host.Get($"api/admin/check/path?agentId={agentId}&domainId={domainId}&path="))["isValid"]);
     }
 
     [Fact]
