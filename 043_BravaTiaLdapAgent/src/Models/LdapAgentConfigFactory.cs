@@ -7,17 +7,21 @@ using BravaTia.Ldap.Models.Response;
 namespace BravaTia.Ldap.Agent.Models
 {
     /// <summary>
-    /// Holds the agent config read from the file at Settings:ConfigPath; a failed read is kept in
-    /// ErrorData instead of being thrown.
+    /// Holds the agent config read from the file at Settings:ConfigPath, with its Kesterel section
+    /// kept in kestrel.config in the agent's folder (as the LDAP Service keeps its Kestrel section);
+    /// a failed read is kept in ErrorData instead of being thrown.
     /// </summary>
     public class LdapAgentConfigFactory : ILdapAgentConfigFactory
     {
         private readonly string _configFilePath;
+        private readonly string _kestrelConfigFilePath;
         private LdapAgentConfig _config;
 
-        public LdapAgentConfigFactory(string configFilePath = null)
+        public LdapAgentConfigFactory(string configFilePath = null, string kestrelConfigFilePath = null)
         {
             _configFilePath = configFilePath ?? new AgentConfigApp(Utils.GetConfigRoot()).ConfigPath;
+            // Beside the agent's appsettings.json, where the agent password update tool rewrites it.
+            _kestrelConfigFilePath = kestrelConfigFilePath ?? Path.Combine(AppContext.BaseDirectory, "kestrel.config");
         }
 
         public BaseResponse ErrorData { get; } = new BaseResponse();
@@ -38,6 +42,8 @@ namespace BravaTia.Ldap.Agent.Models
 
         public void WriteConfigFile(LdapAgentConfig config)
         {
+            File.WriteAllText(_kestrelConfigFilePath, SerializeWorker.SerializeJsonConf(config.Kesterel));
+            config.Kesterel = null;
             SerializeWorker.SaveConfigJsonToFile(config, _configFilePath);
             ReloadConfig();
         }
@@ -47,8 +53,15 @@ namespace BravaTia.Ldap.Agent.Models
             try
             {
                 var config = SerializeWorker.DeserializeConfigJsonFromFile(_configFilePath);
-                // The config monitor saves the file without Kesterel; the default endpoint is used then.
-                config.Kesterel ??= new KesterelConfig { Port = 8090 };
+                if (!File.Exists(_kestrelConfigFilePath))
+                {
+                    // First start: the default endpoint, as the LDAP Service writes its own.
+                    File.WriteAllText(_kestrelConfigFilePath, SerializeWorker.SerializeJsonConf(new KesterelConfig
+                    {
+                        CertFileName = "localhost.pfx", CertPassword = Encryptor.Encrypt("1234"), Port = 8090, UseSsl = false
+                    }));
+                }
+                config.Kesterel = Utils.GetObjectFromFile<KesterelConfig>(_kestrelConfigFilePath, false);
                 ErrorData.HasError = false;
                 ErrorData.ErrorMessage = null;
                 return config;

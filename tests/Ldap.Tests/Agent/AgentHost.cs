@@ -144,8 +144,8 @@ public class AgentCollection : ICollectionFixture<AgentHost>
 
 /// <summary>
 /// The agent program started as its users start it: its binaries (from this test's output folder)
-/// in a folder of their own with its shipped appsettings.json and NLog.config and an agent config
-/// pointing at the Service.
+/// in a folder of their own with its shipped appsettings.json and NLog.config, an agent config
+/// pointing at the Service and a kestrel.config with a port of its own.
 /// </summary>
 public sealed class AgentProcess : IDisposable
 {
@@ -174,8 +174,8 @@ public sealed class AgentProcess : IDisposable
         config["AgentName"] = "agent" + UiPort;
         config["RequestIntervalSec"] = 5;
         config["LdapServicePort"] = servicePort;
-        config["Kesterel"]!["Port"] = UiPort;
         File.WriteAllText(Path.Combine(Dir, "ldapAgentConfig.json"), config.ToJsonString());
+        File.WriteAllText(Path.Combine(Dir, "kestrel.config"), $"{{\"Port\":{UiPort},\"UseSsl\":false}}");
         _process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(Dir, "BravaTia.Ldap.Agent.dll"))
         {
             WorkingDirectory = Dir, RedirectStandardOutput = true, RedirectStandardError = true

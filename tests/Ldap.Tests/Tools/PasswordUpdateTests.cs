@@ -1,8 +1,9 @@
 using System.Diagnostics;
+using BravaTia.Ldap.Agent.Models;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Microservices.Common;
+using Ldap.Tests.Agent;
 using Microsoft.Extensions.Configuration;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Ldap.Tests.Tools;
@@ -13,9 +14,10 @@ public class PasswordUpdateTests
 
     /// <summary>
     /// The agent password update tool (012), run from a subfolder of the agent's folder with both
-    /// options, rewrites the agent's shipped appsettings.json and a kestrel.config next to it: the agent's
-    /// settings class reads Settings:Password back, and it decrypts (as the agent's token request does)
-    /// to the password typed in; the other settings stay.
+    /// options, rewrites the agent's shipped appsettings.json and kestrel.config: the agent's settings
+    /// class reads Settings:Password back and its config factory the certificate password, and both
+    /// decrypt (as the agent's token request and its Kestrel setup do) to the passwords typed in; the
+    /// other settings stay.
     /// </summary>
     [Fact]
     public async Task BothPasswords_AreWrittenEncrypted()
@@ -26,8 +28,8 @@ public class PasswordUpdateTests
         foreach (var file in Directory.GetFiles(AppContext.BaseDirectory))
             if (Path.GetFileName(file) == Tool) File.Copy(file, Path.Combine(tools, Tool));
             else File.CreateSymbolicLink(Path.Combine(tools, Path.GetFileName(file)), file);
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "Tools", "agent", "appsettings.json"), Path.Combine(agent, "appsettings.json"));
-        File.WriteAllText(Path.Combine(agent, "kestrel.config"), "{\"Port\":8090,\"UseSsl\":true,\"CertFileName\":\"agent.pfx\",\"CertPassword\":\"\"}");
+        foreach (var file in new[] { "appsettings.json", "kestrel.config", "ldapAgentConfig.json" })
+            File.Copy(Path.Combine(AgentHost.Root, "043_BravaTiaLdapAgent", file), Path.Combine(agent, file));
 
         using var process = Process.Start(new ProcessStartInfo(Path.Combine(tools, Tool)) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true })!;
         await process.StandardInput.WriteAsync("3\ncert-pw\nservice-pw\n");
@@ -38,8 +40,8 @@ public class PasswordUpdateTests
 
         var settings = new AgentConfigApp(new ConfigurationBuilder().SetBasePath(agent).AddJsonFile("appsettings.json").Build());
         Assert.Equal(("agent", "api/auth", "service-pw"), (settings.UserName, settings.PostApiAuthPath, Encryptor.SafeDecrypt(settings.Password)));
-        var kestrel = JsonConvert.DeserializeObject<KesterelConfig>(File.ReadAllText(Path.Combine(agent, "kestrel.config")));
-        Assert.Equal((8090, "agent.pfx", "cert-pw"), (kestrel.Port, kestrel.CertFileName, Encryptor.Decrypt(kestrel.CertPassword)));
+        var kestrel = new LdapAgentConfigFactory(Path.Combine(agent, "ldapAgentConfig.json"), Path.Combine(agent, "kestrel.config")).Config.Kesterel;
+        Assert.Equal((8090, "localhost.pfx", "cert-pw"), (kestrel.Port, kestrel.CertFileName, Encryptor.Decrypt(kestrel.CertPassword)));
         Directory.Delete(agent, true);
     }
 }
