@@ -44,7 +44,10 @@ public class LdapServiceController : ControllerBase
     [HttpPost("api/ldapservice/structureResult")]
     public IActionResult SaveStructureResult(JsonElement chunk)
     {
-        StructureResults.GetOrAdd(chunk.GetProperty("JobId").GetInt32(), _ => new()).Add(chunk.Clone());
+        var jobId = chunk.GetProperty("JobId").GetInt32();
+        // A first chunk starts the job's structure result over (sent again, or by another Service's job of that number).
+        if (chunk.GetProperty("ChunkNumber").GetInt32() == 1) StructureResults[jobId] = new();
+        StructureResults.GetOrAdd(jobId, _ => new()).Add(chunk.Clone());
         return Ok(new { HasError = false, StatusCode = 200 });
     }
 
