@@ -19,8 +19,21 @@ if ! grep -q "^ISC_PASSWORD=\"\?$PW\"\?$" "$PWFILE" 2>/dev/null; then
   # Lock files and the security database written as root go back to the firebird user.
   chown -R firebird:firebird /var/lib/firebird/3.0 /tmp/firebird
 fi
-if ! pidof fbguard >/dev/null; then
+# Listen on the loopback address itself, whatever the machine's hosts file says of "localhost".
+if ! grep -q '^RemoteBindAddress = 127.0.0.1$' /etc/firebird/3.0/firebird.conf; then
+  sed -i '/^ *RemoteBindAddress *=/d' /etc/firebird/3.0/firebird.conf
+  echo 'RemoteBindAddress = 127.0.0.1' >> /etc/firebird/3.0/firebird.conf
+  /etc/init.d/firebird3.0 stop >/dev/null 2>&1 || true
+fi
+up() { (exec 3<>/dev/tcp/127.0.0.1/3050) 2>/dev/null; }
+if ! up; then
+  /etc/init.d/firebird3.0 stop >/dev/null 2>&1 || true
   /etc/init.d/firebird3.0 start >/dev/null
-  for i in $(seq 1 30); do (exec 3<>/dev/tcp/127.0.0.1/3050) 2>/dev/null && break; sleep 1; done
+  for i in $(seq 1 60); do up && break; sleep 1; done
+fi
+if ! up; then
+  echo "firebird did not start; its log:" >&2
+  tail -40 /var/log/firebird/firebird3.0.log >&2 || true
+  exit 1
 fi
 echo "firebird ready on localhost:3050"
