@@ -52,11 +52,12 @@ public class ScanResultTests(ServiceHost host)
 
         await Run("ScanResultJob");
         JsonArray chunks = null;
+        string structureJson = null;
         Assert.True(await ServiceHost.Eventually(async () => (chunks = (await host.StandIn())["structureResults"][job.ToString()]?.AsArray()) is { Count: > 0 }
             && (int)chunks[^1]["Type"] == (int)ChunkType.End && chunks.Count == (int)chunks[0]["TotalChunks"]
             // The stand-in's store is process-wide: a job of that number from another test's Service may stand there first.
-            && string.Concat(chunks.Select(c => (string)c["StringData"])).Contains(name)));
-        var structure = JsonNode.Parse(string.Concat(chunks.Select(c => (string)c["StringData"])));
+            && (structureJson = string.Concat(chunks.Select(c => (string)c["StringData"]))).Contains(name)));
+        var structure = JsonNode.Parse(structureJson);
         Assert.Equal(new[] { name + "alice", name + "bob" }, structure["NewEntities"].AsArray().Select(e => (string)e["Name"]).Order());
         Assert.Contains("alice@example.org", (await host.Get($"api/jalderen/entities")).ToJsonString());
 
