@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the External Platform Service on http://127.0.0.1:5500 with its stand-ins: the BravaTia
-# server (XML API, licence check, identity token endpoint) on 127.0.0.1:5100, ServiceNow on
-# 127.0.0.1:80, and the Kettle ETL script (stubs/KettleEtl) with KETTLE_HOME in /tmp/bravatia-kettle.
+# server (XML API, licence check, identity token endpoint) on 127.0.0.1:5100 unless one already
+# answers there, ServiceNow on 127.0.0.1:80, and the Kettle ETL script (stubs/KettleEtl) with
+# KETTLE_HOME in /tmp/bravatia-kettle.
 # The service runs from its binaries' folder, where it reads and writes back appsettings.json.
 # Ctrl+C stops the service and the stand-ins.
 set -euo pipefail
@@ -15,7 +16,10 @@ dotnet build stubs/BravaTiaServer/BravaTiaServer.csproj -v q -o /tmp/bravatia-st
 dotnet build stubs/ServiceNow/ServiceNow.csproj -v q -o /tmp/bravatia-stubs/ServiceNow
 dotnet build 035_BravaTiaExtPlatformService/BravaTia.ExtPlatformService.csproj -v q
 
-dotnet /tmp/bravatia-stubs/BravaTiaServer/BravaTiaServer.dll --urls http://127.0.0.1:5100 & server=$!
+server=
+if ! curl -sf -o /dev/null http://127.0.0.1:5100/.well-known/openid-configuration; then
+  dotnet /tmp/bravatia-stubs/BravaTiaServer/BravaTiaServer.dll --urls http://127.0.0.1:5100 & server=$!
+fi
 dotnet /tmp/bravatia-stubs/ServiceNow/ServiceNow.dll --urls http://127.0.0.1:80 & servicenow=$!
 trap 'kill $server $servicenow 2>/dev/null' EXIT
 
