@@ -64,16 +64,16 @@ namespace BravaTia.LDAP.Service.Launcher
                     }
                     catch (Exception)
                     {
-                        // Used when either config file is missing or malformed: plain http on the
-                        // Service's default port, which it writes to a missing or corrupt kestrel.config.
-                        url = "http://" + GetFullyQualifiedDomainName() + ":8080/#/service-config?showLoginDialogIfNeeded=true";
+                        // Used when either config file is missing or malformed: always plain http
+                        // on port 7026.
+                        url = "http://" + GetFullyQualifiedDomainName() + ":7026/#/service-config?showLoginDialogIfNeeded=true";
 
                         Process.Start(new ProcessStartInfo("cmd", "/c start " + url) { CreateNoWindow = true });
                     }
                 }
                 else
                 {
-                    url = "http://" + GetFullyQualifiedDomainName() + ":8080/#/service-config?showLoginDialogIfNeeded=true";
+                    url = "http://" + GetFullyQualifiedDomainName() + ":7026/#/service-config?showLoginDialogIfNeeded=true";
 
                     Process.Start(new ProcessStartInfo("cmd", "/c start " + url) { CreateNoWindow = true });
                 }
