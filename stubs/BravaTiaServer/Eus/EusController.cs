@@ -53,8 +53,10 @@ public class EusController : ControllerBase
     [HttpPost("api/v1/features/by-vendor")]
     public IActionResult ByVendor([FromBody] JsonArray request)
     {
-        var features = request.Select(r => (string)(r!["feature"] ?? r["Feature"])).Where(f => f != null).ToList();
-        return Ok(Page(Data["arcGisFeatures"]!.AsArray().Where(f => features.Count == 0 || features.Contains((string)f!["featureName"]))));
+        // each item names a feature and its server, or leaves them out (EUS asks for the server names by vendor alone)
+        static bool Asks(string asked, string value) => string.IsNullOrEmpty(asked) || asked == value;
+        return Ok(Page(Data["arcGisFeatures"]!.AsArray().Where(f => request.Count == 0 || request.Any(r =>
+            Asks((string)(r!["feature"] ?? r["Feature"]), (string)f!["featureName"]) && Asks((string)(r["server"] ?? r["Server"]), (string)f["serverName"])))));
     }
 
     [HttpGet("api/v1/projects/userprojects")]
