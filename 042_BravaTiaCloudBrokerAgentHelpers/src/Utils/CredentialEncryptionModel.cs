@@ -7,7 +7,6 @@ namespace BravaTia.CloudBrokerAgent.Helpers.Utils;
 /// </summary>
 public static class CredentialEncryptionModel
 {
-    // Placeholder key; replace with the deployment's key.
     private static readonly byte[] Key = SHA256.HashData("BravaTia.CloudBrokerAgent.ProtectedData"u8.ToArray());
 
     public static byte[] EncryptData(byte[] data)

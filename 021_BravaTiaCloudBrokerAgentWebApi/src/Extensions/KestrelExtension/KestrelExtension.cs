@@ -5,7 +5,6 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Extensions.KestrelExtension
 {
     public record KestrelConfig
     {
-        public string Address { get; set; } = "0.0.0.0";
         public int Port { get; set; } = 7572;
         public string CertificatePath { get; set; } = string.Empty;
         public string CertificatePassword { get; set; } = string.Empty;
@@ -21,10 +20,10 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Extensions.KestrelExtension
             {
                 if (!config.HasSslConfig)
                 {
-                    options.Listen(IPAddress.Parse(config.Address), config.Port);
+                    options.Listen(IPAddress.Any, config.Port);
                     return;
                 }
-                options.Listen(IPAddress.Parse(config.Address), config.Port, listenOptions =>
+                options.Listen(IPAddress.Any, config.Port, listenOptions =>
                 {
                     listenOptions.UseHttps(config.CertificatePath, config.CertificatePassword);
                 });

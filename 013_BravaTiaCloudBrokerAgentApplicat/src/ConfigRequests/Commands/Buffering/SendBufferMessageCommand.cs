@@ -2,7 +2,6 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.Common.Services.InternalServices;
-using BravaTia.CloudBrokerAgent.Domain.Constants;
 using BravaTia.CloudBrokerAgent.Domain.Entities;
 using BravaTia.CloudBrokerAgent.Domain.Enums;
 using System.Reflection;
@@ -82,16 +81,6 @@ public class SendBufferMessageHandler : IRequestHandler<SendBufferMessageCommand
                 return false;
             }
 
-            // The hub path is the one the message was first sent to, told by its type.
-            var path = message.HttpMethodType == HttpMethodType.Patch ? BrokerHubEndpoints.CommandsActionPath : message.MessageType.Name switch
-            {
-                "CloudBrokerAgentCompositeMessage" => BrokerHubEndpoints.CompositeActionPath,
-                "CloudBrokerAgentLACMessage" => BrokerHubEndpoints.LACActionPath,
-                "BrokerUsageReportMessage" => BrokerHubEndpoints.UsageReportActionPath,
-                "AIProxyUsageBatchRequest" => BrokerHubEndpoints.AIUsageBatchPath,
-                _ => BrokerHubEndpoints.ConfigurationActionPath
-            };
-
             try
             {
                 // Only POST and PATCH are supported; any other value throws into the catch below
@@ -99,10 +88,10 @@ public class SendBufferMessageHandler : IRequestHandler<SendBufferMessageCommand
                 switch (message.HttpMethodType)
                 {
                     case HttpMethodType.Post:
-                        await _requestService.PostAsync<object>(message.ReceiverId, path, data, cancellationToken);
+                        await _requestService.PostAsync<object>(message.ReceiverId, "api/v2/cloudbroker/configuration", data, cancellationToken);
                         break;
                     case HttpMethodType.Patch:
-                        await _requestService.PatchAsync<object>(message.ReceiverId, path, data, cancellationToken);
+                        await _requestService.PatchAsync<object>(message.ReceiverId, "api/v2/cloudbroker/configuration", data, cancellationToken);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException(
