@@ -79,7 +79,7 @@ public static class ConfigureServices
     }
 
     /// <summary>
-    /// Registers the request handlers with their logging behaviour, the mappings, the validators,
+    /// Registers the request handlers with their logging and validation behaviours, the mappings, the validators,
     /// the workers and services of this part, its options and the Hangfire job store.
     /// </summary>
     public static IServiceCollection AddApplicationServices(this IServiceCollection services, IConfiguration configuration)
@@ -89,6 +89,7 @@ public static class ConfigureServices
         {
             cfg.RegisterServicesFromAssembly(typeof(ConfigureServices).Assembly);
             cfg.AddOpenBehavior(typeof(LoggingPipelineBehaviour<,>));
+            cfg.AddOpenBehavior(typeof(ValidationPipelineBehaviour<,>));
         });
         services.AddAutoMapper(cfg =>
         {

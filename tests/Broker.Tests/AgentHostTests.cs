@@ -125,12 +125,14 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
     }
 
     [Fact]
-    public async Task A_second_sync_within_a_minute_and_a_second_credential_of_a_plugin_are_refused()
+    public async Task A_second_sync_within_a_minute_a_second_credential_of_a_plugin_and_one_without_credentials_are_refused()
     {
         var id = await f.AddCredential("CloudLicenseDataService");
         await f.Until(async () => (string)(await Get($"Credentials/{id}/sync/status"))["status"] == "Up", "the first scan");
         Assert.Equal(HttpStatusCode.BadRequest, (await Api.PostAsync($"Credentials/{id}/sync", null)).StatusCode);
         Assert.Equal(HttpStatusCode.Forbidden, (await Api.PostAsJsonAsync("Credentials", new { PluginType = "CloudLicenseDataService", Credentials = new { } })).StatusCode);
+        var refused = await Api.PostAsJsonAsync("Credentials", new { PluginType = "Platform_LSF" });
+        Assert.Equal((HttpStatusCode.BadRequest, "'Credentials' must not be empty."), (refused.StatusCode, (string)(await refused.Content.ReadFromJsonAsync<JsonNode>())["errorMessage"]));
     }
 
     [Fact]

@@ -144,7 +144,8 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
                 await Sender.Send(command);
                 return Ok("Success");
             }
-            catch (Exception e)
+            // A request its validators refuse goes on to the exception filter, which answers 400.
+            catch (Exception e) when (e is not FluentValidation.ValidationException)
             {
                 return StatusCode(403, e.Message);
             }

@@ -1,3 +1,4 @@
+using System.Text.Json;
 using BravaTia.CloudBrokerAgent.Domain.ValueObjects;
 using BravaTia.CloudBrokerAgent.Plugins.BaseModels.Enums;
 using CloudBrokerAgentUI.Core.Configuration;
@@ -28,7 +29,9 @@ public class AddCredentialService : IAddCredentialService
         {
             PluginType = Enum.Parse<PluginType>(pluginType),
             Description = description,
-            Credentials = credentials,
+            // JSON text; none (a new service, whose login comes later) goes as an empty object, the
+            // form the agent's validator takes.
+            Credentials = JsonSerializer.Deserialize<JsonElement>(string.IsNullOrEmpty(credentials) ? "{}" : credentials),
             IsEnabled = isEnabled,
             LACEnabled = lacEnabled,
             LocalStorageEnabled = localStorageEnabled,

@@ -94,7 +94,8 @@ public class UiServicesTests(UiAgent agent)
         var credential = await credentials.GetByIdCredentialData(record.CredentialId);
         Assert.True(credential.IsRelease);
 
-        await credentials.UpdateCredentialsData(record.CredentialId, credential with { SampleRateOptions = new SampleRateOptions { SampleRate = SampleRate.Daily } });
+        // The agent's validator takes the credentials only as a JSON object; it reads them back as text.
+        await credentials.UpdateCredentialsData(record.CredentialId, credential with { Credentials = new { }, SampleRateOptions = new SampleRateOptions { SampleRate = SampleRate.Daily } });
         Assert.Equal(SampleRate.Daily, (await credentials.GetByIdCredentialData(record.CredentialId)).SampleRateOptions.SampleRate);
 
         // The scan added with the credential is polled to its end; a sync asked for within a minute
