@@ -51,6 +51,8 @@ public class UiServicesTests(UiAgent agent)
         Assert.Contains("Success", await receivers.Save(new BrokerHubReceiverDto { Location = agent.HubUrl, ClientId = clientId, ClientSecret = Encryption.SafeEncrypt("secret") }));
         var saved = (await receivers.GetAll()).Single(r => r.ClientId == clientId);
         var id = saved.Id!.Value;
+        // The list carries the state the agent checked on reading it.
+        Assert.Equal(BrokerhubreceiverConnectionStatus.Ok, saved.ConnectionStatus);
 
         // The id goes in the query, the secret comes back as the agent keeps it.
         var byId = await receivers.GetById(id);

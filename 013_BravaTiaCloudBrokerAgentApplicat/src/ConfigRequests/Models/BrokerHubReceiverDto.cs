@@ -21,6 +21,10 @@ public record BrokerHubReceiverDto : MappingExtension.IMapTo<BrokerHubReceiver>
     public bool AllowBuffering { get; set; } = true;
     public int BufferSizeInMb { get; set; } = 3;
     public BrokerhubreceiverConnectionStatus ConnectionStatus { get; set; } = BrokerhubreceiverConnectionStatus.Disabled;
-    public string? ConnectionState { get; set; }
+    /// <summary>
+    /// The state the receivers list checks on each read, as text, kept as the ConnectionStatus the
+    /// UI shows ("Error", a check that threw, reads as Failed).
+    /// </summary>
+    public string? ConnectionState { get => ConnectionStatus.ToString(); set => ConnectionStatus = Enum.TryParse(value, out BrokerhubreceiverConnectionStatus status) ? status : BrokerhubreceiverConnectionStatus.Failed; }
     public string? ConnectionMessage { get; set; }
 }
