@@ -28,7 +28,8 @@ public static class BrokerHubApp
         var tokens = new ConcurrentDictionary<string, string>();
         var received = new ConcurrentDictionary<string, ConcurrentQueue<JsonNode>>();
         var commands = new ConcurrentQueue<JsonNode>();
-        var vendors = new ConcurrentDictionary<string, JsonNode>();
+        // Vendor data is keyed by the plug-in name without case: the plug-ins read vendor/{name in lower case}.
+        var vendors = new ConcurrentDictionary<string, JsonNode>(StringComparer.OrdinalIgnoreCase);
         byte[] installer = null;
         string installerName = null;
 
