@@ -65,8 +65,7 @@ Show("records", $"{record.PluginName}: credential {record.CredentialId}, {record
 Show("pause", await credentials.Pause(plugin));
 Show("release", await credentials.Release(plugin));
 var credential = await credentials.GetByIdCredentialData(record.CredentialId);
-// The agent's validator takes the credentials only as a JSON object; it reads them back as text.
-await credentials.UpdateCredentialsData(record.CredentialId, credential with { Credentials = new { }, LACEnabled = false });
+await credentials.UpdateCredentialsData(record.CredentialId, credential with { LACEnabled = false });
 Show("update (LAC off)", (await credentials.GetByIdCredentialData(record.CredentialId)).LACEnabled);
 var scanned = new TaskCompletionSource<ScanStatusDto>();
 Get<ICredentialStatusPollingService>().Subscribe(record.CredentialId.ToString(), 2, s => { if (s.Status != SyncStatus.Unknown) scanned.TrySetResult(s); });

@@ -96,16 +96,16 @@ public class UiServicesTests(UiAgent agent)
         var credential = await credentials.GetByIdCredentialData(record.CredentialId);
         Assert.True(credential.IsRelease);
 
-        // The agent's validator takes the credentials only as a JSON object; it reads them back as text.
-        await credentials.UpdateCredentialsData(record.CredentialId, credential with { Credentials = new { }, SampleRateOptions = new SampleRateOptions { SampleRate = SampleRate.Daily } });
-        Assert.Equal(SampleRate.Daily, (await credentials.GetByIdCredentialData(record.CredentialId)).SampleRateOptions.SampleRate);
-
         // The scan added with the credential is polled to its end; a sync asked for within a minute
         // of it is refused, with the agent's reason.
         var status = new TaskCompletionSource<ScanStatusDto>();
         Get<ICredentialStatusPollingService>().Subscribe(record.CredentialId.ToString(), 1, s => { if (s.Status != SyncStatus.Unknown) status.TrySetResult(s); });
         Assert.Equal(SyncStatus.Ok, (await status.Task.WaitAsync(TimeSpan.FromSeconds(60))).Status);
         Assert.Contains("less than a minute ago", (await Get<ISynchronizeService>().SynchronizeAsync(record.CredentialId)).ErrorMessage);
+
+        // Updated once the scan, which writes the credential back, has ended.
+        await credentials.UpdateCredentialsData(record.CredentialId, credential with { SampleRateOptions = new SampleRateOptions { SampleRate = SampleRate.Daily } });
+        Assert.Equal(SampleRate.Daily, (await credentials.GetByIdCredentialData(record.CredentialId)).SampleRateOptions.SampleRate);
 
         Assert.Contains("Success", await credentials.AddUpdateProtectCredentialsData(new ProtectCredentialsDto
             { UserName = "user", Password = Encryption.SafeEncrypt("password"), PluginType = PluginType.CursorAi }));
