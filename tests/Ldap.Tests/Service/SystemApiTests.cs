@@ -57,6 +57,11 @@ public class SystemApiTests(ServiceHost host)
         Assert.Equal(3, new FileInfo((string)(await host.Json(upload))["path"]).Length);
     }
 
+    /// <summary>The Swagger document lists the API (the certificate upload's form file among it).</summary>
+    [Fact]
+    public async Task SwaggerDocument() =>
+        Assert.Contains("/api/system/config/upload-certificate", await host.Anonymous.GetStringAsync("swagger/v1/swagger.json"));
+
     /// <summary>The general-config and notification validators refuse what the saves cannot use.</summary>
     [Theory]
     [InlineData("general", "{\"JalderenServiceHost\":\"127.0.0.1\",\"JalderenServicePort\":5100,\"LdapServiceHost\":\"http://127.0.0.1\",\"Kestrel\":{\"Port\":8080}}")]
