@@ -79,7 +79,7 @@ namespace BravaTia.Ldap.Dal.DataAccess
 
         public async Task DeleteExpiredLdapChecksAsync(int expSeconds)
         {
-            var expDate = DateTime.UtcNow.AddHours(-expSeconds);
+            var expDate = DateTime.UtcNow.AddSeconds(-expSeconds);
 
             var condition = new List<Expression<Func<LdapCheck, bool>>>()
             {

@@ -144,6 +144,11 @@ public class DalTests(LdapDbFixture db) : IClassFixture<LdapDbFixture>
         await checks.SaveCheckedDomainsAsync(new List<CheckLdapDomain> { toCheck });
         Assert.Empty(await checks.GetDomainsToCheckAsync(agentId));
         Assert.Equal('1', (await checks.GetCheckedDomainAsync(checkDomainId)).Valid);
+
+        // CleanupJob's expiry is in seconds: a request five minutes old is past 120.
+        await checks.SaveLdapCheckRequestAsync(new LdapCheck { AgentId = agentId, LdapPath = "OU=b", CheckDate = DateTime.UtcNow.AddMinutes(-5), Domain = new LdapDomain { DomainId = domain } });
+        await checks.DeleteExpiredLdapChecksAsync(120);
+        Assert.Empty(await checks.GetCheckRequestsAsync(agentId));
     }
 
     [Fact]

@@ -60,6 +60,11 @@ public class AgentApiTests(ServiceHost host)
         Assert.Contains(syncDef, (await host.Get($"api/agent/{agent}/syncJob/syncNow"))["jobs"].AsArray().Select(j => (int)j["syncDefData"]["syncDefId"]));
     }
 
+    /// <summary>A registration without the Service's host is refused with the validator's 400.</summary>
+    [Fact]
+    public async Task RegistrationWithoutHostRefused() => Assert.Equal(400, (int)(await host.Post("api/agent/config",
+        new { AgentName = "nohost" + Guid.NewGuid().ToString("N")[..6], RequestIntervalSec = 30, LdapServiceHost = "", LdapServicePort = 8080, LogLevel = "Info" }))["statusCode"]);
+
     /// <summary>Active users come from the BravaTia server (stand-in) on a forced refresh; changed entities are listed.</summary>
     [Fact]
     public async Task ActiveObjectsAndChangedEntities()

@@ -22,9 +22,8 @@ namespace BravaTia.Ldap.Service.Validators.Agents
 			RuleFor(x => x.AgentName).Must(m => !dalAgent.Any((a => a.AgentName == m))).WithErrorCode("409").WithMessage("Agent name already exists.");
 
 			RuleFor(x => x.LdapServicePort).GreaterThan(0).WithErrorCode("400").WithMessage("Port must be greater than 0.");
-			// Uri.CheckHostName returns Unknown for null, empty or malformed input, so those fail;
-			// no error code is set here.
-			RuleFor(x => x.LdapServiceHost).Must(m => Uri.CheckHostName(m) != UriHostNameType.Unknown).WithMessage("Please provide a valid Host Name.");
+			// Uri.CheckHostName returns Unknown for null, empty or malformed input, so those fail.
+			RuleFor(x => x.LdapServiceHost).Must(m => Uri.CheckHostName(m) != UriHostNameType.Unknown).WithErrorCode("400").WithMessage("Please provide a valid Host Name.");
 
 			RuleFor(x => x.LogLevel).Must(m =>
 			{
