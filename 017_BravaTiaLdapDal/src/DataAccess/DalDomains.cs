@@ -140,12 +140,14 @@ namespace BravaTia.Ldap.Dal.DataAccess
         }
 
         /// <summary>
-        /// Unlike the delete by id, this does not clear the sync definitions or checks of each
-        /// domain first.
+        /// Unlike the delete by id, this does not clear the sync definitions of each domain first;
+        /// the checks that point at a domain go before it, as there.
         /// </summary>
         public async Task DeleteAllDomainsAsync()
         {
             var domains = await GetDomainsAsync();
+            foreach (var domain in domains)
+                await _dalLdapCheck.DeleteLdapCheckByDomainId(domain.DomainId);
             await DeleteObjectsAsync(domains);
         }
 

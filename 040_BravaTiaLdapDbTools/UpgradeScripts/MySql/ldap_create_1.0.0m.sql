@@ -140,7 +140,7 @@ CREATE TABLE t_sync_entities (
     PRIMARY KEY (ldap_path),
     CONSTRAINT FK_A991C9FB FOREIGN KEY (sync_def_id) REFERENCES t_sync_def (SyncDefId),
     CONSTRAINT FK_FB9672D4 FOREIGN KEY (entity_id) REFERENCES t_entities (Id),
-    CONSTRAINT FK_8222B4C8 FOREIGN KEY (parent_ldap_path) REFERENCES t_sync_entities (ldap_path)
+    CONSTRAINT FK_8222B4C8 FOREIGN KEY (parent_ldap_path) REFERENCES t_sync_entities (ldap_path) ON DELETE SET NULL
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE t_ldap_check (

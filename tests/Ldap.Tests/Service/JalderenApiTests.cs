@@ -1,6 +1,9 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using BravaTia.Ldap.Models.Class;
+using BravaTia.Ldap.Models.Interface.Dal;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Ldap.Tests.Service;
@@ -12,7 +15,8 @@ public class JalderenApiTests(ServiceHost host)
 
     /// <summary>
     /// The BravaTia server's migration into the Service: data cleaned, domain, sync definition,
-    /// entities and relations saved, migration completed (the config no longer asks for it).
+    /// entities and relations saved, migration completed (the config no longer asks for it); cleaned
+    /// again, with a relation under another and a path check on the domain.
     /// </summary>
     [Fact]
     public async Task Migration()
@@ -31,6 +35,10 @@ public class JalderenApiTests(ServiceHost host)
         Assert.Contains(name + "bob", await host.Client.GetStringAsync("api/admin/entities/export/relations"));
         Assert.True(Ok(await Patch("api/jalderen/migration/complete")));
         Assert.False((bool)(await host.Get("api/system/config"))["requiredJalderenMigration"]);
+
+        using (var scope = host.Services.CreateScope())
+            await scope.ServiceProvider.GetRequiredService<IDalLdapCheck>().SaveLdapCheckRequestAsync(new LdapCheck { AgentId = agent, LdapPath = "dc=example,dc=org", Domain = new LdapDomain { DomainId = domain } });
+        Assert.True(Ok(await Patch("api/jalderen/migration/clean")));
     }
 
     /// <summary>
@@ -69,18 +77,21 @@ public class JalderenApiTests(ServiceHost host)
         Assert.Empty((await host.Get("api/jalderen/entities")).AsArray());
     }
 
-    /// <summary>Two user entities with one relation each under the sync definition, saved through the migration calls.</summary>
+    /// <summary>Two user entities with one relation each under the sync definition (bob's under alice's), saved through the migration calls.</summary>
     private async Task<(int, int)> MigratedEntities(string name, int syncDef)
     {
         var ids = await host.Post("api/jalderen/migration/entities", new[] { "alice", "bob" }.Select(u => new { Name = name + u, LdapUniqueId = $"uid={name}{u},dc=example,dc=org", EntityType = 3, ShouldBeSync = "1" }));
         int alice = (int)ids["entitiesMap"][$"uid={name}alice,dc=example,dc=org"], bob = (int)ids["entitiesMap"][$"uid={name}bob,dc=example,dc=org"];
         Assert.True(Ok(await host.Post("api/jalderen/migration/syncEntity", Relation(name + "alice", alice, syncDef))));
-        Assert.True(Ok(await host.Post("api/jalderen/migration/syncEntities", new[] { Relation(name + "bob", bob, syncDef) })));
+        Assert.True(Ok(await host.Post("api/jalderen/migration/syncEntities", new[] { Relation(name + "bob", bob, syncDef, name + "alice") })));
         return (alice, bob);
     }
 
-    private static object Relation(string uid, int entity, int syncDef) =>
-        new { Path = $"uid={uid},dc=example,dc=org", Entity = new { Id = entity }, LdapSyncDef = new { SyncDefId = syncDef }, ShouldBeSync = "1" };
+    private static object Relation(string uid, int entity, int syncDef, string parent = null) => new
+    {
+        Path = $"uid={uid},dc=example,dc=org", Entity = new { Id = entity }, LdapSyncDef = new { SyncDefId = syncDef }, ShouldBeSync = "1",
+        ParentLdapSyncEntity = parent == null ? null : new { Path = $"uid={parent},dc=example,dc=org" }
+    };
 
     private async Task<JsonNode> Patch(string path, object body = null) => await host.Json(await host.Client.PatchAsJsonAsync(path, body));
 }
