@@ -30,6 +30,8 @@ fi
 export MSGRAPH_BASE_URL=https://127.0.0.1:5300/v1.0 AZURE_AUTHORITY_HOST=https://127.0.0.1:5300 GOOGLE_ADMIN_DIRECTORY_URL=https://127.0.0.1:5300/
 
 dotnet build 043_BravaTiaLdapAgent/BravaTia.Ldap.Agent.csproj -v q
+# The Google connector reads its service account beside its assembly: the stand-in's test account.
+cp stubs/CloudDirectories/credentials.json 043_BravaTiaLdapAgent/bin/Debug/net10.0/
 cd 043_BravaTiaLdapAgent/bin/Debug/net10.0
 dotnet BravaTia.Ldap.Agent.dll & pids="$pids $!"
 wait
