@@ -14,6 +14,7 @@ using BravaTia.Ldap.Models.Enum;
 using BravaTia.Microservices.Common;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace BravaTia.Ldap.Common
 {
@@ -169,6 +170,15 @@ namespace BravaTia.Ldap.Common
         {
             return activeObjects.FirstOrDefault(o => o.ObjectType == type &&
                                                      string.Equals(o.ObjectName, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Empties the Auth section of appsettings.json once its values are kept in the database.</summary>
+        public static void SetAuthSectionNullInConfigFile()
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, AppSettingsFile);
+            var settings = JObject.Parse(File.ReadAllText(path));
+            settings["Auth"] = JValue.CreateNull();
+            File.WriteAllText(path, settings.ToString(Formatting.Indented));
         }
 
         public static IConfigurationRoot GetConfigRoot()

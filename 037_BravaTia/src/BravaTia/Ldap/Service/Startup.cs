@@ -245,8 +245,9 @@ namespace BravaTia.Ldap.Service
                                 try
                                 {
                                     // The delay gives the database time to be reachable before the
-                                    // save. The file keeps its section, which SaaS mode and the
-                                    // identity-server scheme read.
+                                    // save. The settings are saved to the database first and only
+                                    // then removed from the file, so a failed save leaves the file
+                                    // section in place.
                                     await Task.Delay(Utils.DelayMsForSavingAuthInDb);
                                     var authJson = JsonConvert.SerializeObject(settings);
                                     var configSetting = new ConfigSettings
@@ -256,6 +257,11 @@ namespace BravaTia.Ldap.Service
                                     };
                                     _configWorker.SaveConfigSettingAsync(configSetting).GetAwaiter().GetResult();
                                     _logger.Debug("Auth section moved to DB");
+                                    if (appConfig.AuthSectionExists())
+                                    {
+                                        Utils.SetAuthSectionNullInConfigFile();
+                                    }
+                                    _logger.Debug("Auth section removed from config file");
                                 }
                                 catch (Exception e)
                                 {
