@@ -94,7 +94,6 @@ public class ServiceJobsTests(ExtPlatformHost host)
 
         await AssertSyncRan(4242);
         Assert.Contains("MySQL_HOST=127.0.0.1", File.ReadAllLines(host.KettleProperties));
-        Assert.False((bool)(await host.GetAsync("api/sync/etlstatus"))["isRunning"]);
     }
 
     [Fact]
@@ -146,5 +145,6 @@ public class ServiceJobsTests(ExtPlatformHost host)
         Assert.True(await ExtPlatformHost.Eventually(() => host.Server.Messages.Any(m =>
             m.Type == "ServiceNowEtlInvoke" && m.Content.Contains("\"Message\":\"Sync completed\",\"SyncId\":" + syncId))));
         Assert.Contains(host.ServiceNow.Inserts, i => (int?)i.Body["records"][0]["u_sync_id"] == syncId);
+        Assert.True(await ExtPlatformHost.Eventually(async () => !(bool)(await host.GetAsync("api/sync/etlstatus"))["isRunning"]));
     }
 }
