@@ -35,4 +35,11 @@ public record CredentialsDto : IMapTo<Credential>
         SSO = string.Empty;
         SampleRateOptions = new SampleRateOptions();
     }
+
+    /// <summary>
+    /// The stored credential JSON as an ExpandoObject, empty when no JSON object is stored (the
+    /// placeholder of a credential whose login comes later).
+    /// </summary>
+    internal static System.Dynamic.ExpandoObject ReadStoredCredentials(string stored) =>
+        Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(stored.StartsWith('{') ? stored : "{}");
 }

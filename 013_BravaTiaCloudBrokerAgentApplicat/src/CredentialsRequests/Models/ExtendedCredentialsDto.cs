@@ -20,6 +20,6 @@ public record ExtendedCredentialsDto : CredentialsDto, IMapFrom<Credential>
     {
         profile.CreateMap<Credential, ExtendedCredentialsDto>()
             .ForMember(x => x.CredentialId, cfg => cfg.MapFrom(x => x.Id))
-            .ForMember(x => x.Credentials, x => x.MapFrom(y => Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(y.Credentials.StartsWith('{') ? y.Credentials : "{}")));
+            .ForMember(x => x.Credentials, x => x.MapFrom(y => ReadStoredCredentials(y.Credentials)));
     }
 }

@@ -30,7 +30,7 @@ public record ExternalCredentialsDto : CredentialsDto, IMapFrom<Credential>
         profile.CreateMap<Credential, ExternalCredentialsDto>()
                     .ForMember(x => x.CredentialId, cfg => cfg.MapFrom(x => x.Id))
                     // read back as the JSON object an update sends, as ExtendedCredentialsDto reads it
-                    .ForMember(x => x.Credentials, x => x.MapFrom(y => Newtonsoft.Json.JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(y.Credentials.StartsWith('{') ? y.Credentials : "{}")))
+                    .ForMember(x => x.Credentials, x => x.MapFrom(y => ReadStoredCredentials(y.Credentials)))
                     .ForMember(x => x.IsProtectedCredentialStore, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsProtectedCredentialAvailable((Plugins.BaseModels.Enums.PluginType)x.PluginType)))
                     .ForMember(x => x.SSOAvailable, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsSSOAvailable((Plugins.BaseModels.Enums.PluginType)x.PluginType)))
                     .ForMember(x => x.IsAccountUrl, cfg => cfg.MapFrom(x => PluginOptionAttribute.IsAccountUrlAvailable((Plugins.BaseModels.Enums.PluginType)x.PluginType)));
