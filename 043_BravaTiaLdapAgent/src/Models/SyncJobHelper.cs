@@ -79,7 +79,9 @@ namespace BravaTia.Ldap.Agent.Models
         /// </summary>
         public static bool IsOtherLdapJobExecuting(string currentExecutingJobName, string localGuid)
         {
-            var countOtherJobs = Program.CurrentJobsList.Count(s => s.CurrentlyExecuting == true && s.JobName != (currentExecutingJobName + localGuid));
+            int countOtherJobs;
+            lock (Program.CurrentJobsList)
+                countOtherJobs = Program.CurrentJobsList.Count(s => s.CurrentlyExecuting == true && s.JobName != (currentExecutingJobName + localGuid));
             if (countOtherJobs > 0)
                 return true;
             else
@@ -88,18 +90,22 @@ namespace BravaTia.Ldap.Agent.Models
         public static void UpdateCurrentlyExecutingInList(bool isExecuting, string currentExecutingJobName, string localGuid)
         {
             // While another job runs, this job is not added to the list, so callers cannot use the
-            // list to tell that it started.
-            if (isExecuting && IsOtherLdapJobExecuting(currentExecutingJobName, localGuid))
-                return;
-            CurrentJob cjob = new CurrentJob() { JobName = currentExecutingJobName + localGuid, CurrentlyExecuting = isExecuting };
-            if (isExecuting)
+            // list to tell that it started. The check and the add are one step, so of jobs fired
+            // together only one is listed and the others queue behind it.
+            lock (Program.CurrentJobsList)
             {
-                Program.CurrentJobsList.Add(cjob);
-            }
-            else
-            {
-                // Removes every entry with this name, so duplicates are cleared in one call.
-                Program.CurrentJobsList.RemoveAll(c => c.JobName == currentExecutingJobName + localGuid);
+                if (isExecuting && IsOtherLdapJobExecuting(currentExecutingJobName, localGuid))
+                    return;
+                CurrentJob cjob = new CurrentJob() { JobName = currentExecutingJobName + localGuid, CurrentlyExecuting = isExecuting };
+                if (isExecuting)
+                {
+                    Program.CurrentJobsList.Add(cjob);
+                }
+                else
+                {
+                    // Removes every entry with this name, so duplicates are cleared in one call.
+                    Program.CurrentJobsList.RemoveAll(c => c.JobName == currentExecutingJobName + localGuid);
+                }
             }
         }
 

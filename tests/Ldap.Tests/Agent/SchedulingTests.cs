@@ -4,6 +4,7 @@ using BravaTia.Ldap.Models.SyncDefinition;
 using NLog;
 using Quartz;
 using Xunit;
+using AgentProgram = BravaTia.Ldap.Agent.Program;
 
 namespace Ldap.Tests.Agent;
 
@@ -36,6 +37,25 @@ public class SchedulingTests
                 Assert.Equal(TimeSpan.FromHours(intervalHours), ((ISimpleTrigger)trigger).RepeatInterval);
             else
                 Assert.Equal((DayOfWeek)(interval.WeekDay - 1), next.DayOfWeek);
+        }
+    }
+
+    /// <summary>In sequential mode, of sync jobs fired at the same instant one is listed as running; the others see it and queue.</summary>
+    [Fact]
+    public void Of_sync_jobs_fired_together_one_is_listed_as_running()
+    {
+        for (var round = 0; round < 200; round++)
+        {
+            AgentProgram.CurrentJobsList.Clear();
+            using var barrier = new Barrier(4);
+            var jobs = Enumerable.Range(0, 4).Select(i => new Thread(() =>
+            {
+                barrier.SignalAndWait();
+                SyncJobHelper.UpdateCurrentlyExecutingInList(true, "job" + i, "guid");
+            })).ToList();
+            jobs.ForEach(j => j.Start());
+            jobs.ForEach(j => j.Join());
+            Assert.Single(AgentProgram.CurrentJobsList);
         }
     }
 }
