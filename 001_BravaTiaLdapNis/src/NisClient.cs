@@ -153,9 +153,9 @@ public class NisClient(string host, string user, string password, int port = 22)
             await _client.ConnectAsync(CancellationToken.None);
         
         var result = _client.RunCommand(CommandGroup(groupName)).Result;
-        // An empty member field still splits into one empty name, so the list is never empty here
-        // and a lookup still runs for it.
-        var usersOnGroup = ResolveResult(result).Split(',').ToList();
+        // Empty names from an empty member field are dropped, so a group without members gives an
+        // empty list here.
+        var usersOnGroup = ResolveResult(result).Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
         if (usersOnGroup?.Any() != true) 
         {
             _client.Disconnect();
