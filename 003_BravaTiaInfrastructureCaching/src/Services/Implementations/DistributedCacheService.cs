@@ -72,11 +72,11 @@ namespace BravaTia.Infrastructure.Caching.Services.Implementations
             try
             {
                 var cachedValue = await GetAsync<TValue>(key, cancellationToken);
-                // A cached null or default reference value counts as a miss; for value types the
-                // default is returned as a hit.
-                if (cachedValue is not null)
+                // A cached null or default value counts as a miss, for value types as well as
+                // reference types.
+                if (!EqualityComparer<TValue>.Default.Equals(cachedValue, default))
                 {
-                    return cachedValue;
+                    return cachedValue!;
                 }
 
                 var retrievedValue = await dataRetrievalOnCacheMissFunc();
