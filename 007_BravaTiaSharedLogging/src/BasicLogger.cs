@@ -106,6 +106,22 @@ namespace BravaTia.Shared.Logging
             CustomLoggers.Add(logger);
         }
 
+        private static string ValueHoles(int count)
+        {
+            var holes = new string[count];
+            for (int i = 0; i < count; i++)
+                holes[i] = "{" + (i + 1) + "}";
+            return " " + string.Join(", ", holes);
+        }
+
+        private static object[] WithArea(FunctionalPart functionalPart, object[] propertyValues)
+        {
+            var args = new object[propertyValues.Length + 1];
+            args[0] = functionalPart;
+            Array.Copy(propertyValues, 0, args, 1, propertyValues.Length);
+            return args;
+        }
+
 
         public void Verbose(FunctionalPart functionalPart, string message, params object[] propertyValues)
         {
@@ -133,12 +149,16 @@ namespace BravaTia.Shared.Logging
             {
                 _logger.Verbose(_message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
             }
+            else
+            {
+                _logger.Verbose(_message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
+            }
 
             // Custom loggers get the caller's original message without the area prefix, along with
             // the untouched propertyValues array.
             foreach (ILogger l in CustomLoggers)
             {
-                l.Info(functionalPart, message, propertyValues);
+                l.Verbose(functionalPart, message, propertyValues);
             }
         }
         public void Debug(FunctionalPart functionalPart, string message, params object[] propertyValues)
@@ -164,6 +184,10 @@ namespace BravaTia.Shared.Logging
             else if (propertyValues.Length == 3)
             {
                 _logger.Debug(_message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
+            }
+            else
+            {
+                _logger.Debug(_message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
             }
 
             // Forwarding follows the Serilog write, so a custom logger that throws does not stop
@@ -195,6 +219,10 @@ namespace BravaTia.Shared.Logging
             {
                 _logger.Information(_message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
             }
+            else
+            {
+                _logger.Information(_message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
+            }
 
             foreach (ILogger l in CustomLoggers)
             {
@@ -222,6 +250,10 @@ namespace BravaTia.Shared.Logging
             else if (propertyValues.Length == 3)
             {
                 _logger.Warning(_message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
+            }
+            else
+            {
+                _logger.Warning(_message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
             }
 
             foreach (ILogger l in CustomLoggers)
@@ -256,6 +288,10 @@ namespace BravaTia.Shared.Logging
             {
                 _logger.Warning(ex, _message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
             }
+            else
+            {
+                _logger.Warning(ex, _message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
+            }
 
             foreach (ILogger l in CustomLoggers)
             {
@@ -283,6 +319,10 @@ namespace BravaTia.Shared.Logging
             else if (propertyValues.Length == 3)
             {
                 _logger.Error(_message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
+            }
+            else
+            {
+                _logger.Error(_message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
             }
 
             foreach (ILogger l in CustomLoggers)
@@ -315,6 +355,10 @@ namespace BravaTia.Shared.Logging
             else if (propertyValues.Length == 3)
             {
                 _logger.Error(ex, _message + " {1}, {2}, {3}", functionalPart, propertyValues[0], propertyValues[1], propertyValues[2]);
+            }
+            else
+            {
+                _logger.Error(ex, _message + ValueHoles(propertyValues.Length), WithArea(functionalPart, propertyValues));
             }
 
             foreach (ILogger l in CustomLoggers)
