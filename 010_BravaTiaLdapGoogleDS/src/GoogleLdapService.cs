@@ -406,8 +406,8 @@ namespace BravaTia.Ldap.GoogleDS
         }
 
         /// <summary>
-        /// Member paths always use "users/", even for group members, so FindObject treats them as
-        /// users. Org unit paths already start with '/', e.g. "/Sales" → "orgunits/Sales".
+        /// Member paths use "groups/" for group members and "users/" otherwise, so FindObject
+        /// resolves them by type. Org unit paths already start with '/', e.g. "/Sales" → "orgunits/Sales".
         /// </summary>
         private string GeneratePath(object item)
         {
@@ -418,7 +418,7 @@ namespace BravaTia.Ldap.GoogleDS
                 case Group group:
                     return $"groups/{group.Id}";
                 case Member member:
-                    return $"users/{member.Id}";
+                    return member.Type == "GROUP" ? $"groups/{member.Id}" : $"users/{member.Id}";
                 case OrgUnit orgUnit:
                     return "orgunits" + orgUnit.OrgUnitPath;
             }
