@@ -139,11 +139,21 @@ namespace BravaTia.Ldap.GoogleDS
             }
 
             // This reads only the first page of users, with the service's default page size.
-            var users = usersRequest.ExecuteAsync().GetAwaiter().GetResult().UsersValue;
+            var users = usersRequest.ExecuteAsync().GetAwaiter().GetResult().UsersValue ?? new List<User>();
             var groupRequest = service.Groups.List();
             groupRequest.Domain = domain;
-            // Groups are likewise read from the first page only.
-            var response = groupRequest.ExecuteAsync().GetAwaiter().GetResult().GroupsValue;
+            // Groups are read across all pages.
+            var response = new List<Group>();
+            string groupsPageToken = null;
+            do
+            {
+                groupRequest.PageToken = groupsPageToken;
+                var groupsPage = groupRequest.ExecuteAsync().GetAwaiter().GetResult();
+                if (groupsPage.GroupsValue != null)
+                    response.AddRange(groupsPage.GroupsValue);
+                groupsPageToken = groupsPage.NextPageToken;
+            }
+            while (!string.IsNullOrEmpty(groupsPageToken));
             // This projection is lazy; the member requests run, one per group, when the result is
             // enumerated below.
             var membersRequest = response.Select(item => new { item, members = service.Members.List(item.Id).ExecuteAsync().GetAwaiter().GetResult().MembersValue });
@@ -251,7 +261,7 @@ namespace BravaTia.Ldap.GoogleDS
                 groupRequest.PageToken = pageResponse.NextPageToken;
                 pageResponse = groupRequest.ExecuteAsync().GetAwaiter().GetResult();
             }
-            while (pageResponse.GroupsValue.Count > 0);
+            while (pageResponse.GroupsValue != null && pageResponse.GroupsValue.Count > 0);
         }
 
         /// <summary>
@@ -285,7 +295,7 @@ namespace BravaTia.Ldap.GoogleDS
                 groupRequest.PageToken = result.NextPageToken;
                 result = groupRequest.ExecuteAsync().GetAwaiter().GetResult();
             }
-            while (result.GroupsValue.Count > 0);
+            while (result.GroupsValue != null && result.GroupsValue.Count > 0);
         }
 
         /// <summary>
@@ -327,6 +337,8 @@ namespace BravaTia.Ldap.GoogleDS
 
                 groupsListRequest.PageToken = pageResponse.NextPageToken;
                 pageResponse = groupsListRequest.ExecuteAsync().GetAwaiter().GetResult();
+                if (pageResponse.MembersValue == null)
+                    yield break;
                 toRemove = pageResponse.MembersValue.Where(m => m.Type == memberType).ToList();
                 foreach (var remove in toRemove)
                 {
@@ -412,11 +424,6 @@ namespace BravaTia.Ldap.GoogleDS
 
             if (orgUnitId != null)
             {
-                if (orgUnitId.Any(char.IsWhiteSpace))
-                {
-                    // Ids containing whitespace are quoted, in the same way as the user queries.
-                    orgUnitId = "'" + orgUnitId + "'";
-                }
                 // With an Id given, the result holds just that one unit.
                 collection.Add(service.Orgunits.Get(customer, orgUnitId).ExecuteAsync().GetAwaiter().GetResult());
             }
