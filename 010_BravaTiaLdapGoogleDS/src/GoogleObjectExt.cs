@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using BravaTia.Ldap.Common;
@@ -9,15 +10,15 @@ namespace BravaTia.Ldap.GoogleDS
     {
         /// <summary>
         /// Keys are every public property name of T, lower-cased, plus the names in
-        /// propertiesToSync. Names are de-duplicated before lower-casing, so two names differing
-        /// only in case would throw on a duplicate key.
+        /// propertiesToSync. Names are de-duplicated ignoring case before lower-casing, so two names
+        /// differing only in case share one key.
         /// </summary>
         public static IDictionary<string, ILdapAttribute> GetAttributes<T>(this T user, string[] propertiesToSync)
         {
             return typeof(T).GetProperties()
                 .Select(x => x.Name.ToLower())
                 .Concat(propertiesToSync)
-                .Distinct()
+                .Distinct(StringComparer.OrdinalIgnoreCase)
                 .ToDictionary(p => p.ToLower(), x => user.GetCompositePropertyAttribute(x));
         }
     }
