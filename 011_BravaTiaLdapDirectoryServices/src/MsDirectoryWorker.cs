@@ -279,8 +279,8 @@ public class MsDirectoryWorker : BaseLdapServiceImplementation
             Asynchronous = true
         };
 
-        return directorySearcher
-            .FindAll()
+        using var searchResults = directorySearcher.FindAll();
+        return searchResults
             .Cast<SearchResult>()
             .Select(
                 e =>
