@@ -35,10 +35,9 @@ namespace BravaTia.Ldap.AgentPasswordUpdate
                 Console.WriteLine("Please select an option from the ones presented above (1, 2 or 3).");
                 strImput = Console.ReadLine();
             }
-            // On Windows the parent is taken from the current working directory rather than the
-            // executable location.
+            // On Windows the parent is taken from the executable location, not the working directory.
             string strParentFolder = RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? 
-				Directory.GetParent(Environment.CurrentDirectory).FullName ?? "" : LinuxParentDirectory()?? "";
+				Directory.GetParent(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName)).FullName ?? "" : LinuxParentDirectory()?? "";
 
             if (choice == 1 || choice == 3)
             {
