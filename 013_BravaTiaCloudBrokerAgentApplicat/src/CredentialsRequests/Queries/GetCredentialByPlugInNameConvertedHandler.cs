@@ -31,12 +31,13 @@ public class GetCredentialByPlugInNameConvertedHandler : BaseCredentialsExtensio
 
     public Task<CredentialsConvertedDto> Handle(GetCredentialByPlugInNameConvertedQuery request, CancellationToken cancellationToken)
     {
-        // If the name does not parse, pType keeps this AutodeskCloud default, provided
-        // TryGetEnumBy leaves the out value unchanged on failure.
+        // If the name does not parse, the result is null and this AutodeskCloud default
+        // is not used for the lookup.
         PluginType pType = PluginType.AutodeskCloud;
         try
         {
-            EnumExtension.TryGetEnumBy(request.PlugInName, out pType);
+            if (!EnumExtension.TryGetEnumBy(request.PlugInName, out pType))
+                return Task.FromResult<CredentialsConvertedDto>(null);
             var creds = _persistorService.GetCredentialsByPluginAsync(pType);
             if (creds != null && creds.Count > 0)
             {
