@@ -36,7 +36,10 @@ namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries
             ExternalCredentialsDto result = _mapper.Map<ExternalCredentialsDto>(credential);
             // The SSO options are recomputed from the plugin type on every load and are not read
             // from storage.
-            result.SSODorpDownDto = GetSSODorpDown(result.PluginType);
+            if (result != null)
+            {
+                result.SSODorpDownDto = GetSSODorpDown(result.PluginType);
+            }
             return Task.FromResult(result);
         }
 
