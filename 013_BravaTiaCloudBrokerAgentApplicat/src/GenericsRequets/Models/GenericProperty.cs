@@ -57,8 +57,8 @@ namespace BravaTia.CloudBrokerAgent.Application.GenericsRequets.Models
 		{
 			var items = new List<DataProperty>();
 
-			// Matches on the text "Enum" in the type's full name, not on IsEnum.
-			if (!_property.PropertyType.FullName.Contains("Enum")) return items;
+			// Only enum types yield options.
+			if (!_property.PropertyType.IsEnum) return items;
 
 			var enumValues = Enum.GetValues(_property.PropertyType);
 
