@@ -181,6 +181,16 @@ public class MsiValidator(ILogger<MsiValidator> logger) : IMsiValidator
 
                 var cert = X509Certificate.CreateFromSignedFile(actualTempPath);
 
+                if (cert != null && !IsAuthenticodeHashValid(actualTempPath))
+                {
+                    validationResult.Errors.Add(new ValidationFailure("file", "File is not digitally signed or signature is invalid")
+                    {
+                        ErrorCode = "400"
+                    });
+
+                    return validationResult;
+                }
+
                 if (cert == null)
                 {
                     validationResult.Errors.Add(new ValidationFailure("file", "File is not digitally signed")
@@ -226,8 +236,7 @@ public class MsiValidator(ILogger<MsiValidator> logger) : IMsiValidator
                 var allowedPublishers = new[] { "BravaTia" };
                 var subject = cert2.Subject;
                 var isValidPublisher = allowedPublishers.Any(publisher =>
-                    subject.Contains($"CN={publisher}", StringComparison.OrdinalIgnoreCase) ||
-                    subject.Contains($"O={publisher}", StringComparison.OrdinalIgnoreCase));
+                    Regex.IsMatch(subject, $@"(^|,\s*)(CN|O)={Regex.Escape(publisher)}\b", RegexOptions.IgnoreCase));
 
                 if (!isValidPublisher)
                 {
@@ -333,7 +342,8 @@ public class MsiValidator(ILogger<MsiValidator> logger) : IMsiValidator
                 var certificateInfo = ExtractCertificateInfo(output);
 
                 if (string.IsNullOrEmpty(certificateInfo) ||
-                    !certificateInfo.ToLowerInvariant().Contains("bravatia", StringComparison.OrdinalIgnoreCase))
+                    !certificateInfo.Split("; ").Any(part => part.StartsWith("Subject:", StringComparison.OrdinalIgnoreCase) &&
+                        part.Contains("bravatia", StringComparison.OrdinalIgnoreCase)))
                 {
                     validationResult.Errors.Add(new ValidationFailure("file", $"File is not signed by BravaTia. Certificate info: {certificateInfo ?? "Unknown"}")
                     {
@@ -620,6 +630,64 @@ public class MsiValidator(ILogger<MsiValidator> logger) : IMsiValidator
         }
 
         return validationResult;
+    }
+
+    [DllImport("wintrust.dll", CharSet = CharSet.Unicode)]
+    private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid pgActionID, ref WinTrustData pWVTData);
+
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    private struct WinTrustFileInfo
+    {
+        public uint cbStruct;
+        public string pcwszFilePath;
+        public IntPtr hFile;
+        public IntPtr pgKnownSubject;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    private struct WinTrustData
+    {
+        public uint cbStruct;
+        public IntPtr pPolicyCallbackData;
+        public IntPtr pSIPClientData;
+        public uint dwUIChoice;
+        public uint fdwRevocationChecks;
+        public uint dwUnionChoice;
+        public IntPtr pFile;
+        public uint dwStateAction;
+        public IntPtr hWVTStateData;
+        public IntPtr pwszURLReference;
+        public uint dwProvFlags;
+        public uint dwUIContext;
+        public IntPtr pSignatureSettings;
+    }
+
+    private static bool IsAuthenticodeHashValid(string path)
+    {
+        var fileInfo = new WinTrustFileInfo { cbStruct = (uint)Marshal.SizeOf<WinTrustFileInfo>(), pcwszFilePath = path };
+        var pFile = Marshal.AllocHGlobal(Marshal.SizeOf<WinTrustFileInfo>());
+        try
+        {
+            Marshal.StructureToPtr(fileInfo, pFile, false);
+            // UI none, file choice, no revocation lookup (chain revocation is checked separately)
+            var data = new WinTrustData
+            {
+                cbStruct = (uint)Marshal.SizeOf<WinTrustData>(),
+                dwUIChoice = 2,
+                fdwRevocationChecks = 0,
+                dwUnionChoice = 1,
+                pFile = pFile,
+                dwStateAction = 0,
+                dwProvFlags = 0x10
+            };
+            // WINTRUST_ACTION_GENERIC_VERIFY_V2
+            return WinVerifyTrust(IntPtr.Zero, new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE"), ref data) == 0;
+        }
+        finally
+        {
+            Marshal.DestroyStructure<WinTrustFileInfo>(pFile);
+            Marshal.FreeHGlobal(pFile);
+        }
     }
 
     private static bool HasMsiSignature(byte[] fileBytes)
