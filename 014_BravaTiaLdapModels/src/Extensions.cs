@@ -147,7 +147,7 @@ namespace BravaTia.Ldap.Models
         public static LdapCommonSyncType ToCommonSyncType(this LdapProjectSyncType syncType)
         {
             var res = LdapCommonSyncType.None;
-            if (syncType.HasFlag(LdapProjectSyncType.NoProject))
+            if (syncType == LdapProjectSyncType.NoProject)
                 res |= LdapCommonSyncType.NoContainer;
 
             if (syncType.HasFlag(LdapProjectSyncType.AttributeProject))
