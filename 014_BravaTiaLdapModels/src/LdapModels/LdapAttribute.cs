@@ -1,11 +1,12 @@
 using BravaTia.Ldap.Models.Interface;
 using System;
+using System.Text;
 
 namespace BravaTia.Ldap.Models.LdapModels
 {
     /// <summary>
-    /// Wraps a Novell attribute; the string-array constructor stores values that the getters never
-    /// read.
+    /// Wraps a Novell attribute, or a plain array of string values given to the string-array
+    /// constructor.
     /// </summary>
     public class LdapAttribute : ILdapAttribute
     {
@@ -24,13 +25,14 @@ namespace BravaTia.Ldap.Models.LdapModels
 
         public string[] GetStringValues()
         {
-            // Built from values, or from a null attribute, both getters return empty arrays.
-            return _attribute?.StringValueArray ?? Array.Empty<string>();
+            // Built from a null attribute or null values, both getters return empty arrays.
+            return _attribute?.StringValueArray ?? _values ?? Array.Empty<string>();
         }
 
         public byte[][] GetByteArrays()
         {
-            return _attribute?.ByteValueArray ?? Array.Empty<byte[]>();
+            return _attribute?.ByteValueArray
+                ?? (_values == null ? Array.Empty<byte[]>() : Array.ConvertAll(_values, v => Encoding.UTF8.GetBytes(v)));
         }
     }
 }
