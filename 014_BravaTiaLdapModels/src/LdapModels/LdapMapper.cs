@@ -141,7 +141,7 @@ namespace BravaTia.Ldap.Models.LdapModels
             {
                 var values = resultPropertyCollection[propertyName];
                 
-                if (propertyName == whenChangedPropertyName.ToLower() && resultPropertyCollection[propertyName].Count > 0)
+                if (string.Equals(propertyName, whenChangedPropertyName, StringComparison.OrdinalIgnoreCase) && resultPropertyCollection[propertyName].Count > 0)
                 {
                     var timestamp = (DateTime)resultPropertyCollection[propertyName].Value;
                     string date = MapDateTime(timestamp);
