@@ -12,7 +12,7 @@ namespace BravaTia.Ldap.Models.Response
         /// </summary>
         public override string ToString()
         {
-            return  "Sync now jobs: " + string.Join(";", Jobs);
+            return  "Sync now jobs: " + string.Join(";", Jobs ?? new List<SyncJobData>());
         }
     }
 }
