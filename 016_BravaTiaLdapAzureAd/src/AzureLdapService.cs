@@ -188,12 +188,12 @@ namespace BravaTia.Ldap.AzureAd
                 childrenNodesFactory: () =>
                 {
                     var client = MakeClient();
-                    // If any member maps to null (an unsupported object type), the whole member
-                    // list is dropped and the group reports no children.
+                    // Members that map to null (an unsupported object type) are left out; the
+                    // remaining members are still reported as children.
                     List<TreeNode?> members = client.LoadAllMembers(id, _pageSize).Select(MapTreeNode).ToList();
                     if (members.Any(m => m == null))
                     {
-                        return new List<TreeNode>(0);
+                        members.RemoveAll(m => m == null);
                     }
                     return members;
                 },
