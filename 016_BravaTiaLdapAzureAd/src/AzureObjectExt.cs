@@ -21,7 +21,7 @@ namespace BravaTia.Ldap.AzureAd
                     p.PropertyType == typeof(int) ||
                     p.PropertyType == typeof(int?))
                 .Select(x => x.Name)
-                .Concat(additionalProperties)
+                .Concat(additionalProperties ?? Array.Empty<string>())
                 .Distinct(StringComparer.OrdinalIgnoreCase)
                 .ToDictionary(
                     p => p.ToLower(),
