@@ -76,8 +76,8 @@ namespace BravaTia.Ldap.Dal.DataAccess {
       }
 
       /// <summary>
-      /// Errors from single saves are logged and skipped, and an error at commit is also only
-      /// logged, so the caller is never told that the list was not stored.
+      /// Errors from single saves are logged and skipped; an error at commit is logged and
+      /// rethrown, so the caller learns that the list was not stored.
       /// </summary>
       protected async Task UpserObjectsListAsync<T>(List<T> objects) {
          CheckSessionFactory();
@@ -97,6 +97,7 @@ namespace BravaTia.Ldap.Dal.DataAccess {
             await tx.CommitAsync();
          } catch (Exception ex) {
             Logger.LogError(ex, "DAL::UpsertObjectsListAsync error.");
+            throw;
          }
       }
 
