@@ -190,6 +190,7 @@ namespace BravaTia.Ldap.Dal.DataAccess
             foreach (var sync in syncDefs)
             {
                 await DeleteSyncEntitiesBySyncDefId(sync.SyncDefId);
+                await _dalSyncJob.DeleteJobsBySyncDefId(sync.SyncDefId);
             }
             await DeleteObjectsAsync(syncDefs.ToList());
             Logger.LogInformation($"Syncs from {(syncIds == null ? null : string.Join(", ", syncIds))} list were deleted.");
@@ -264,6 +265,7 @@ namespace BravaTia.Ldap.Dal.DataAccess
             foreach (var sync in syncList)
             {
                 await DeleteSyncEntitiesBySyncDefId(sync.SyncDefId);
+                await _dalSyncJob.DeleteJobsBySyncDefId(sync.SyncDefId);
             }
 
             await DeleteObjectsAsync(syncList);
