@@ -115,8 +115,16 @@ namespace BravaTia.Ldap.Dal.Infrastructure
 
         public void CloseSession()
         {
-            // This closes the shared factory, which is also held in the cache, so other requests
-            // for the same customer can end up using a closed factory.
+            // A factory still held in the shared cache stays open, because other requests for the
+            // same customer use it.
+            lock (LockObject)
+            {
+                var cached = CacheHelper.GetObjectFromCache(SessionFactoryListKey) as Dictionary<string, ISessionFactory>;
+                if (cached != null && cached.ContainsValue(SessionFactory))
+                {
+                    return;
+                }
+            }
             SessionFactory.Close();
             SessionFactory.Dispose();
         }
