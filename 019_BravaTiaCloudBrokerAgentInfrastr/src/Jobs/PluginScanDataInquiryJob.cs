@@ -998,7 +998,10 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
         // marks the whole credential as errored and clears the report data.
         if (customAnalysisResultWithUsageReport.Item3.Length >= 1)
         {
-            await _pluginSyncStatusWorker.SetStatusByServerStatusAsync(credential.CredentialId, server.ServerStatus, SyncCompletedMessage, cancellationToken);
+            if (customAnalysisResult.IsSuccessful)
+            {
+                await _pluginSyncStatusWorker.SetStatusByServerStatusAsync(credential.CredentialId, server.ServerStatus, SyncCompletedMessage, cancellationToken);
+            }
             brokerUsageReportMessage.ExecutionStatus = BrokerExecutionStatus.Success; 
         }
         else
