@@ -29,6 +29,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         public CloudBrokerDatabase(ILogger logger, string dbFileName)
         {
             Logger = logger;
+            string? restoreFrom = null;
             try
             {
                 var dbFilePath = dbFileName;
@@ -60,23 +61,30 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
                 // open; deleting first would fail and leave the copies unused.
                 _liteDatabase.Dispose();
 
-                // If the file cannot be deleted it is reopened as is, so the rows read above are
-                // discarded and the data stays in the old file uncompacted.
-                if (!TryDeleteDatabaseFile(logger, dbFilePath))
+                // If the file cannot be copied aside or deleted it is reopened as is, so the rows
+                // read above are discarded and the data stays in the old file uncompacted.
+                var backupPath = dbFilePath + ".bak";
+                if (!TryBackupDatabaseFile(logger, dbFilePath, backupPath) || !TryDeleteDatabaseFile(logger, dbFilePath))
                 {
                     _liteDatabase = GetOrCreateDatabase(dbFilePath);
-                    
+                    _credentialCollection = _liteDatabase.GetCollection<Credential>("credentials");
+                    _cloudBrokerCollection = _liteDatabase.GetCollection<CloudBrokerAgentID>("cloudbrokerAgentid");
+                    _brokerhubReceiverCollection = _liteDatabase.GetCollection<BrokerHubReceiver>("brokerhubreceiver");
+                    _commandsCollection = _liteDatabase.GetCollection<Command>("Commands");
+                    _protectedDataLenghtCollection = _liteDatabase.GetCollection<ProtectedDataLenght>("ProtectedDataLenght");
+                    _listedTenantsDataCollection = _liteDatabase.GetCollection<ListedTenantsData>("WhiteListData");
+                    _chromeDebugCollection = _liteDatabase.GetCollection<ChromeDebug>("chromedebug");
                     return;
                 }
+                restoreFrom = backupPath;
 
                 // Rebuilding into a fresh file drops the free pages the old file had, which is
                 // what shrinks it. Collections must be fetched again from the new instance, since
                 // the earlier handles belong to the disposed one.
                 _liteDatabase = GetOrCreateDatabase(dbFilePath);
 
-                // Each collection is reinserted and checkpointed in turn, so a failure partway
-                // leaves only the collections before it in the new file, and the rest are lost
-                // with the deleted file.
+                // Each collection is reinserted and checkpointed in turn; a failure partway
+                // restores the old file from the copy taken before deletion.
                 _credentialCollection = _liteDatabase.GetCollection<Credential>("credentials");
                 // InsertBulk keeps each row's existing Id, so references between collections such
                 // as CredentialId still match after the rebuild.
@@ -106,13 +114,49 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
                 _chromeDebugCollection = _liteDatabase.GetCollection<ChromeDebug>("chromedebug");
                 _chromeDebugCollection.InsertBulk(existingChromeDebug);
                 _liteDatabase.Checkpoint();
+
+                restoreFrom = null;
+                try
+                {
+                    File.Delete(backupPath);
+                }
+                catch (Exception deleteEx)
+                {
+                    logger.Error(deleteEx, "Failed to delete litedb backup file. " + backupPath);
+                }
             }
             catch (Exception ex)
             {
                 // Any failure while opening or rebuilding is logged and rethrown, so no instance
                 // exists with half-set collections.
                 logger.Error(ex, "Failed to read from offline DB");
+                if (restoreFrom != null)
+                {
+                    try
+                    {
+                        _liteDatabase?.Dispose();
+                        File.Copy(restoreFrom, dbFileName, true);
+                    }
+                    catch (Exception restoreEx)
+                    {
+                        logger.Error(restoreEx, "Failed to restore litedb file from " + restoreFrom);
+                    }
+                }
                 throw;
+            }
+        }
+
+        private bool TryBackupDatabaseFile(ILogger logger, string dbFilePath, string backupPath)
+        {
+            try
+            {
+                File.Copy(dbFilePath, backupPath, true);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex, "Failed to copy litedb file. " + dbFilePath);
+                return false;
             }
         }
 
