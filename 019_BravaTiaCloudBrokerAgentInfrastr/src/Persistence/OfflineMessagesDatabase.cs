@@ -339,17 +339,15 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// <returns>List that contains buffer messages.</returns>
         public List<(BufferMessage BufferMessage, int SizeInBytes)> GetBufferMessagesInBytes()
         {
-            // These are the raw stored rows, not passed through PrepareForRetrieval, so compressed
-            // messages still hold their bytes and have a null Message.
+            // The stored rows are passed through PrepareForRetrieval, so compressed messages
+            // have their text restored.
             return _bufferMessageCollection.FindAll().ToList().Select(msg => 
             {
-                int messageSize = 0;
-                // Rows stored uncompressed report a size of 0, so SizeInBytes counts only
-                // compressed payload.
-                if (msg.CompressedData != null)
-                    messageSize = msg.CompressedData.Length;
+                // SizeInBytes is the stored size: the compressed payload for compressed rows and
+                // the UTF-8 text for uncompressed rows.
+                int messageSize = msg.CompressedData?.Length ?? Encoding.UTF8.GetByteCount(msg.Message ?? string.Empty);
                     
-                return (msg, messageSize);
+                return (PrepareForRetrieval(msg), messageSize);
             }).ToList();
         }
 
