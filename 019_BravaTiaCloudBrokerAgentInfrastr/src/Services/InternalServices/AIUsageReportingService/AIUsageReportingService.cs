@@ -58,6 +58,7 @@ internal sealed class AIUsageReportingService : IAIUsageReportingService
                 credentialId,
                 metadata.LastAIUsageSyncTime?.ToString("o") ?? "null (full lookback)");
 
+            DateTime syncStartTime = DateTime.UtcNow;
             IList<AIUsageRecord> records = await aiUsagePlugin.GetAIUsageDataAsync(
                 isForceSync: false,
                 lastSyncDate: metadata.LastAIUsageSyncTime);
@@ -103,7 +104,7 @@ internal sealed class AIUsageReportingService : IAIUsageReportingService
             }
 
             // Persist the last sync time so the next run collects only newer records
-            metadata.LastAIUsageSyncTime = DateTime.UtcNow;
+            metadata.LastAIUsageSyncTime = syncStartTime;
             // Without a stored credential the new sync time is lost, so every run does a full
             // lookback.
             if (dbCredential != null)
