@@ -563,19 +563,18 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                     var serverPath = GetServerPath(_tokenRequest);
 
                     var tokenResponse = await _authenticationProviderService.GetAccessTokenAsync(_tokenRequest,cancellationToken);
-                    if (!String.IsNullOrEmpty(tokenResponse?.AccessToken))
-                    {
-                        // This sets the bearer header on the HttpClient that is shared across
-                        // calls. Because of that, parallel checks against different receivers can
-                        // overwrite each other's token. When no token is returned, the previous
-                        // header stays in place.
-                        _httpClient.SetBearerToken(tokenResponse.AccessToken);
-                    }
 
                     var requestPath = $"{serverPath}{methodPath}";
                     // If the base path is empty, this is a relative URL, and it only works when
                     // the HttpClient has a BaseAddress.
-                    var response = await _httpClient.GetAsync(requestPath, cancellationToken);
+                    using var request = new HttpRequestMessage(HttpMethod.Get, requestPath);
+                    if (!String.IsNullOrEmpty(tokenResponse?.AccessToken))
+                    {
+                        // The bearer header is set on this request only, so parallel checks
+                        // against different receivers each keep their own token.
+                        request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", tokenResponse.AccessToken);
+                    }
+                    var response = await _httpClient.SendAsync(request, cancellationToken);
 
                     if (response.IsSuccessStatusCode)
                     {
