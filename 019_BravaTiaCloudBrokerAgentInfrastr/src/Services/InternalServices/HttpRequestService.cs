@@ -104,12 +104,11 @@ public class HttpRequestService : IHttpRequestService
                 var tokenRequest = TokenRequest(receiverId);
                 string? serverPath = null;
                 var tokenResult = await _authenticationProviderService.GetAccessTokenAsync(tokenRequest, cancellationToken);
-                if (!string.IsNullOrEmpty(tokenResult?.AccessToken))
+                if (string.IsNullOrEmpty(tokenResult?.AccessToken))
                 {
-                    // The token is set on the shared client's default headers, so it stays in
-                    // place for later calls on this client until replaced; when no token comes
-                    // back, the previous one is reused.
-                    _httpClient.SetBearerToken(tokenResult.AccessToken);
+                    // With no token, any Authorization header left on the shared client is
+                    // removed so none is sent.
+                    _httpClient.DefaultRequestHeaders.Authorization = null;
                 }
 
                 // serverPath is always null here, so this always resolves it from the token
@@ -117,7 +116,15 @@ public class HttpRequestService : IHttpRequestService
                 serverPath ??= GetServerPath(tokenRequest);
 
                 var fullServerPath = serverPath + methodPath;
-                var response = await _httpClient.GetAsync(fullServerPath, cancellationToken);
+                using var request = new HttpRequestMessage(HttpMethod.Get, fullServerPath);
+                if (!string.IsNullOrEmpty(tokenResult?.AccessToken))
+                {
+                    // The token is set on this request only, so it does not reach other calls.
+                    request.Headers.Authorization =
+                        new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", tokenResult.AccessToken);
+                }
+
+                var response = await _httpClient.SendAsync(request, cancellationToken);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -304,8 +311,8 @@ public class HttpRequestService : IHttpRequestService
                 throw new InvalidOperationException($"Server path not configured for receiver {receiverId}");
             }
 
-            // A missing token is only logged; the request still goes out, using whatever
-            // Authorization header the client already holds.
+            // A missing token is only logged; the request still goes out, without an
+            // Authorization header.
             var tokenResult = await _authenticationProviderService.GetAccessTokenAsync(tokenRequest, cancellationToken);
             if (!string.IsNullOrEmpty(tokenResult?.AccessToken))
             {
@@ -313,6 +320,7 @@ public class HttpRequestService : IHttpRequestService
             }
             else
             {
+                _httpClient.DefaultRequestHeaders.Authorization = null;
                 _logger.LogWarning("No access token available for receiver {ReceiverId}", receiverId);
             }
 
