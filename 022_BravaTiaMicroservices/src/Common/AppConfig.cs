@@ -178,7 +178,7 @@ public abstract class AppConfig
             if (!string.IsNullOrEmpty(result))
             {
                 var name = key.Split(":")[1];
-                jsonObj[result][name] = JToken.FromObject(value);
+                jsonObj[result][name] = value == null ? JValue.CreateNull() : JToken.FromObject(value);
                 return;
             }
 
