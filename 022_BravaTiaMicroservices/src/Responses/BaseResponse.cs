@@ -30,6 +30,6 @@ public class BaseResponse
     {
         logger?.LogError(e, text);
         // Appends to the existing message; when it starts empty, the result begins with ", ".
-        ErrorMessage = string.Format(ErrorMessage + ", " + text);
+        ErrorMessage = ErrorMessage + ", " + text;
     }
 }
