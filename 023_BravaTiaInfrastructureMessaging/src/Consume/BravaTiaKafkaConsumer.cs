@@ -139,7 +139,7 @@ namespace BravaTia.Infrastructure.Messaging.Consume
                             {
                                 // Seeking back to the failed offset makes the next Consume return
                                 // the same message, so a failing handler retries it indefinitely.
-                                if (!autoCommitConfigured)
+                                if (!autoCommitConfigured && metadata.ActionType != ImmediateCommitAction)
                                     consumer.Seek(consumeResult.TopicPartitionOffset);
                                 _logger.LogError(ex, 
                                     "BravaTiaKafkaConsumer::ReadMessagesAsync error. Processing of message with offset {Offset} on topic {Topic}, partition {Partition} has failed. Exception occurred in handler function | ConsumerIdentifier: {ConsumerIdentifier}. EnableAutoCommit: {EnableAutoCommit}",
