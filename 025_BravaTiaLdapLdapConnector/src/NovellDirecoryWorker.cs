@@ -148,7 +148,31 @@ public class NovellDirecoryWorker : BaseLdapServiceImplementation, ILdapService
 
             var ldapEntry = connection.GetByDn(startPath);
 
-            return MapTreeNode(ldapEntry);
+            return MapTreeNode(ldapEntry, domainCheck, forCheck);
+        }
+    }
+
+    private TreeNode MapTreeNode(Novell.Directory.Ldap.LdapEntry entry, string domainNameCheck, bool forCheck)
+    {
+        var attributes = entry.GetAttributes();
+
+        return new TreeNode(
+            entry,
+            attributes,
+            e => LoadChildren(e, domainNameCheck, forCheck));
+    }
+
+    private IEnumerable<TreeNode> LoadChildren(Novell.Directory.Ldap.LdapEntry ldapEntry, string domainNameCheck, bool forCheck)
+    {
+        using var connection = GetConnection(domainNameCheck, forCheck);
+
+        var items = (ldapEntry.IsGroup())
+            ? connection.LoadChildrenOfGroup(ldapEntry, _domain.Type.GetValueOrDefault())
+            : connection.LoadHierarchyChildren(ldapEntry.Dn, null, null);
+
+        foreach (var tn in items.Select(e => MapTreeNode(e, domainNameCheck, forCheck)))
+        {
+            yield return tn;
         }
     }
 
