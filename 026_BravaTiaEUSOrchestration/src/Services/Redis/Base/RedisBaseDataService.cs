@@ -102,10 +102,9 @@ public class RedisBaseDataService<T> : IRedisDataService<T>
 			//	If empty do this logic
 			if (redisStoreValuesForKey.Length == 0)
 			{
-				// FireAndForget makes SetAddAsync return at once with a default result rather than
-				// the server's answer, so this return value does not show whether the member was
-				// added.
-				return await connection.Connection.GetDatabase().SetAddAsync(keyAsString, valueAsJson, CommandFlags.FireAndForget);
+				// SetAddAsync waits for the server's answer, so this return value shows whether the
+				// member was added.
+				return await connection.Connection.GetDatabase().SetAddAsync(keyAsString, valueAsJson);
 			}
 
 			//	Else
@@ -118,7 +117,7 @@ public class RedisBaseDataService<T> : IRedisDataService<T>
 			//	If the item to add doesn't match any of the existing ones, then add it...
 			if (deserializedItemList.IsNullOrEmpty())
 			{
-				return await connection.Connection.GetDatabase().SetAddAsync(keyAsString, valueAsJson, CommandFlags.FireAndForget);
+				return await connection.Connection.GetDatabase().SetAddAsync(keyAsString, valueAsJson);
 			}
 
 			//	Else, first remove it, and then add it, to reset timestamps?... basically first entry determines timestamp
@@ -132,7 +131,7 @@ public class RedisBaseDataService<T> : IRedisDataService<T>
 			// Remove then add run as two commands, not a transaction, so a reader between them can
 			// see neither entry.
 			await connection.Connection.GetDatabase().SetRemoveAsync(keyAsString, redisItemsToDelete);
-			return await connection.Connection.GetDatabase().SetAddAsync(keyAsString, valueAsJson, CommandFlags.FireAndForget);
+			return await connection.Connection.GetDatabase().SetAddAsync(keyAsString, valueAsJson);
 		}
 		catch (Exception ex)
 		{
