@@ -290,6 +290,7 @@ public class RedisSubscriptionHostedService : IHostedService
             {
                 if (!_agentsHubConnectionManager.HasLocalConnectionByUsernameAndCustomerIdAndHostName(message))
                 {
+                    IsCurrentlyHandlingRedisAgentRequest = false;
                     return;
                 }    
             }
@@ -297,6 +298,7 @@ public class RedisSubscriptionHostedService : IHostedService
             {
                 if (!_agentsHubConnectionManager.HasLocalConnectionByUsernameAndCustomerId(message))
                 {
+                    IsCurrentlyHandlingRedisAgentRequest = false;
                     return;
                 }
             }
@@ -378,6 +380,7 @@ public class RedisSubscriptionHostedService : IHostedService
             // Only the instance holding the user's log window connection forwards the message.
             if (!_logWindowHubConnectionManager.HasLocalConnection(message))
             {
+                IsCurrentlyHandlingRedisLogWindowRequest = false;
                 return;
             }
 
@@ -428,6 +431,7 @@ public class RedisSubscriptionHostedService : IHostedService
             // Only the instance holding the user's dashboard connection forwards the message.
             if (!_personalDashboardAgentActionsHubConnectionManager.HasLocalConnection(message))
             {
+                IsCurrentlyHandlingRedisPersonalDashboardAgentActionsRequest = false;
                 return;
             }
 
