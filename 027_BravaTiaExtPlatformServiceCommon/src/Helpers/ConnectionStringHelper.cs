@@ -37,6 +37,7 @@ public class ConnectionStringHelper
 		catch (Exception ex)
 		{
 			logger?.Error(ex, "Connection string is in bad format.");
+			connectionStringBuilder = null;
 		}
 
 		return connectionStringBuilder?.ConnectionString;
