@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Primitives;
 using BravaTia.ExtPlatformService.Common.Configuration;
 using BravaTia.ExtPlatformService.Models;
 using BravaTia.ExtPlatformService.Models.Configuration;
@@ -56,7 +57,7 @@ namespace BravaTia.ExtPlatformService.Common.Services.OAuth
                     newCredentials.ClientSecret = Decrypt(newCredentials.ClientSecret);
                 }
 
-                _cache.Set(baseUrl, newCredentials, _slidingExpirationDuration);
+                _cache.Set(baseUrl, newCredentials, new MemoryCacheEntryOptions { SlidingExpiration = _slidingExpirationDuration }.AddExpirationToken(new CancellationChangeToken(_resetCacheToken.Token)));
 
             }
             catch (Exception e)
