@@ -67,7 +67,7 @@ public class BrokerHubCommandConsumerBackgroundService : BackgroundService
     {
         _logger.LogInformation("BrokerHubCommandConsumerBackgroundService | Start consuming");
         
-        await _consumer.StartConsumingMessagesAsync((result, metadata) =>
+        await _consumer.StartConsumingMessagesAsync(async (result, metadata) =>
         {
             try
             {
@@ -75,24 +75,23 @@ public class BrokerHubCommandConsumerBackgroundService : BackgroundService
                 if (result.Message.Value.Contains("error"))
                     throw new Exception("Message processing failed.");
 
-                // Not awaited, so failures inside the handler do not reach this catch, and the
-                // next message can arrive before caching is done.
-                _brokerHubCommandConsumerHandler.HandleCommandResponseAsync(
+                // Awaited, so failures inside the handler reach this catch, and the
+                // next message is handled only after caching is done.
+                await _brokerHubCommandConsumerHandler.HandleCommandResponseAsync(
                     result.Message.Value,
                     metadata,
                     cancellationToken);
 
-                _brokerHubCommandConsumerAdditionalHandler?.HandleCommandResponseAsync(
-                    result.Message.Value,
-                    metadata,
-                    cancellationToken);
+                if (_brokerHubCommandConsumerAdditionalHandler != null)
+                    await _brokerHubCommandConsumerAdditionalHandler.HandleCommandResponseAsync(
+                        result.Message.Value,
+                        metadata,
+                        cancellationToken);
             }
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Command Consumer error.");
             }
-
-            return Task.CompletedTask;
         },
             cancellationToken);
     }
