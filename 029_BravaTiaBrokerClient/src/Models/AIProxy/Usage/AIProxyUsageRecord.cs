@@ -99,7 +99,7 @@ public class AIProxyUsageRecord
             return string.Empty;
 
         // Convert timestamp to Unix milliseconds for consistency with other brokers
-        var timestampMs = new DateTimeOffset(RequestTime, TimeSpan.Zero).ToUnixTimeMilliseconds();
+        var timestampMs = new DateTimeOffset(DateTime.SpecifyKind(RequestTime, DateTimeKind.Unspecified), TimeSpan.Zero).ToUnixTimeMilliseconds();
 
         // Extract user email for inclusion in the key
         var userEmail = UserIdentity?.UserEmail ?? UserIdentity?.UserId ?? UserIdentity?.ApiKeyName ?? UserIdentity?.ApiKeyHint ?? UserIdentity?.UserName ?? "unknown-user";
