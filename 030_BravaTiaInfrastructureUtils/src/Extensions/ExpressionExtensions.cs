@@ -20,10 +20,10 @@ public static class ExpressionExtensions
         }
 
         var parameter = Expression.Parameter(typeof(T), expression.Parameters[0].Name);
-        // Looks the member up by name on T, so a field selector or a member reached through a
-        // nested path resolves differently from the original.
-        var property = Expression.Property(parameter, memberExpression.Member.Name);
-        var conversion = typeof(TProperty).IsValueType
+        // Rebinds the original member access onto the fresh parameter, so field selectors and
+        // nested paths keep the same members as the original.
+        var property = new ParameterReplacer(expression.Parameters[0], parameter).Visit(memberExpression);
+        var conversion = property.Type.IsValueType
             ? Expression.Convert(property, typeof(object))
             : (Expression)property;
 
@@ -40,4 +40,19 @@ public static class ExpressionExtensions
         UnaryExpression { NodeType: ExpressionType.Convert, Operand: MemberExpression operandMember } => operandMember,
         _ => null
     };
+
+    private sealed class ParameterReplacer : ExpressionVisitor
+    {
+        private readonly ParameterExpression _source;
+        private readonly ParameterExpression _target;
+
+        public ParameterReplacer(ParameterExpression source, ParameterExpression target)
+        {
+            _source = source;
+            _target = target;
+        }
+
+        protected override Expression VisitParameter(ParameterExpression node) =>
+            node == _source ? _target : base.VisitParameter(node);
+    }
 }
