@@ -86,9 +86,9 @@ namespace BravaTia.Ldap.Okta
                     var groupTreeNodes = allGroupsRequest.GetAwaiter().GetResult().Select(MapGroup);
 
                     var objects = new List<TreeNode>();
-                    // Top-level users are listed only when CreateGroupFromStartNode is '1'; this
-                    // throws if _syncDef is null.
-                    if (_syncDef.CreateGroupFromStartNode == '1')
+                    // Top-level users are listed only when CreateGroupFromStartNode is '1'; a null
+                    // _syncDef lists no top-level users.
+                    if (_syncDef?.CreateGroupFromStartNode == '1')
                     {
                         var allUsers = allUsersRequest.GetAwaiter().GetResult();
                         var usersNodes = allUsers.Select(MapUser);
