@@ -270,7 +270,7 @@ namespace BravaTia.EUS.Hubs
         private async Task SynchronizeTheReleasedProcessesWithTheAgent(AgentInfo agentInfo)
         {
             // Actions forbidden for the agent can happen when the there is no communication with the agent, e.g. The agent lost connection to EUS. Then this method must sync it
-            var releasedProcesses =  ProcessesRepository.GetReleasedProcesses((key, process) => (process.AgentInfo).Equals(agentInfo));
+            var releasedProcesses =  ProcessesRepository.GetReleasedProcesses((key, process) => (process.AgentInfo)?.Equals(agentInfo) == true);
 
             if (releasedProcesses.Any())
             {
