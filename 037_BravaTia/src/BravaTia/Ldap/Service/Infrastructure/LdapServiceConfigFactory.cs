@@ -55,6 +55,9 @@ namespace BravaTia.Ldap.Service.Infrastructure
         public async Task WriteConfigFileAsync(LdapServiceConfig config, bool resetDbSessions = false)
         {
             Logger.Debug($"LdapServiceConfigFactory: WriteConfigFileAsync. config={config}");
+            var kestrel = config.Kestrel;
+            var dbPassword = config.DbPassword;
+            var jalderenPassword = config.JalderenPassword;
             try
             {
                 //Write kestrel config
@@ -80,6 +83,9 @@ namespace BravaTia.Ldap.Service.Infrastructure
             catch (Exception e)
             {
                 Logger.Error(e, $"Error WriteConfigFile. config={config}");
+                config.Kestrel = kestrel;
+                config.DbPassword = dbPassword;
+                config.JalderenPassword = jalderenPassword;
                 throw;
             }
         }
