@@ -59,7 +59,7 @@ namespace BravaTia.Ldap.Service.Validators.SyncNow
                         .WithMessage(x => $"Entity '{x}' doesn't have related sync definition");
 
                         // These three rules are siblings and all run, each refetching the sync
-                        // entity; the second and third assume the first found a definition.
+                        // entity; the second and third pass when the first finds no definition.
                         RuleFor(x => x)
                         .MustAsync(async (m, cancellation) =>
                         {
@@ -67,9 +67,9 @@ namespace BravaTia.Ldap.Service.Validators.SyncNow
                             if (syncEntity == null)
                             {
                                 var syncDef = await GetSyncDef(m);
-                                return syncDef.Agent != null;
+                                return syncDef == null || syncDef.Agent != null;
                             }
-                            return syncEntity.LdapSyncDef.Agent != null;
+                            return syncEntity.LdapSyncDef == null || syncEntity.LdapSyncDef.Agent != null;
                         })
                         .WithErrorCode(((int)HttpStatusCode.Conflict) + "")
                         .WithMessage(x => $"Sync definition related to entity '{x}' is unassigned to any LdapAgent");
@@ -83,9 +83,9 @@ namespace BravaTia.Ldap.Service.Validators.SyncNow
                                     var syncDef = await GetSyncDef(m);
                                     // The request is rejected while the definition has any job, so
                                     // a second manual sync cannot start on top of a running one.
-                                    return !(await dalSyncDef.HasAnyJobs(syncDef.SyncDefId));
+                                    return syncDef == null || !(await dalSyncDef.HasAnyJobs(syncDef.SyncDefId));
                                 }
-                                return !(await dalSyncDef.HasAnyJobs(syncEntity.LdapSyncDef.SyncDefId));
+                                return syncEntity.LdapSyncDef == null || !(await dalSyncDef.HasAnyJobs(syncEntity.LdapSyncDef.SyncDefId));
                             })
                             .WithErrorCode(((int)HttpStatusCode.Conflict) + "")
                             .WithMessage(x => $"Sync definition related to entity '{x}' already has running sync jobs.");
