@@ -42,7 +42,7 @@ namespace BravaTia.Ldap.Service.Workers
         /// </summary>
         private async Task<HttpResponseMessage> GetSecurityServiceTokenResponse(string saasCustomerName = "")
         {
-            var authorizationClient = new HttpClient();
+            using var authorizationClient = new HttpClient();
             authorizationClient.DefaultRequestHeaders.Accept.Clear();
             authorizationClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(MediaType));
             authorizationClient.Timeout = TimeSpan.FromSeconds(AuthRequestTimeout); //httpClient Timeout
@@ -371,7 +371,7 @@ namespace BravaTia.Ldap.Service.Workers
 
         private async Task<HttpResponseMessage> GetHttpResponse(string accessToken, string urlString)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Add("Authorization", "Bearer " + accessToken);
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(MediaType));
