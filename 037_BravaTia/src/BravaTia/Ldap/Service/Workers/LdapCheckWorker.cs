@@ -137,8 +137,8 @@ public class LdapCheckWorker: BaseWorker, ILdapCheckWorker
 
             await SetCheckLdapPathRequest (checkRequest);
 
-            // The timeout task is never cancelled, and losing the race does not stop the polling
-            // loop, which keeps querying in the background after the exception below.
+            // The timeout task is never cancelled; the polling loop stops on its own once the
+            // same timeout has passed.
             var waitTimeout = Task.Delay(AppConfig.LdapCheckWaitTimeoutSec * 1000);
 
             // wait until check will be completed
@@ -282,14 +282,15 @@ public class LdapCheckWorker: BaseWorker, ILdapCheckWorker
     }
 
     /// <summary>
-    /// Polls until a row exists, at intervals of LdapCheckResultIntervalMs, with no exit of its
-    /// own; the caller bounds the wait by racing it against a timeout.
+    /// Polls until a row exists, at intervals of LdapCheckResultIntervalMs, and returns null once
+    /// LdapCheckWaitTimeoutSec has passed; the caller also races it against a timeout.
     /// </summary>
     private async Task<CheckLdapDomain?> GetCheckDomainResult(int domainId)
     {
-        CheckLdapDomain result;
+        CheckLdapDomain? result = null;
+        var deadline = DateTime.UtcNow.AddSeconds(AppConfig.LdapCheckWaitTimeoutSec);
 
-        while(true)
+        while(DateTime.UtcNow < deadline)
         {
             var checkResult = await _dalLdapCheck.GetCheckedDomainAsync(domainId);
 
@@ -316,9 +317,10 @@ public class LdapCheckWorker: BaseWorker, ILdapCheckWorker
     /// </summary>
     private async Task<LdapCheck?> GetLdapCheckResult(LdapCheck checkRequest)
     {
-        LdapCheck result;
+        LdapCheck? result = null;
+        var deadline = DateTime.UtcNow.AddSeconds(AppConfig.LdapCheckWaitTimeoutSec);
 
-        while(true)
+        while(DateTime.UtcNow < deadline)
         {
             var checkResult = await _dalLdapCheck.GetLdapCheckResultAsync(checkRequest, AppConfig.LdapCheckExpireSec);
 
