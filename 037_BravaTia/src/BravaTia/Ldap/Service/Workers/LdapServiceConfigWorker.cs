@@ -410,6 +410,7 @@ public class LdapServiceConfigWorker : BaseWorker, ILdapServiceConfigWorker
 
          if (response == null)
          {
+            response = new SecurityUrlResponse();
             throw new Exception("Couldn't retrieve security settings from cache");
          }
 
@@ -533,7 +534,7 @@ public class LdapServiceConfigWorker : BaseWorker, ILdapServiceConfigWorker
 
          // Each database is probed on its own connection. A database that cannot be opened or
          // queried is logged and left out, so one bad database does not fail the whole listing.
-         Parallel.ForEach(dbNames, async dbName =>
+         await Task.WhenAll(dbNames.Select(async dbName =>
          {
             try
             {
@@ -585,7 +586,7 @@ public class LdapServiceConfigWorker : BaseWorker, ILdapServiceConfigWorker
             {
                Logger.LogError($"Unable to verify if {dbName} DB is relevant for DSS, skipping it. Error: {e}");
             }
-         });
+         }));
 
          return relevantDbNames;
       }
