@@ -337,6 +337,10 @@ public class ScanResultJobWorker : BaseWorker, IScanResultJobWorker
     {
         Logger.LogInformation($"RunStage2Async started for job {_jobData.JobId}");
         await ProcessStructureResultAsync(cloudLdapProductActivated, cloudDssProductActivated);
+        if (_jobData.Status == SyncJobStatus.Fail)
+        {
+            return;
+        }
         await _dalScanResult.DeleteScanResultByJobIdAsync(_jobData.JobId);
         _jobData.Status = SyncJobStatus.StructureResultPublished;
         await _dalSyncJob.SaveJobAsync(_jobData);
