@@ -260,7 +260,7 @@ namespace BravaTia.Ldap.Service.Workers
 				allEntities = _newEntities.Select(e => e.LdapUniqueId).ToList();
 			}
 			if (!_changedEntities.IsNullOrEmpty()) {
-				allEntities = allEntities.Union(_changedEntities.Select(e => e.LdapUniqueId)).ToList();
+				allEntities = allEntities.Union(_changedEntities.Where(e => !_dbEntities.ContainsKey(e.LdapUniqueId)).Select(e => e.LdapUniqueId)).ToList();
 			}
 
 			if (!_newSyncEntities.IsNullOrEmpty())
@@ -269,7 +269,7 @@ namespace BravaTia.Ldap.Service.Workers
 			}
 			if (!_changedSyncEntities.IsNullOrEmpty())
 			{
-				allSyncEntities = allSyncEntities.Union(_changedSyncEntities.Select(s => s.Path)).ToList();
+				allSyncEntities = allSyncEntities.Union(_changedSyncEntities.Where(s => !_dbSyncEntities.Any(d => d.Path.Equals(s.Path, StringComparison.OrdinalIgnoreCase))).Select(s => s.Path)).ToList();
 			}
 			await _dalSyncJob.AddJobHistory(jobData);
 			await _notificationWorker.SendFailedJobNotification(jobData);
