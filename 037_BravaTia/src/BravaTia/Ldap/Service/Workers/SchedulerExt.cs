@@ -18,12 +18,12 @@ namespace BravaTia.Ldap.Service.Workers
             return triggers.Cast<TTrigger>().First(t => t != null);
         }
         /// <summary>
-        /// Prefix match: a customer whose group name begins with another customer's can return that
-        /// other customer's job of the same name.
+        /// Exact match on the customer's group name, so only that customer's job of the given name
+        /// is returned.
         /// </summary>
         public static async Task<JobKey> GetJobKey<TJob>(this IScheduler scheduler, string customer)
         {
-            var jobs = await scheduler.GetJobKeys(GroupMatcher<JobKey>.GroupStartsWith(JobKeys.GetGroupName(customer)));
+            var jobs = await scheduler.GetJobKeys(GroupMatcher<JobKey>.GroupEquals(JobKeys.GetGroupName(customer)));
             var jobKey = jobs.FirstOrDefault(j => j.Name == JobKeys.GetJobName<TJob>());
             return jobKey;
         }
