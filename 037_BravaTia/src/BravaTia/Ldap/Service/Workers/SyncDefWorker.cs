@@ -252,9 +252,18 @@ namespace BravaTia.Ldap.Service.Workers
             var response = new DeleteSyncsResponse();
             try
             {
-                // Checks every definition, not only the ids passed in, so deleteSyncsList affects
-                // only the log text.
-                var nonDeleteSyncs = await GetNonDeleteSyncs(null);
+                // Checks only the ids passed in, one definition at a time.
+                var nonDeleteSyncs = new List<string>();
+                foreach (var syncId in deleteSyncsList)
+                {
+                    foreach (var name in await GetNonDeleteSyncs(new SyncDefFilter { SyncDefId = syncId }))
+                    {
+                        if (!nonDeleteSyncs.Contains(name))
+                        {
+                            nonDeleteSyncs.Add(name);
+                        }
+                    }
+                }
 
                 // With no blocking syncs NonDeleteSyncs stays unset, so callers see it as null
                 // rather than empty.
