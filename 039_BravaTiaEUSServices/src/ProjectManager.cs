@@ -159,10 +159,10 @@ namespace BravaTia.EUS.Services
             
             Logger.Debug(FunctionalPart.ServerCommunicator, "GetAllProjectsUsageForUser response", projectsUsageResult.Data.Usage);
 
-            // Entries with StartDateUTC not before EndDateUTC are dropped. A null end compares as
-            // false, so entries with no end are removed here too, before the fallback below is
+            // Entries with StartDateUTC not before EndDateUTC are dropped. Entries with no end are
+            // kept, so the fallback below is
             // reached.
-            var projectsUsageForUser = projectsUsageResult.Data.Usage.Where(u => u.StartDateUTC < u.EndDateUTC).GroupConsecutive((prev, current) => prev.ProjectName == current.ProjectName)    
+            var projectsUsageForUser = projectsUsageResult.Data.Usage.Where(u => u.EndDateUTC == null || u.StartDateUTC < u.EndDateUTC).GroupConsecutive((prev, current) => prev.ProjectName == current.ProjectName)    
                 .Select(group => group.Distinct(usage => usage.StartDateUTC))                                                                         
                 .Select(group => group.Aggregate(new ProjectUsage(), (acc, curr) => 
                 { 
