@@ -72,7 +72,7 @@ namespace BravaTia.EUS.Services
             }
 
             var denialsResult = await HttpManager.GetJsonAsync<UserDenialsResponse>($"denials/user?TimeFrame={(int)timeFrame}&UserId={userId}&SortBy=1");
-            Logger.Info(FunctionalPart.General, "Got denials:", denialsResult?.Data.Activity?.Count, username);
+            Logger.Info(FunctionalPart.General, "Got denials:", denialsResult?.Data?.Activity?.Count, username);
 
             return denialsResult;
         }
@@ -126,7 +126,7 @@ namespace BravaTia.EUS.Services
         public async Task<ServiceResult<CreateProjectResponse>> CreateNewProject(string projectName)
         {
             DateTime currentDate = DateTime.Now;
-            DateTime sameDayInNextYear = currentDate.Date.AddDays(1).AddTicks(-1);
+            DateTime sameDayInNextYear = currentDate.Date.AddYears(1).AddDays(1).AddTicks(-1);
 
             var projectRequest = new CreateProjectRequest
             {
