@@ -145,7 +145,7 @@ internal class MySqlServerDb : DbServerBase
                 }
                 catch (MySqlExceptions e)
                 {
-                    throw new Exception(e.Message + " connection error. Connection string = " + cn);
+                    throw new Exception(e.Message + " connection error while deleting data base " + dbname);
                 }
 
                 try
@@ -211,7 +211,7 @@ internal class MySqlServerDb : DbServerBase
                 }
                 catch (MySqlExceptions e)
                 {
-                    throw new Exception(e.Message + " connection error. Connection string = " + cn);
+                    throw new Exception(e.Message + " connection error while creating data base " + dbname);
                 }
 
                 try
@@ -387,11 +387,16 @@ internal class MySqlServerDb : DbServerBase
                 if (ex is MySqlExceptions myEx)
                 {
                     const int TableDoesntExistErrCode = 1146;
-                    // Only a missing table is logged here. No MySqlException is rethrown, so the
-                    // method returns whatever was read before the failure.
+                    // Only a missing table is logged here. Other MySqlExceptions are rethrown.
                     if ((int)myEx.ErrorCode == TableDoesntExistErrCode)
                     {
                         Logger.Debug("DB is empty - upgrade process will run latest creation script, and then run upgrade scripts");
+                    }
+                    else
+                    {
+                        Logger.Error("Error occurred while querying mysql db version. Upgrade will not proceed");
+
+                        throw;
                     }
                 }
                 else
