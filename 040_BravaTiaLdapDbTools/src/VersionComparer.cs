@@ -74,12 +74,13 @@ namespace BravaTia.Ldap.DbTools
         {
             Logger.Debug("Selecting the correct creation script to run....");
             string retVal = scripts[0];
+            Version serviceVersion = ldapServiceVersion == null ? null : new Version(ldapServiceVersion.Major, ldapServiceVersion.Minor, Math.Max(ldapServiceVersion.Build, 0), Math.Max(ldapServiceVersion.Revision, 0));
             for (int i = 1; i < scripts.Count; i++)
             {
                 Version currentScriptVersion = GetTargetVersion(scripts[i]);
                 if (GetTargetVersion(retVal) < currentScriptVersion)
                 {
-                    if (currentScriptVersion <= ldapServiceVersion)
+                    if (currentScriptVersion <= serviceVersion)
                     {
                         retVal = scripts[i];
                     }
