@@ -78,6 +78,7 @@ namespace CloudBrokerAgentUI.Behaviors
             if ((bool)e.NewValue)
             {
                 combo.Loaded += Combo_Loaded;
+                combo.Unloaded += Combo_Unloaded;
                 combo.DropDownOpened += Combo_DropDownOpened;
                 combo.DropDownClosed += Combo_DropDownClosed;
 
@@ -85,7 +86,8 @@ namespace CloudBrokerAgentUI.Behaviors
                 var dp = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ComboBox));
                 // A new ItemsSource has its own default view, so the filter must be put on that
                 // view again.
-                dp?.AddValueChanged(combo, (_, __) => AttachOrRefreshView(combo));
+                dp?.RemoveValueChanged(combo, Combo_ItemsSourceChanged);
+                dp?.AddValueChanged(combo, Combo_ItemsSourceChanged);
 
                 // Attach now as well.
                 AttachOrRefreshView(combo);
@@ -93,6 +95,9 @@ namespace CloudBrokerAgentUI.Behaviors
             else
             {
                 combo.Loaded -= Combo_Loaded;
+                combo.Unloaded -= Combo_Unloaded;
+                DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ComboBox))
+                    ?.RemoveValueChanged(combo, Combo_ItemsSourceChanged);
                 combo.DropDownOpened -= Combo_DropDownOpened;
                 combo.DropDownClosed -= Combo_DropDownClosed;
 
@@ -104,6 +109,24 @@ namespace CloudBrokerAgentUI.Behaviors
         }
 
         private static void Combo_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is not ComboBox combo)
+                return;
+
+            var dp = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ComboBox));
+            dp?.RemoveValueChanged(combo, Combo_ItemsSourceChanged);
+            dp?.AddValueChanged(combo, Combo_ItemsSourceChanged);
+            AttachOrRefreshView(combo);
+        }
+
+        private static void Combo_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is ComboBox combo)
+                DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ComboBox))
+                    ?.RemoveValueChanged(combo, Combo_ItemsSourceChanged);
+        }
+
+        private static void Combo_ItemsSourceChanged(object sender, EventArgs e)
         {
             if (sender is ComboBox combo)
                 AttachOrRefreshView(combo);
