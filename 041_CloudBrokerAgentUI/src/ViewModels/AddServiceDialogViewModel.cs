@@ -24,9 +24,9 @@ namespace CloudBrokerAgentUI.ViewModels
         public AddServiceDialogViewModel(List<PluginDetailedDto> availableServices)
         {
             _availableServices = new ObservableCollection<PluginDetailedDto>(availableServices);
-            // Setting the field directly does not call OnSelectedServiceChanged, so ServiceName
-            // stays unset until the user picks another service.
-            _selectedService = _availableServices.First();
+            // Setting the property calls OnSelectedServiceChanged, so ServiceName
+            // matches the preselected service from the start.
+            SelectedService = _availableServices.First();
         }
 
         [RelayCommand]
