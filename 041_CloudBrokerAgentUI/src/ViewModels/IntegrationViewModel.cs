@@ -277,7 +277,8 @@ namespace CloudBrokerAgentUI.ViewModels
             }
 
             // Confirmar eliminación
-            var confirmResult = ShowMessage($"Are you sure you want to delete the integration for '{ServiceName}'? This action cannot be undone.", "Confirm Deletion", false);
+            var confirmResult = Views.CustomMessageBox.Show(System.Windows.Application.Current.MainWindow, $"Are you sure you want to delete the integration for '{ServiceName}'? This action cannot be undone.", "Confirm Deletion",
+                System.Windows.MessageBoxButton.OKCancel, Views.CustomMessageBox.MessageBoxIcon.Information);
             // Only an OK result continues; closing the dialog any other way leaves the integration
             // untouched.
             if (confirmResult != System.Windows.MessageBoxResult.OK)
