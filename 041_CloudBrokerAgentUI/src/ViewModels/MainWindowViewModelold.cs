@@ -106,8 +106,7 @@ namespace CloudBrokerAgentUI.ViewModels
             SearchCommand = new RelayCommand(FilterItems);
             MonitoredServices = new ObservableCollection<ServiceItem>();
             // These two loaders are async void and are not awaited. They run concurrently with the
-            // rest of the constructor, and their own try/catch (or none, for LoadData) decides
-            // what happens on failure.
+            // rest of the constructor, and their own try/catch decides what happens on failure.
             PopulateInitialServices();
             LoadData();
             _isReceiverVisible = false;
@@ -941,14 +940,21 @@ namespace CloudBrokerAgentUI.ViewModels
         }
         /// <summary>
         /// Replaces both collections wholesale. The current SearchText is not reapplied, so the
-        /// dropdown shows the full list until the text changes again. There is no try/catch, so a
-        /// failing fetch surfaces as an unhandled async void exception.
+        /// dropdown shows the full list until the text changes again. A failing fetch is reported
+        /// in a message box and keeps the previous lists.
         /// </summary>
         private async void LoadData()
         {
-            var pluginDetails = await _genericPluginsService.GetGenericPluginDetails();
-            _allItems = new ObservableCollection<PluginDetailedDto>(pluginDetails);
-            FilteredItems = new ObservableCollection<PluginDetailedDto>(_allItems);
+            try
+            {
+                var pluginDetails = await _genericPluginsService.GetGenericPluginDetails();
+                _allItems = new ObservableCollection<PluginDetailedDto>(pluginDetails);
+                FilteredItems = new ObservableCollection<PluginDetailedDto>(_allItems);
+            }
+            catch (Exception ex)
+            {
+                ShowMessage("Error loading data: " + ex.Message, true);
+            }
         }
         /// <summary>
         /// Case-insensitive substring match on PluginName. Empty or whitespace-only text shows
