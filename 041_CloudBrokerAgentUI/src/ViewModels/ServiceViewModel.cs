@@ -860,9 +860,10 @@ namespace CloudBrokerAgentUI.ViewModels
                 }
                 else
                 {
-                    // On failure the flag is set back. That value differs from the current one, so
-                    // OnLocalStorageEnabledChanged runs again for it.
-                    LocalStorageEnabled = !value;
+                    // On failure the flag is set back through its field, so
+                    // OnLocalStorageEnabledChanged does not run again for it.
+                    _localStorageEnabled = !value;
+                    OnPropertyChanged(nameof(LocalStorageEnabled));
                     ShowMessage("Local Storage " + (LocalStorageEnabled ? "enabled" : "disabled") + " operation failed: " + result, "Error", true);
                 }
             }
@@ -870,7 +871,8 @@ namespace CloudBrokerAgentUI.ViewModels
             {
                 HideLoading();
                 ShowMessage("Error toggling Local Storage for " + PluginName + ": " + ex.Message, "Error", true);
-                LocalStorageEnabled = !value;
+                _localStorageEnabled = !value;
+                OnPropertyChanged(nameof(LocalStorageEnabled));
             }
             OnPropertyChanged(nameof(IsLocalStorageEnabledStateText));
 
@@ -927,9 +929,10 @@ namespace CloudBrokerAgentUI.ViewModels
                 }
                 else
                 {
-                    // The rollback value differs from the current one, so OnLacEnabledChanged runs
+                    // The rollback is written to the field, so OnLacEnabledChanged does not run
                     // again for it.
-                    LacEnabled = !value;
+                    _lacEnabled = !value;
+                    OnPropertyChanged(nameof(LacEnabled));
                     OnPropertyChanged(nameof(ConnectionStateText));
                     ShowMessage("LAC " + (LacEnabled ? "enabled" : "disabled") + " Operation failed: " + result, "Error", true);
                 }
@@ -938,7 +941,8 @@ namespace CloudBrokerAgentUI.ViewModels
             {
                 HideLoading();
                 ShowMessage("Error toggling service " + PluginName + ": " + ex.Message, "Error", true);
-                LacEnabled = !value;
+                _lacEnabled = !value;
+                OnPropertyChanged(nameof(LacEnabled));
                 OnPropertyChanged(nameof(ConnectionStateText));
             }
         }
@@ -983,9 +987,10 @@ namespace CloudBrokerAgentUI.ViewModels
                 else
                 {
                     ShowMessage((isEnabled ? "Active" : "Pause") +" Operation failed: " + result, "Error", true);
-                    // Setting the opposite value raises OnIsReleaseChanged, which calls Release or
-                    // Pause for that value.
-                    IsRelease = !isEnabled;
+                    // The opposite value is written to the field, so OnIsReleaseChanged does not
+                    // call Release or Pause for it.
+                    _isRelease = !isEnabled;
+                    OnPropertyChanged(nameof(IsRelease));
                      
                     
                     OnPropertyChanged(nameof(ConnectionStateText));
@@ -995,7 +1000,8 @@ namespace CloudBrokerAgentUI.ViewModels
             {
                 HideLoading();
                 ShowMessage("Error toggling service " + PluginName + ": " + ex.Message, "Error", true);
-                IsRelease = !isEnabled;
+                _isRelease = !isEnabled;
+                OnPropertyChanged(nameof(IsRelease));
                    
                     
                 OnPropertyChanged(nameof(ConnectionStateText));
@@ -1048,6 +1054,10 @@ namespace CloudBrokerAgentUI.ViewModels
                         ShowMessage("Sample rate settings update failed: " + result, "Error", true);
                     }
                 }   
+                else
+                {
+                    HideLoading();
+                }
             }
             catch (Exception ex)
             {
