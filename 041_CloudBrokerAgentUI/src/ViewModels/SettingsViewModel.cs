@@ -80,7 +80,11 @@ public partial class SettingsViewModel : BaseViewModel
             // other text is shown as the failure reason.
             if (string.IsNullOrEmpty(result) || result.Contains("Success"))
             {
-                DebugEnabled = value;
+                // A later toggle has already replaced this value; its own call reports the outcome.
+                if (DebugEnabled != value)
+                {
+                    return;
+                }
                 OnPropertyChanged(nameof(IsDebugEnabledStateText));
                 ShowMessage($"ChromeDebug {(DebugEnabled ? "enabled" : "disabled")} successfull.", "Success");
             }
