@@ -217,8 +217,8 @@ namespace CloudBrokerAgentUI.Views
             else
             {
                 msgBox.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                // Without an owner the box is modeless and does not take focus or add a taskbar
-                // entry.
+                // Without an owner the box does not take focus or add a taskbar entry; only a
+                // question is shown modally.
                 msgBox.ShowActivated = false;
                 msgBox.ShowInTaskbar = false;
             }
@@ -308,6 +308,14 @@ namespace CloudBrokerAgentUI.Views
             {
                 // Started before ShowDialog because ShowDialog blocks until the window closes; the
                 // dispatcher keeps ticking inside its loop.
+                timer?.Start();
+                msgBox.ShowDialog();
+                return msgBox.Result;
+            }
+            else if (buttons != MessageBoxButton.OK)
+            {
+                // A question without an owner still blocks, so the caller receives the answer or
+                // the timeout default.
                 timer?.Start();
                 msgBox.ShowDialog();
                 return msgBox.Result;
