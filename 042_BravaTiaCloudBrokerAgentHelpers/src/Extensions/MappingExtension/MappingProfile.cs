@@ -56,7 +56,7 @@ public class MappingProfile : Profile
     {
         // Only public types are scanned.
         var types = assembly.GetExportedTypes()
-            .Where(t => t.GetInterfaces().AsEnumerable()
+            .Where(t => !t.IsAbstract && t.GetInterfaces().AsEnumerable()
                 .Any(i => HasInterface(i, mappingInformation.InterfaceFrom)))
             .ToList();
 
