@@ -221,7 +221,7 @@ namespace BravaTia.Ldap.Agent.Jobs
 
                 var domain = item.Domain;
                 // Unlike the other secrets, the password here goes through Decrypt rather than
-                // SafeDecrypt, and it is not encrypted again after the check.
+                // SafeDecrypt. Both secrets are encrypted again after the check.
                 domain.Password = Encryptor.Decrypt(domain.Password);
                 domain.ClientSecret = Encryptor.SafeDecrypt(domain.ClientSecret);
                 domain.Port = domain.GetPortNumber();
@@ -309,6 +309,9 @@ namespace BravaTia.Ldap.Agent.Jobs
                     item.IsValid = true;
                     _logger.Info($"Successfully validated start node path {item.LdapPath}");
                 }
+
+                domain.Password = Encryptor.SafeEncrypt(domain.Password);
+                domain.ClientSecret = Encryptor.SafeEncrypt(domain.ClientSecret);
 
                 Program.CheckPathQueue.Remove(checkPathId);
             }
