@@ -74,10 +74,17 @@ namespace BravaTia.Ldap.Agent.Jobs
 				_localGuid = Guid.NewGuid().ToString();
 
 				SyncJobHelper.UpdateCurrentlyExecutingInList(true, CurrentExecutingJobName, _localGuid);
-				var sjDataExtInit = (SyncJobDataExt)thisJobDataMap["sjDataExtInit"];
-				if (lcConfig.Status == AgentStatus.Run && HasConnectionData(lcConfig, _logger))
+				try
 				{
-					await DoJobWork(lcConfig, context, scheduler, confObj, sjDataExtInit, _localGuid);
+					var sjDataExtInit = (SyncJobDataExt)thisJobDataMap["sjDataExtInit"];
+					if (lcConfig.Status == AgentStatus.Run && HasConnectionData(lcConfig, _logger))
+					{
+						await DoJobWork(lcConfig, context, scheduler, confObj, sjDataExtInit, _localGuid);
+					}
+				}
+				finally
+				{
+					SyncJobHelper.UpdateCurrentlyExecutingInList(false, CurrentExecutingJobName, _localGuid);
 				}
 
 				if (confObj.FlushMemory)
@@ -137,7 +144,11 @@ namespace BravaTia.Ldap.Agent.Jobs
 
 				// True means the server already has a running job for this sync definition, so
 				// this run either stops or is queued.
-				if (!_boolVal)
+				if (_hasError)
+				{
+					_logger!.Error($"Running job check failed for job {CurrentExecutingJobName}, synchronization will not be performed");
+				}
+				else if (!_boolVal)
 				{
 					// check that synchronization was not executed recently
 					var isJobExecuting = SyncJobHelper.IfSyncJobIsExecuting(sjDataExt);
@@ -442,10 +453,7 @@ namespace BravaTia.Ldap.Agent.Jobs
 									await ReSendMissingChunks(sjData, lcConfig, confObj);
 								}
 								await UpdateJobStatus(sjData, lcConfig, confObj, SyncJobStatus.Success, true);
-								// Cleared after the recursive update so the outer call does not
-								// report the job as failed; any error from the inner update is
-								// overwritten here.
-								_hasError = false;
+								// The outcome of the recursive update decides _hasError.
 							}
 							break;
 						}
@@ -722,8 +730,8 @@ namespace BravaTia.Ldap.Agent.Jobs
 					_hasError = true;
 				}
 
-				// This unconditional reset means a failed chunk never leaves _hasError set once
-				// the method returns normally; only the exception path keeps it true.
+				// A failed chunk does not fail the job here: the Success update gets MissingJobChunks and
+				// ReSendMissingChunks sends it again; only the exception path keeps _hasError true.
 				_hasError = false;
 			}
 			catch (Exception e)
