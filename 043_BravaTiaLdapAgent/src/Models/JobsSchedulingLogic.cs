@@ -431,9 +431,8 @@ namespace BravaTia.Ldap.Agent.Models
                 await scheduler.DeleteJob(new JobKey(sjObj.JobName, "GroupSyncDefJobs"));
             }
 
-            // Every list entry with this SyncDefId is removed, not only the one matching this job
-            // name.
-            sjList.RemoveAll(s => s.SyncDefId == sjObj.SyncDefId);
+            // Only the list entries matching this job name and sync-now flag are removed.
+            sjList.RemoveAll(s => s.JobName == sjObj.JobName && s.IsSyncNowJob == sjObj.IsSyncNowJob);
             logger.Info("job " + sjObj.JobName + " was deleted from scheduler, because wasn't in server " + typeResponse);
             AgentCacheWorker.SaveSyncJobData(sjList, logger);
         }
