@@ -145,9 +145,10 @@ namespace BravaTia.Ldap.Agent.Models
                 // "OU=a/b,OU=c,DC=x" gives "OU=a/b,OU=c,".
                 string tmpPath = Regex.Match(syncDef.StartNodePath, @"(OU=(.*),)").Value;
                 string tmpPathReplace = (!String.IsNullOrEmpty(tmpPath)) ? tmpPath.Replace("/", "\\/") : tmpPath;
-                // Skipped by guard would be an empty match; Replace throws on an empty old value,
-                // so this line needs an OU= part followed by a comma.
-                syncDef.StartNodePath = syncDef.StartNodePath.Replace(tmpPath, tmpPathReplace);
+                // An empty match is skipped, since Replace throws on an empty old value; this line
+                // only runs when there is an OU= part followed by a comma.
+                if (!String.IsNullOrEmpty(tmpPath))
+                    syncDef.StartNodePath = syncDef.StartNodePath.Replace(tmpPath, tmpPathReplace);
                 // Runs on every call, so a path already escaped gets its slashes escaped again.
                 syncDef.StartPath = syncDef.StartPath.Replace("/", "\\/");
             }
