@@ -99,6 +99,8 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         /// </summary>
         private void ScanLdapDirectory(ILdapObject parent, TreeNode entry, Stack<string> scannedGroupsStack)
         {
+            var depthBefore = this._currentScanDepth;
+            var stackCountBefore = scannedGroupsStack.Count;
             try
             {
                 this._scannedObjectNumber++;
@@ -199,7 +201,12 @@ namespace BravaTia.Ldap.Agent.SyncLogic
                 var errMsg = $"Error scanning root directory:[{entry?.Dn}]. occurred at entry [{entry?.Dn}]";
                 Logger.Error(ex, errMsg);
                 // Only the connect error code stops the whole scan. Any other error skips just
-                // this entry and its subtree. Depth and stack are not restored on that path.
+                // this entry and its subtree. Depth and stack are restored to their state on entry.
+                this._currentScanDepth = depthBefore;
+                while (scannedGroupsStack.Count > stackCountBefore)
+                {
+                    scannedGroupsStack.Pop();
+                }
                 if ((ex as LdapException)?.ResultCode == Utils.LdapConnectErrorCode)
                 {
                     throw;
@@ -401,8 +408,7 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         }
 
         /// <summary>
-        /// One more than the first group's depth, stopping early when a group has depth 1. The
-        /// result is not the minimum over all groups.
+        /// One more than the shallowest group's depth, stopping early when a group has depth 1.
         /// </summary>
         private static int CalculateDepth(LdapElement element)
         {
@@ -415,7 +421,7 @@ namespace BravaTia.Ldap.Agent.SyncLogic
 
             foreach (var temp in element.Groups.Select(CalculateDepth))
             {
-                currentDepth = temp + 1;
+                currentDepth = currentDepth == 1 ? temp + 1 : Math.Min(currentDepth, temp + 1);
                 if (temp == 1)
                 {
                     break;
