@@ -538,14 +538,19 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         }
 
         /// <summary>
-        /// A null list leaves all three mark dictionaries null, and AddSyncSyncEntity and
-        /// HandleEntity then throw on lookup. Distinct only drops exact path-and-date pairs; the
+        /// A null list leaves all three mark dictionaries empty, so nothing is marked. Distinct
+        /// only drops exact path-and-date pairs; the
         /// same path with two dates makes ToDictionary throw.
         /// </summary>
         private void SetSyncEntities(IList<LdapSyncEntityDto> syncEntities)
         {
             if (syncEntities == null)
+            {
+                _dbSyncEntitiesMarkNotToBeSync = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
+                _dbSyncEntitiesMarkToBeSync = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
+                _dbEntitiesMarkNotToBeSync = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
                 return;
+            }
 
             _dbSyncEntitiesMarkNotToBeSync = syncEntities.Where(e => !e.ShouldBeSync)
                 .Select(e => new { e.Path, e.LastSyncDate }).Distinct()
@@ -555,9 +560,9 @@ namespace BravaTia.Ldap.Agent.SyncLogic
                 .Distinct().ToDictionary(e => e.Path, e => e.LastSyncDate, StringComparer.OrdinalIgnoreCase);
 
 
-            // Entities whose ShouldBeSync is '1' are collected into the do-not-sync set, as
-            // written; this set decides ShouldSync in HandleEntity.
-            _dbEntitiesMarkNotToBeSync = syncEntities.Where(e => e.Entity.ShouldBeSync == '1')
+            // Entities whose ShouldBeSync is '0' are collected into the do-not-sync set; this set
+            // decides ShouldSync in HandleEntity.
+            _dbEntitiesMarkNotToBeSync = syncEntities.Where(e => e.Entity.ShouldBeSync == '0')
                 .Select(e => new { e.Entity.LdapUniqueId, e.Entity.LastSyncDate }).Distinct()
                 .ToDictionary(e => e.LdapUniqueId, e => e.LastSyncDate, StringComparer.OrdinalIgnoreCase);
         }
