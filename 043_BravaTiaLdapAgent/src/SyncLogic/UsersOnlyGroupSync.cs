@@ -27,10 +27,10 @@ namespace BravaTia.Ldap.Agent.SyncLogic
             {
                 var domainType = SyncDef.Domain.Type;
 
-                // Because && binds tighter than ||, a depth of zero lets every group through,
-                // including null ones, before the later filters run.
+                // A depth of zero lets every non-null group through the depth check,
+                // before the later filters run.
                 var groupSyncEntities = elem.Groups
-                    .Where(g => g != null && g.Depth <= ContainerSyncDepth || ContainerSyncDepth == 0)
+                    .Where(g => g != null && (g.Depth <= ContainerSyncDepth || ContainerSyncDepth == 0))
                     .Where(g => IsAddGroup(SyncType, g.GetLdapEntityType(SyncType, SyncDef), SyncSettings))
                     .Where(g => (domainType != LdapServerType.Ldap || g != elem) && (g.Groups?.Count > 0 || CreateContainerFromStartNode == '1'))
                     .Select(
