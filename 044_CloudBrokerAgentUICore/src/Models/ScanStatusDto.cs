@@ -9,7 +9,7 @@ namespace CloudBrokerAgentUI.Core.Models;
 /// Mapped from the ScanStatus entity of the domain namespace, not from the JSON model of the same
 /// name in this namespace.
 /// </summary>
-public record ScanStatusDto : IMapFrom<ScanStatus>
+public record ScanStatusDto : IMapFrom<BravaTia.CloudBrokerAgent.Domain.ValueObjects.ScanStatus>
 {
     /// <summary>
     ///     Gets or Sets the <see cref="SyncStatus"/>.
