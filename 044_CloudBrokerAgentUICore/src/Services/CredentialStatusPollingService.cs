@@ -127,7 +127,13 @@ namespace CloudBrokerAgentUI.Core.Services
                         _logger.LogInformation(
                             "Final status received for credential ID: {CredentialId}, unsubscribing",
                             subscription.CredentialId);
-                        Unsubscribe(subscription.CredentialId);
+                        if (((ICollection<KeyValuePair<string, PollingSubscription>>)_subscriptions).Remove(
+                            new KeyValuePair<string, PollingSubscription>(subscription.CredentialId, subscription)))
+                        {
+                            subscription.Timer.Stop();
+                            subscription.Timer.Dispose();
+                            _logger.LogInformation("Stopped polling for credential ID: {CredentialId}", subscription.CredentialId);
+                        }
                     }
                     else
                     {
