@@ -97,7 +97,14 @@ public class DeleteIntegrationCommandHandler : IRequestHandler<DeleteIntegration
             }
 
             // Delete related files that might contain the process key
-            var relatedFiles = Directory.GetFiles(recordsDirectory, $"*{processKey}*", SearchOption.TopDirectoryOnly);
+            // Files whose name holds another integration's name (one that contains this key) belong to that integration
+            var otherNames = (await _integrationService.GetIntegrations())
+                .Select(x => x.Name)
+                .Where(n => n != null && n != processKey && n.Contains(processKey, StringComparison.OrdinalIgnoreCase))
+                .ToList();
+            var relatedFiles = Directory.GetFiles(recordsDirectory, $"*{processKey}*", SearchOption.TopDirectoryOnly)
+                .Where(f => !otherNames.Any(n => Path.GetFileName(f).Contains(n, StringComparison.OrdinalIgnoreCase)))
+                .ToArray();
 
             foreach (var file in relatedFiles)
             {
