@@ -386,7 +386,7 @@ namespace BravaTia.Ldap.Service.Workers
 
         private async Task<HttpResponseMessage> PatchHttpObject(string accessToken, string urlString, object obj)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Add("Authorization", "Bearer " + accessToken);
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(MediaType));
