@@ -1,5 +1,7 @@
 using BravaTia.Ldap.Agent.Jobs;
 using BravaTia.Ldap.Agent.Models;
+using BravaTia.Ldap.Models.Class;
+using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.SyncDefinition;
 using NLog;
 using Quartz;
@@ -57,5 +59,17 @@ public class SchedulingTests
             jobs.ForEach(j => j.Join());
             Assert.Single(AgentProgram.CurrentJobsList);
         }
+    }
+
+    /// <summary>A start path with a slash but no "OU=...," part is taken as it is; the job does not fail on it.</summary>
+    [Fact]
+    public void Start_path_with_a_slash_and_no_OU_part_is_kept()
+    {
+        const string path = "LDAP://127.0.0.1:389/cn=Sales/EU,dc=bravatia,dc=test";
+        var init = new SyncJobDataExt { SyncDefinition = new SyncDef { StartNodePath = path, Domain = new LdapDomain { Type = LdapServerType.OpenLdap } } };
+
+        var syncDef = SyncJobHelper.GetSyncDefForJob(init, out _, out _, "job" + Guid.NewGuid().ToString("N"), false);
+
+        Assert.Equal(path, syncDef.StartNodePath);
     }
 }
