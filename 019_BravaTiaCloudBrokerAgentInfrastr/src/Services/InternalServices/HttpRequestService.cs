@@ -174,6 +174,10 @@ public class HttpRequestService : IHttpRequestService
             {
                 _httpClient.SetBearerToken(tokenResult.AccessToken);
             }
+            else
+            {
+                _httpClient.DefaultRequestHeaders.Authorization = null;
+            }
 
             var fullServerPath = serverPath + methodPath;
             // ResponseHeadersRead lets the body stream in rather than be buffered by the client
@@ -396,6 +400,10 @@ public class HttpRequestService : IHttpRequestService
             if (!string.IsNullOrEmpty(tokenResult?.AccessToken))
             {
                 _httpClient.SetBearerToken(tokenResult.AccessToken);
+            }
+            else
+            {
+                _httpClient.DefaultRequestHeaders.Authorization = null;
             }
 
             var fullServerPath = serverPath + methodPath;
