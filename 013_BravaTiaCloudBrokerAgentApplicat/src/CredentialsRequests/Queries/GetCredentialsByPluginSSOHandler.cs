@@ -37,13 +37,9 @@ namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries
         public Task<SSODorpDownDto> Handle(GetCredentialsByPluginSSOQuery request, CancellationToken cancellationToken)
         {
 
-            // The result of TryGetEnumBy is ignored, so a value that does not parse leaves
-            // pluginType at its default and is then judged by IsSSOAvailable like any other type.
-            request.Plugin.TryGetEnumBy(out PluginType pluginType);
-
-            // Plugins without SSO get an empty option list rather than null, so callers can bind
-            // the list without a null check.
-            if (!pluginType.IsSSOAvailable())
+            // Unknown plugin names and plugins without SSO get an empty option list rather than
+            // null, so callers can bind the list without a null check.
+            if (!request.Plugin.TryGetEnumBy(out PluginType pluginType) || !pluginType.IsSSOAvailable())
             {
                 return Task.FromResult(new SSODorpDownDto()
                 {
