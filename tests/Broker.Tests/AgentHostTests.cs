@@ -149,6 +149,14 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
     }
 
     [Fact]
+    public async Task An_unknown_plugin_name_gets_no_other_plugins_credential_or_sso_options()
+    {
+        await f.CredentialOf("AutodeskCloud");
+        Assert.Equal(HttpStatusCode.NoContent, (await Api.GetAsync("Credentials/pluginbyname/NoSuchPlugin")).StatusCode);
+        Assert.Empty((await Get("Credentials/pluginssso/NoSuchPlugin"))["options"].AsArray());
+    }
+
+    [Fact]
     public async Task Tenant_white_list_is_imported_read_and_updated()
     {
         var id = await f.CredentialOf("AutodeskCloud");
