@@ -334,7 +334,8 @@ namespace CloudBrokerAgentUI.ViewModels
             }
 
             // Confirmar eliminación
-            var confirmResult = ShowMessage($"Are you sure you want to delete the integration for '{SelectedService.Name}' ({SelectedService.Url})? This action cannot be undone." ,"Confirm Deletion", false);
+            var confirmResult = Views.CustomMessageBox.Show(System.Windows.Application.Current.MainWindow, $"Are you sure you want to delete the integration for '{SelectedService.Name}' ({SelectedService.Url})? This action cannot be undone." ,"Confirm Deletion",
+                System.Windows.MessageBoxButton.OKCancel, Views.CustomMessageBox.MessageBoxIcon.Information);
             if (confirmResult != System.Windows.MessageBoxResult.OK)
                 return;
 
@@ -516,7 +517,8 @@ namespace CloudBrokerAgentUI.ViewModels
         {
             // Forced installation asks for confirmation first because it overwrites existing
             // installations; any result other than OK cancels it before any state changes.
-            var result = ShowMessage("Are you sure you want to force reinstall prerequisites? This will overwrite existing installations.", "Confirm Force Installation", false);
+            var result = Views.CustomMessageBox.Show(System.Windows.Application.Current.MainWindow, "Are you sure you want to force reinstall prerequisites? This will overwrite existing installations.", "Confirm Force Installation",
+                System.Windows.MessageBoxButton.OKCancel, Views.CustomMessageBox.MessageBoxIcon.Information);
             if (result != System.Windows.MessageBoxResult.OK)
                 return;
 
