@@ -55,6 +55,14 @@ public class CachingTests
     }
 
     [Fact]
+    public async Task MemoryCache_ValueTypeMissLoadsAndCachesTheValue()
+    {
+        var cache = Build((s, c) => s.AddDistributedCaching(c)).GetRequiredService<IDistributedCacheService>();
+        Assert.Equal(7, await cache.GetOrRefreshAsync("count", () => Task.FromResult(7), 5));
+        Assert.Equal(7, await cache.GetAsync<int>("count"));
+    }
+
+    [Fact]
     public async Task Hybrid_KeepsMemoryAndRedisApart_AndBatchTtlIsTheShorterOfAbsoluteAndSliding()
     {
         var provider = Build((s, c) => s.AddHybridDistributedCaching(c), "127.0.0.1:6379");
