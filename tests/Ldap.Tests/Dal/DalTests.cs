@@ -102,6 +102,17 @@ public class DalTests(LdapDbFixture db) : IClassFixture<LdapDbFixture>
     }
 
     [Fact]
+    public async Task SyncDefsWithJobs_DeletedAsAList()
+    {
+        var (_, _, syncDef) = await NewSyncDef();
+        var jobId = await NewJob(syncDef, SyncJobStatus.Pending);
+
+        await db.Get<IDalSyncDef>().DeleteMultipleSyncDefsAsync(new[] { syncDef });
+        Assert.Null(await db.Get<IDalSyncJob>().GetJobByIdAsync(jobId));
+        Assert.Null(await db.Get<IDalSyncDef>().GetSyncDefById(syncDef));
+    }
+
+    [Fact]
     public async Task ScanResultChunks_StoredInOrderMissingOnesFoundAndDeletedWithTheJob()
     {
         var (_, _, syncDef) = await NewSyncDef();
