@@ -27,9 +27,7 @@ public static class Encryptor
 
         var bytes = Encoding.GetBytes(text);
         var encrypted = Transform(bytes, CryptoServiceProvider.CreateEncryptor(Key, Iv));
-        var result = Convert.ToBase64String(encrypted);
-
-        return result;
+        return Convert.ToBase64String(encrypted);
     }
 
     public static string Decrypt(string text)
@@ -46,9 +44,7 @@ public static class Encryptor
 
         var bytes = Convert.FromBase64String(text);
         var decrypted = Transform(bytes, CryptoServiceProvider.CreateDecryptor(Key, Iv));
-        var result = Encoding.GetString(decrypted);
-
-        return result;
+        return Encoding.GetString(decrypted);
     }
 
     private static byte[] Transform(byte[] input, ICryptoTransform cryptoTransform)
@@ -71,8 +67,6 @@ public static class Encryptor
 
         memoryStream.Position = 0;
 
-        var result = memoryStream.ToArray();
-
-        return result;
+        return memoryStream.ToArray();
     }
 }

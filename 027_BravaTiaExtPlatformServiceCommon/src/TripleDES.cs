@@ -32,8 +32,7 @@ namespace BravaTia.ExtPlatformService.Common
             }
             var input = Convert.FromBase64String(text);
             var output = Transform(input, CryptoServiceProvider.CreateDecryptor(Key, Iv));
-            var decryptedText = Encoding.GetString(output);
-            return decryptedText;
+            return Encoding.GetString(output);
         }
 
         private byte[] Transform(byte[] input, ICryptoTransform cryptoTransform)

@@ -36,9 +36,7 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
             var cacheKey = CacheConstants.BrokerCommandCacheKey(tenantId, commandId, nameof(BrokerCommandResultResponse));
 
             // Get and remove is one step, so a second call for the same command returns null.
-            var result = await _cacheService.GetAndRemoveAsync<BrokerCommandResultResponse>(cacheKey);
-            
-            return result;
+            return await _cacheService.GetAndRemoveAsync<BrokerCommandResultResponse>(cacheKey);
         }
         catch (Exception)
         {
@@ -55,9 +53,7 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
             var cacheKey = CacheConstants.BrokerCommandCacheKey(tenantId, commandId,
                 nameof(DeployLacRulesCommandResponse));
 
-            var result = await _cacheService.GetAndRemoveAsync<DeployLacRulesCommandResponse>(cacheKey);
-            
-            return result;
+            return await _cacheService.GetAndRemoveAsync<DeployLacRulesCommandResponse>(cacheKey);
         }
         catch (Exception)
         {
@@ -72,9 +68,7 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
         {
             var cacheKey = CacheConstants.BrokerCommandCacheKey(tenantId, commandId, nameof(EnableLacResponse));
 
-            var result = await _cacheService.GetAndRemoveAsync<EnableLacResponse>(cacheKey);
-            
-            return result;
+            return await _cacheService.GetAndRemoveAsync<EnableLacResponse>(cacheKey);
         }
         catch (Exception)
         {
@@ -89,9 +83,7 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
         {
             var cacheKey = CacheConstants.BrokerCommandCacheKey(tenantId, commandId, nameof(PublishLacAssetResponse));
 
-            var result = await _cacheService.GetAndRemoveAsync<PublishLacAssetResponse>(cacheKey);
-            
-            return result;
+            return await _cacheService.GetAndRemoveAsync<PublishLacAssetResponse>(cacheKey);
         }
         catch (Exception)
         {
@@ -106,9 +98,7 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
         {
             var cacheKey = CacheConstants.BrokerCommandCacheKey(tenantId, commandId, nameof(DeployLicenseFileResponse));
 
-            var result = await _cacheService.GetAndRemoveAsync<DeployLicenseFileResponse>(cacheKey);
-
-            return result;
+            return await _cacheService.GetAndRemoveAsync<DeployLicenseFileResponse>(cacheKey);
         }
         catch (Exception)
         {
@@ -123,9 +113,7 @@ public class BrokerClientCacheResponse : IBrokerClientCacheResponse
         {
             var cacheKey = CacheConstants.BrokerCommandCacheKey(tenantId, commandId, nameof(StopMonitoringLacResponse));
 
-            var result = await _cacheService.GetAndRemoveAsync<StopMonitoringLacResponse>(cacheKey);
-
-            return result;
+            return await _cacheService.GetAndRemoveAsync<StopMonitoringLacResponse>(cacheKey);
         }
         catch (Exception)
         {

@@ -360,8 +360,7 @@ namespace BravaTia.Ldap.Dal.DataAccess
                 var conditions = new List<Expression<Func<LdapEntity, bool>>>();
                 conditions.Add(e => e.Id == id);
                 var entities = await GetObjectsListAsync(conditions);
-                var entity = entities.FirstOrDefault();
-                return entity;
+                return entities.FirstOrDefault();
             }
             catch (Exception e)
             {
@@ -632,8 +631,7 @@ namespace BravaTia.Ldap.Dal.DataAccess
                 var conditions = new List<Expression<Func<LdapSyncEntity, bool>>>();
                 conditions.Add(e => e.Path == path);
                 IList<LdapSyncEntity> entities = await GetObjectsListAsync(conditions);
-                LdapSyncEntity? entity = entities.FirstOrDefault();
-                return entity;
+                return entities.FirstOrDefault();
             }
             catch (Exception e)
             {

@@ -60,9 +60,7 @@ namespace BravaTia.Ldap.Dal.DataAccess
             // Expected chunks are numbered from 1 to totalChunks. Saved chunks {1,2,4} with
             // totalChunks 5 give [3,5]. totalChunks 0 gives an empty list, and a negative value
             // throws ArgumentOutOfRangeException. Saved numbers outside that range are ignored.
-            var missingChunks = Enumerable.Range(1, totalChunks).Except(savedChunks).ToList();
-
-            return missingChunks;
+            return Enumerable.Range(1, totalChunks).Except(savedChunks).ToList();
         }
 
         public async Task<bool> ChunkAlreadyExists(int jobId, int chunkNumber)

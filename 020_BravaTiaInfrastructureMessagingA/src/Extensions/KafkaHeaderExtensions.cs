@@ -72,8 +72,6 @@ public static class KafkaHeaderExtensions
             Log.Error(e, "Exception occured trying to deserialize actionType header");
         }
 
-        var metadata = new BravaTiaMessageMetadata(tenantId, producedBy, typeOfMessage, actionType);
-
-        return metadata;
+        return new BravaTiaMessageMetadata(tenantId, producedBy, typeOfMessage, actionType);
     }
 }

@@ -23,8 +23,7 @@ public class BrokerhubReceiversController : BaseController
     [ProducesResponseType(200, Type = typeof(SystemConfigResponseDto))]
     public async Task<ActionResult<SystemConfigResponseDto>> GetSystemConfig()
     {
-        var systemConfig = await Sender.Send(new GetSystemConfigsQuery());
-        return systemConfig;
+        return await Sender.Send(new GetSystemConfigsQuery());
     }
 
     [HttpGet("GetConfig")]
@@ -46,8 +45,7 @@ public class BrokerhubReceiversController : BaseController
     [ProducesResponseType(200, Type = typeof(bool))]
     public async Task<bool> GetChromeDebug()
     {
-        var response = await _sender.Send(new GetChromeDebug());
-        return response;
+        return await _sender.Send(new GetChromeDebug());
     }
 
     [HttpPut("chromedebug")]
@@ -76,32 +74,28 @@ public class BrokerhubReceiversController : BaseController
     [ProducesResponseType(200, Type = typeof(BrokerHubReceiverDto))]
     public async Task<BrokerHubReceiverDto> GetReceiverById(int receiverId)
     {
-        var receiver = await _sender.Send(new GetBrokerHubReceiver(receiverId));
-        return receiver;
+        return await _sender.Send(new GetBrokerHubReceiver(receiverId));
     }
 
     [HttpGet("GetAll")]
     [ProducesResponseType(200, Type = typeof(List<BrokerHubReceiverDto>))]
     public async Task<List<BrokerHubReceiverDto>> GetAllReceivers()
     {
-        var receivers = await _sender.Send(new GetAllBrokerhubReceiversRequest());
-        return receivers;
+        return await _sender.Send(new GetAllBrokerhubReceiversRequest());
     }
 
     [HttpPost("CheckConnection/ById")]
     [ProducesResponseType(200, Type = typeof(BrokerhubreceiverConnectionResponse))]
     public async Task<ActionResult<BrokerhubreceiverConnectionResponse>> GetReceiverConnect(int brokerHubReceiverId)
     {
-        var response = await Sender.Send(new GetBrokerHubReceiverConnectById(brokerHubReceiverId));
-        return response;
+        return await Sender.Send(new GetBrokerHubReceiverConnectById(brokerHubReceiverId));
     }
 
     [HttpPost("CheckConnection/ByData")]
     [ProducesResponseType(200, Type = typeof(BrokerhubreceiverConnectionResponse))]
     public async Task<ActionResult<BrokerhubreceiverConnectionResponse>> GetReceiverConnect(GetBrokerHubReceiverConnectByData command)
     {
-        var response = await Sender.Send(command);
-        return response;
+        return await Sender.Send(command);
     }
 
     [HttpPost("brokerhubReceiver")]

@@ -18,29 +18,24 @@ public class BufferController: BaseController
     [ProducesResponseType(200, Type = typeof(List<BufferMessage>))]
     public async Task<List<BufferMessage>> GetAll()
     {
-        var messages = await _sender.Send(new GetBufferDataQuery());
-
-        return messages;
+        return await _sender.Send(new GetBufferDataQuery());
     }
     
     [HttpGet("GetAll/inBytes")]
     public async Task<List<BufferDataWithBytes>> GetinBytes()
     {
-        var messages = await _sender.Send(new GetBufferDataQueryInBytes());
-        return messages;
+        return await _sender.Send(new GetBufferDataQueryInBytes());
     }
     
     [HttpDelete("ClearAll")]
     public async Task<string> ClearAll()
     {
-        var messages = await _sender.Send(new ClearAllBufferMessages());
-        return messages;
+        return await _sender.Send(new ClearAllBufferMessages());
     }
     
     [HttpDelete("ClearByReceiverId")]
     public async Task<string> ClearByReceiverId([FromBody] int receiverId)
     {
-        var messages = await _sender.Send(new ClearBufferMessagesByReceiverIdCommand(receiverId));
-        return messages;
+        return await _sender.Send(new ClearBufferMessagesByReceiverIdCommand(receiverId));
     }
 }

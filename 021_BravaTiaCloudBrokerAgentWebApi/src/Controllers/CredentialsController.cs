@@ -79,8 +79,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         [ProducesResponseType(404, Type = typeof(ProtectCredentialsDto))]
         public async Task<ActionResult<ProtectCredentialsDto>> GetProtectCredentialsById(int id)
         {
-            var response = await Sender.Send(new GetProtectCredentialByPluginIdQuery(id));
-            return response;
+            return await Sender.Send(new GetProtectCredentialByPluginIdQuery(id));
         }
 
         [HttpGet("dto/{id}")]
@@ -88,8 +87,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         [ProducesResponseType(404, Type = typeof(CredentialsResponseDto))]
         public async Task<ActionResult<CredentialsResponseDto>> GetCredentialsById(int id)
         {
-            var response = await Sender.Send(new GetCredentialByPluginIdQuery(id));
-            return response;
+            return await Sender.Send(new GetCredentialByPluginIdQuery(id));
         }
 
         [HttpGet("{id}")]
@@ -99,8 +97,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         {
             // The declared 200 type is CredentialsResponseDto, but the action returns
             // ExternalCredentialsDto, so generated API descriptions do not match the payload.
-            var response = await Sender.Send(new GetCredentialDataByIdQuery(id));
-            return response;
+            return await Sender.Send(new GetCredentialDataByIdQuery(id));
         }
 
         [HttpGet("pluginssso/{plugin}")]
@@ -108,8 +105,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         [ProducesResponseType(404, Type = typeof(SSODorpDownDto))]
         public async Task<ActionResult<SSODorpDownDto>> GetCredentialsSSO(string plugin)
         {
-            var response = await Sender.Send(new GetCredentialsByPluginSSOQuery(plugin));
-            return response;
+            return await Sender.Send(new GetCredentialsByPluginSSOQuery(plugin));
         }
 
         [HttpGet("plugins/{plugin}")]
@@ -120,8 +116,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
             // Here the route segment binds to the PluginType enum, while the "pluginbyname"
             // overload takes the raw string; an unparsable value fails model binding before the
             // handler runs.
-            var response = await Sender.Send(new GetCredentialsByPluginQuery(plugin));
-            return response;
+            return await Sender.Send(new GetCredentialsByPluginQuery(plugin));
         }
 
         [HttpGet("pluginbyname/{plugin}")]
@@ -131,8 +126,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         {
             // Both GetCredentials overloads share a name but use distinct routes, so the route
             // template, not the parameter type, selects between them.
-            var response = await Sender.Send(new GetCredentialByPlugInNameConvertedQuery(plugin));
-            return response;
+            return await Sender.Send(new GetCredentialByPlugInNameConvertedQuery(plugin));
         }
 
         [HttpPost]
@@ -199,8 +193,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         [ProducesResponseType(404, Type = typeof(BaseResponse))]
         public async Task<ActionResult<ScanStatusDto>> GetScanStatusByCredentialId(int id)
         {
-            var response = await Sender.Send(new GetScanStatusByCredentialId(id));
-            return response;
+            return await Sender.Send(new GetScanStatusByCredentialId(id));
         }
 
         [HttpPut("{credentialId}")]

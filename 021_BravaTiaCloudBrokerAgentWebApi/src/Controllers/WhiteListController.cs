@@ -24,15 +24,13 @@ public class WhiteListController : BaseController
     [HttpPost("ImportByCredentialId/{credentialId}")]
     public async Task<ListedTenantsData> ImportWhiteListData(int credentialId)
     {
-        var result = await Sender.Send(new ImportAvailableWhiteListDataCommand(credentialId));
-        return result;
+        return await Sender.Send(new ImportAvailableWhiteListDataCommand(credentialId));
     }
 
     [HttpGet("ByCredentialId/{credentialId}")]
     public async Task<ListedTenantsData> GetWhiteListData(int credentialId)
     {
-        var result = await Sender.Send(new GetAvailableWhiteListDataCommand(credentialId));
-        return result;
+        return await Sender.Send(new GetAvailableWhiteListDataCommand(credentialId));
     }
 
     /// <summary>

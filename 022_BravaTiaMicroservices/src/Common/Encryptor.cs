@@ -46,8 +46,7 @@ namespace BravaTia.Microservices.Common
 
             var textBytes = Convert.FromBase64String(text);
             var cryptedBytes = Transform(textBytes, CryptoServiceProvider.CreateDecryptor(Key, Iv));
-            var result = Encoding.GetString(cryptedBytes);
-            return result;
+            return Encoding.GetString(cryptedBytes);
         }
         private static byte[] Transform(byte[] input, ICryptoTransform cryptoTransform)
         {

@@ -33,8 +33,7 @@ public class BravaTiaKafkaProducer : BravaTiaKafkaProducerBase, IBravaTiaKafkaPr
             // null.
             var typeOfMessage = typeof(TValue).FullName ?? typeof(TValue).Name;
             var message = CreateMessage(key, value, tenantId, actionType, customHeaders, typeOfMessage);
-            var result = await ProduceAsync(message, typeOfMessage, cancellationToken);
-            return result;
+            return await ProduceAsync(message, typeOfMessage, cancellationToken);
         }
         catch (Exception ex)
         {

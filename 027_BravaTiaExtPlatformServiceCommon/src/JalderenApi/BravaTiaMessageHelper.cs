@@ -153,32 +153,27 @@ namespace BravaTia.ExtPlatformService.Common.JalderenApi
 
         public static XDocument BuildGetBravaTiaStatusForServiceNow()
         {
-            var doc = BuildBaseMessage("GetBravaTiaStatusForServiceNow", "", "");
-            return doc;
+            return BuildBaseMessage("GetBravaTiaStatusForServiceNow", "", "");
         }
 
         public static XDocument BuildGetServiceNowIntegrationDetailsMessage(bool runETL, string customerName = "")
         {
-            var doc = BuildBaseMessage("GetServiceNowIntegrationDetails", runETL.ToString(), customerName);
-            return doc;
+            return BuildBaseMessage("GetServiceNowIntegrationDetails", runETL.ToString(), customerName);
         }
 
         public static XDocument BuildExternalPlatformKeepAliveMessage(string kestrelJson)
         {
-            var doc = BuildBaseMessage("ExternalPlatformKeepAlive", kestrelJson, "");
-            return doc;
+            return BuildBaseMessage("ExternalPlatformKeepAlive", kestrelJson, "");
         }
 
         public static XDocument BuildEtlInvokeMessage(string responseJson, string customerName = "")
         {
-            var doc = BuildBaseMessage("ServiceNowEtlInvoke", responseJson, customerName);
-            return doc;
+            return BuildBaseMessage("ServiceNowEtlInvoke", responseJson, customerName);
         }
 
         public static XDocument BuildEtlDbConnectionErrorMessage(string responseJson, string customerName = "")
         {
-            var doc = BuildBaseMessage("ServiceNowEtlDbConnectionError", responseJson, customerName);
-            return doc;
+            return BuildBaseMessage("ServiceNowEtlDbConnectionError", responseJson, customerName);
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace BravaTia.ExtPlatformService.Common.JalderenApi
         {
             var content = $"<ULM><MESSAGE type=\"{messageType}\" thousands_separator=\"\" timezone=\"\" timeformat=\"dd/mm/yyyy hh:mm:ss\" decimalseparator=\"\" />{parameters}</ULM>";
             var response = await Client.PostAsync(address, new StringContent(content));
-            var responseString = await response.Content.ReadAsStringAsync();
-            return responseString;
+            return await response.Content.ReadAsStringAsync();
         }
 
         public async Task<HttpResponseMessage> GetAsync(string url)

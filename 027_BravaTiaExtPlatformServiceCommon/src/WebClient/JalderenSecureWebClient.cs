@@ -20,8 +20,7 @@ namespace BravaTia.ExtPlatformService.Common.WebClient
 
         public async Task<HttpResponseMessage> PostAsync(string requestUri, HttpContent content)
         {
-            var response = await _httpClient.PostAsync(requestUri, content);
-            return response;
+            return await _httpClient.PostAsync(requestUri, content);
         }
     }
 }

@@ -29,9 +29,7 @@ public static class GlobalCache
     public static object GetObjectFromCache(string key)
     {
         // Returns null when the key is absent.
-        object value = Cache.Get(key);
-        
-        return value;
+        return Cache.Get(key);
     }
 
     public static void DeleteObjectFromCache(string key)

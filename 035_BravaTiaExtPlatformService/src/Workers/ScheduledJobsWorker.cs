@@ -147,8 +147,7 @@ public class ScheduledJobsWorker : IScheduledJobsWorker
         DependencyBinder.Bind(collection);
 
         var serviceProvider = collection.BuildServiceProvider();
-        var jobFactory = new SyncJobFactory(serviceProvider);
-        return jobFactory;
+        return new SyncJobFactory(serviceProvider);
     }
     
     private static Quartz.IJobDetail GetSyncJob()

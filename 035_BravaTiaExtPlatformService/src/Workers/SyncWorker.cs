@@ -52,8 +52,7 @@ public class SyncWorker : BaseWorker, ISyncWorker
 
     public EtlStatusResponse GetIsEtlRunning()
     {
-        var response = new EtlStatusResponse{ IsRunning = IsProcessRunning};
-        return response;
+        return new EtlStatusResponse{ IsRunning = IsProcessRunning};
     }
     
     /// <summary>

@@ -545,8 +545,7 @@ namespace CloudBrokerAgentUI.ViewModels
         {
             try
             {
-                var localStoragePath = await _genericPluginsService.GetLocalStoragePathDetails();
-                return localStoragePath;
+                return await _genericPluginsService.GetLocalStoragePathDetails();
             }
             catch
             {

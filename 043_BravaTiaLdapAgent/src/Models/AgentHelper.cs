@@ -42,9 +42,7 @@ namespace BravaTia.Ldap.Agent.Models
         {
             var isDevEnv = System.Environment.GetEnvironmentVariable("ASPNETCORE_ENVIRONMENT") == Environments.Development;
             var nlogConfig = isDevEnv ? "NLog.dev.config" : "NLog.config";
-            var loggerHelper = NLogBuilder.ConfigureNLog(nlogConfig).GetCurrentClassLogger();
-
-            return loggerHelper;
+            return NLogBuilder.ConfigureNLog(nlogConfig).GetCurrentClassLogger();
         }
 
         /// <summary>

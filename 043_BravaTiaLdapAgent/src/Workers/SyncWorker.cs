@@ -176,9 +176,7 @@ namespace BravaTia.Ldap.Agent.Workers
                 // The active-objects scan starts from an empty entity list, and the value false
                 // marks it as a real sync rather than a preview.
                 IList<LdapSyncEntityDto> currSyncEntitiesDto = new List<LdapSyncEntityDto>();
-                var result = GetActiveObjectsSyncScanResult(currSyncEntitiesDto, false);
-
-                return result;
+                return GetActiveObjectsSyncScanResult(currSyncEntitiesDto, false);
 
             }
             catch (Exception ex)

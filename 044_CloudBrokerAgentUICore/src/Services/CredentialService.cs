@@ -82,9 +82,7 @@ namespace CloudBrokerAgentUI.Core.Services
             {
                 
                 string url = $"{_apiSettings.BaseUrl}/api/v1/Credentials/{credentialId}";
-                var getByIdResult = await _apiService.GetAsync<ExternalCredentialsDto>(url, null);
-               
-                return getByIdResult;
+                return await _apiService.GetAsync<ExternalCredentialsDto>(url, null);
             }
             catch (System.Exception)
             {

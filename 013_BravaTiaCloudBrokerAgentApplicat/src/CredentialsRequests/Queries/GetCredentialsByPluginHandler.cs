@@ -163,8 +163,7 @@ public class GetCredentialsByPluginHandler : IRequestHandler<GetCredentialsByPlu
         
         // Example: user "a/b:c" and plugin "Adobe" give "abc_Adobe", which matches files such as
         // "abc_Adobe_1.png".
-        string tenantScreenShotName = RemoveSpecialCharacters(RemoveSpecialCharacters(userName)) + "_" + pluginName;
-        return tenantScreenShotName;
+        return RemoveSpecialCharacters(RemoveSpecialCharacters(userName)) + "_" + pluginName;
     }
 
     private static string RemoveSpecialCharacters(string input)

@@ -57,7 +57,6 @@ public class PaginatedRequest
             baseString += $"SortBy={WebUtility.UrlEncode(this.SortBy)}&";
         }
 
-        var str = $"{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&PageNumber={WebUtility.UrlEncode(this.PageNumber.ToString())}";
-        return str;
+        return $"{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&PageNumber={WebUtility.UrlEncode(this.PageNumber.ToString())}";
     }
 }

@@ -42,8 +42,7 @@ public class AgentsHubConnectionManager : IAgentsHubConnectionManager
         // entry is kept and success is false.
         var success = _connectedAgents.TryAdd(connectionId, null);
 
-        var overview = new HubConnectionOverview(_connectedAgents.Count, success);
-        return overview;
+        return new HubConnectionOverview(_connectedAgents.Count, success);
     }
 
     public async Task OnDisconnectedAsync(string connectionId)

@@ -79,8 +79,7 @@ namespace BravaTia.ExtPlatformService.Common.Services.OAuth
             var byteArray = Encoding.ASCII.GetBytes(credentialsAndToken.UserName  + ":" + credentialsAndToken.Password);
             request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(byteArray));
 
-            var response = await base.SendAsync(request, cancellationToken);
-            return response;
+            return await base.SendAsync(request, cancellationToken);
         }
 
         private async Task<TokenResponse> GetAccessToken(ServiceNowCredentials credentialsAndToken)

@@ -38,9 +38,7 @@ public static class SaaSAgentSpecificConfigurationParser
         if (configType == null)
             throw new ArgumentException($"No configuration type found for {configurationType}");
 
-        var specificConfigurationObject = Newtonsoft.Json.JsonConvert.DeserializeObject(json, configType);
-
-        return specificConfigurationObject;
+        return Newtonsoft.Json.JsonConvert.DeserializeObject(json, configType);
     }
 
     /// <summary>
@@ -49,8 +47,7 @@ public static class SaaSAgentSpecificConfigurationParser
     /// </summary>
     public static ListTenantsConfiguration GetWhiteListConfiguration(string json)
     {
-         var  whiteListConfiguration = JsonConvert.DeserializeObject<ListTenantsConfiguration>(json);
-        return whiteListConfiguration;
+         return JsonConvert.DeserializeObject<ListTenantsConfiguration>(json);
     }
 
     /// <summary>

@@ -89,7 +89,6 @@ public class LicenseRepositoryRequest : PaginatedRequest
         // Always sent, in lower case, for example IncludeComponents=true.
         baseString += $"IncludeComponents={this.IncludeComponents.ToString().ToLower()}" + "&";
 
-        var str = $"{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&PageNumber={WebUtility.UrlEncode(this.PageNumber.ToString())}";
-        return str;
+        return $"{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&PageNumber={WebUtility.UrlEncode(this.PageNumber.ToString())}";
     }
 }

@@ -35,7 +35,6 @@ public class LicenseUsageRequest : PaginatedRequest
         }
 
         // FeatureId always comes first, for example FeatureId=5&SortBy=1&PageSize=25&PageNumber=1.
-        var str = $"FeatureId={WebUtility.UrlEncode(this.FeatureId.ToString())}&{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&PageNumber={WebUtility.UrlEncode(this.PageNumber.ToString())}";
-        return str;
+        return $"FeatureId={WebUtility.UrlEncode(this.FeatureId.ToString())}&{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&PageNumber={WebUtility.UrlEncode(this.PageNumber.ToString())}";
     }
 }

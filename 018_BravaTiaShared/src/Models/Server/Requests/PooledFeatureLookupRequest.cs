@@ -28,8 +28,7 @@ namespace BravaTia.Shared.Models.Server.Requests
                 baseString += string.Join("&", ServerIds.Aggregate("", (acc, current) => acc + $"ServerIds={WebUtility.UrlEncode(current.ToString())}&"));
             }
             // The page number goes out under the key "Page", not "PageNumber".
-            var str = $"{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&Page={WebUtility.UrlEncode(this.PageNumber.ToString())}";
-            return str;
+            return $"{baseString}PageSize={WebUtility.UrlEncode(this.PageSize.ToString())}&Page={WebUtility.UrlEncode(this.PageNumber.ToString())}";
         }
     }
 }

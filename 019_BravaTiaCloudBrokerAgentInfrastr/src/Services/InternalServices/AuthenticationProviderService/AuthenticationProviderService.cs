@@ -163,8 +163,7 @@ public class AuthenticationProviderService : IAuthenticationProviderService
         var responseMessage = await httpClient.GetAsync("api/v1/config/security-url");
         await responseMessage.ThrowIfFailedAsync();
 
-        var response = await responseMessage.Content.ReadAsAsync<SecurityUrlResponse>();
-        return response;
+        return await responseMessage.Content.ReadAsAsync<SecurityUrlResponse>();
     }
 
     private static string GenerateAccessTokenKey(string clientId)

@@ -25,9 +25,7 @@ namespace BravaTia.Ldap.Service.Controllers
         [Route("api/anonymize/user")]
         public async Task<GenericResponse> AnonymizeUser(AnonymizeUserRequest anonymizeUserRequest)
         { 
-            var updateUserResponse = await _worker.AnonymizeUserAsync(anonymizeUserRequest);
-
-            return updateUserResponse;
+            return await _worker.AnonymizeUserAsync(anonymizeUserRequest);
         }
     }
 }

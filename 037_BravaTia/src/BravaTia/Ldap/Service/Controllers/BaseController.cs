@@ -178,8 +178,7 @@ namespace BravaTia.Ldap.Service.Controllers
             var reportPeriod = $"{DateTime.UtcNow:yyyy_MM_dd_HH_mm_ss}";
             var fileDownloadName = $"{title}_{reportPeriod}.csv";
 
-            var response = File(stream, "application/octet-stream", fileDownloadName);
-            return response;
+            return File(stream, "application/octet-stream", fileDownloadName);
         }
 
         private object GetErrorObject(BaseResponse response)

@@ -47,8 +47,7 @@ namespace BravaTia.Ldap.Service.Infrastructure
         private string GetClaimValue(HttpContext httpContext, string claimType)
         {
             var claim = httpContext.User.Claims.Any(c => c.Type == claimType) ? httpContext.User.FindFirst(c => c.Type == claimType) : null;
-            var claimValue = claim == null ? "" : claim.Value;
-            return claimValue;
+            return claim == null ? "" : claim.Value;
         }
 
         private void SetRequestInfo(HttpContext httpContext)

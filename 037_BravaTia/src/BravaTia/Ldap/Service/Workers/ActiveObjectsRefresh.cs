@@ -80,8 +80,7 @@ namespace BravaTia.Ldap.Service.Workers
                 // port and path are joined without a slash check.
                 var url = $"{_ldapServiceConfig.Config.JalderenServiceHost}:{_ldapServiceConfig.Config.JalderenServicePort}/{AppConfig.UgsApiActiveUsers}{customerId}";
                 
-                var jalderenActiveObjects = await _httpApiWorker.GetActiveUsersUgs(url);
-                return jalderenActiveObjects;
+                return await _httpApiWorker.GetActiveUsersUgs(url);
             }
             catch (Exception ex)
             {

@@ -63,9 +63,7 @@ namespace BravaTia.Ldap.Service.Workers
                 throw new Exception("SaveStructureResultAsync error: wrong StructureResultRequest");
             }
 
-            var res = await SendToJalderen<StructureResultRequest, BaseResponse>(request, JalderenRequestType.SaveStructureResult);
-            
-            return res;
+            return await SendToJalderen<StructureResultRequest, BaseResponse>(request, JalderenRequestType.SaveStructureResult);
         }
         
         /// <summary>
@@ -103,9 +101,7 @@ namespace BravaTia.Ldap.Service.Workers
             {
                 throw new Exception("SaveStructureResultCloudAsync error: wrong StructureResultRequest");
             }
-            var res = await PostChunkToJalderenCloud(request, jalderenUrl, accessToken);
-            
-            return res;
+            return await PostChunkToJalderenCloud(request, jalderenUrl, accessToken);
         }
 
         public async Task<GenericResponse> ApproveLdapService(LdapServiceApproveRequest request, LdapServiceConfig config = null)
@@ -182,8 +178,7 @@ namespace BravaTia.Ldap.Service.Workers
             {
                 jalderenUrl = $"{cfg.JalderenServiceHost}:{cfg.JalderenServicePort}/{GetJalderenApiPath(requestType)}";
             }
-            var res = await SendToJalderen<T1>(obj, jalderenUrl, requestType);
-            return res;
+            return await SendToJalderen<T1>(obj, jalderenUrl, requestType);
         }
 
         private async Task<T> SendToJalderen<T>(

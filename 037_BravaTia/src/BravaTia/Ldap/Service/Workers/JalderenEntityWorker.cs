@@ -356,8 +356,7 @@ namespace BravaTia.Ldap.Service.Workers
 			try
 			{
 				path = HttpUtility.UrlDecode(path);
-				var response = await _dalEntity.UpdateRelationBuilt(path, newVal);
-				return response;
+				return await _dalEntity.UpdateRelationBuilt(path, newVal);
 			}
 			catch (Exception ex)
 			{

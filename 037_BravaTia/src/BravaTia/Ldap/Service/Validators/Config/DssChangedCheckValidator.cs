@@ -58,9 +58,7 @@ namespace BravaTia.Ldap.Service.Validators.Config
         }
         public async Task<FluentValidation.Results.ValidationResult> IsDtoValidAsync(JalderenConnectionServiceConfigDto dto)
         {
-            var result = await base.ValidateAsync(dto);
-
-            return result;
+            return await base.ValidateAsync(dto);
         }
     }
 }

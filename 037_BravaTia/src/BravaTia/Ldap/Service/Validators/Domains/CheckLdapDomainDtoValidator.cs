@@ -163,9 +163,7 @@ namespace BravaTia.Ldap.Service.Validators.Domains{
         /// </summary>
         public async Task<ValidationResult> IsCheckLdapDomainDtoAsync(CheckLdapDomainDto checkLdapDomainDto)
         {
-            var results = await base.ValidateAsync(checkLdapDomainDto, CancellationToken.None);
-
-            return results;
+            return await base.ValidateAsync(checkLdapDomainDto, CancellationToken.None);
         }
     }
 }

@@ -40,9 +40,7 @@ namespace BravaTia.Ldap.Service.Validators.Domains
         
         public async Task<ValidationResult> IsDeleteDomainIdValidAsync(int domainId)
         {
-            var results = await ValidateAsync(domainId, CancellationToken.None);
-
-            return results;
+            return await ValidateAsync(domainId, CancellationToken.None);
         }
 
         public bool AreDeleteDomainIdsValid(List<int> domainIds, out ValidationResult validationResult,out ICollection<int> domainIdsWithJobs)

@@ -141,8 +141,7 @@ namespace BravaTia.Ldap.Service.Validators.SyncDefinitions
 
         public async Task<FluentValidation.Results.ValidationResult> IsUpdateSyncDefDtoValidAsync(UpdateSyncDefDto syncDefDto)
         {
-            var result = await ValidateAsync(syncDefDto);
-            return result;
+            return await ValidateAsync(syncDefDto);
         }
     }
 }
