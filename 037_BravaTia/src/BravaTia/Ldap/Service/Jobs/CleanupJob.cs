@@ -4,6 +4,7 @@ using BravaTia.Ldap.Common;
 using BravaTia.Ldap.Dal.DataAccess;
 using BravaTia.Ldap.Dal.Infrastructure;
 using BravaTia.Ldap.Models;
+using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.DTOs.DbProjections.SyncJobs;
 using BravaTia.Ldap.Models.Interface;
 using BravaTia.Ldap.Models.Interface.Dal;
@@ -70,7 +71,7 @@ namespace BravaTia.Ldap.Service.Jobs {
                 foreach (var job in expiredJobs) {
                     // Jobs with a status above 6 are stepped back one status and kept instead of
                     // deleted, so each expiry pass moves them down by one.
-                    if ((int)job.Status > 6) {
+                    if (job.Status > SyncJobStatus.StructureResultStarted) {
                         job.Status--;
 
                         await dalSyncJob.SaveJobAsync(job);

@@ -54,7 +54,7 @@ namespace BravaTia.Ldap.Service.Jobs {
                 // Only statuses from Initial up to 9 are checked; others are left alone.
                 var allJobsProjectionDto = await _dalSyncJob.GetAllJobsForFailedSyncCleanupAsync(_mapper);
                 var syncJobChecks = allJobsProjectionDto
-                    .Where(s => s.Status >= SyncJobStatus.Initial && (int)s.Status <= 9)
+                    .Where(s => s.Status >= SyncJobStatus.Initial && s.Status <= SyncJobStatus.UploadFromDssCompleted)
                     .ToList();
 
                 // With no jobs in that range, every stored scan count is stale and gets dropped.
@@ -73,7 +73,7 @@ namespace BravaTia.Ldap.Service.Jobs {
                         await SyncJobCheckPre(context, syncJobCheck);
                     }
 
-                    if (syncJobCheck.Status >= SyncJobStatus.ScanDataRetrieved && (int)syncJobCheck.Status <= 9) {
+                    if (syncJobCheck.Status >= SyncJobStatus.ScanDataRetrieved && syncJobCheck.Status <= SyncJobStatus.UploadFromDssCompleted) {
                         await SyncJobCheckPost(context, syncJobCheck);
                     }
                 }
