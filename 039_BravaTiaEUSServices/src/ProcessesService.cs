@@ -125,10 +125,10 @@ public class ProcessesService : IProcessesService
             if (documentPaths.Length > 1 && documentPathId >= 0 && documentPathId < documentPaths.Length)
             {                                
                 //Agent ShowDocument uses only DocumentPath and DocumentProcess, all other properties are unnecessary
-                var processContainingDocPath2 = new ReleasedProcess(foundProcess.ReleaseType, foundProcess.ProcessId, foundProcess.ProcessName
+                var processContainingDocPath = new ReleasedProcess(foundProcess.ReleaseType, foundProcess.ProcessId, foundProcess.ProcessName
                     , foundProcess.ReleaseDateTime, documentPaths[documentPathId], foundProcess.ProcessPath, foundProcess.Vendor, foundProcess.AgentInfo, foundProcess.IsResumable, foundProcess.ProcessGuid, foundProcess.HasScreenshot);
                              
-                await AgentsHubMethods.ShowDocument(processContainingDocPath2);                            
+                await AgentsHubMethods.ShowDocument(processContainingDocPath);                            
                 return ServiceResult<string>.Create().SuccessResult(null, HttpStatusCode.NoContent);
             }
             Logger.Error(FunctionalPart.AgentsBL,$"Failed to open document location. No document paths were found for process {processGuid} or an invalid document path identifier (index) was sent");

@@ -515,16 +515,16 @@ namespace BravaTia.Ldap.Dal.DataAccess
                                     // row gives the start date and sync name and the last row
                                     // gives the end date and final status. This relies on status
                                     // values growing as a job moves forward.
-                                    var hx = x.OrderBy(o => o.Status).ToList();
+                                    var orderedHistory = x.OrderBy(o => o.Status).ToList();
 
                                     return new SyncJobHistoryRecord
                                     {
                                         JobId = x.Key.JobId,
                                         SyncDefId = x.Key.SyncDefId,
-                                        Status = hx.Last().Status,
-                                        SyncName = hx[0].SyncName,
-                                        StartDate = hx[0].UpdateDate,
-                                        EndDate = hx.Last().UpdateDate
+                                        Status = orderedHistory.Last().Status,
+                                        SyncName = orderedHistory[0].SyncName,
+                                        StartDate = orderedHistory[0].UpdateDate,
+                                        EndDate = orderedHistory.Last().UpdateDate
                                     };
                                 });
         }

@@ -98,9 +98,9 @@ namespace BravaTia.Ldap.Agent.Models
                     {
                         //in case of return code 401 we need to try to REFRESH Jwt from LSService and send request to LSService again
 
-                        var jwt2 = await httpHelper.ReNewJwt(lcConfig, confObj, jwt, loggerHelper);
+                        var renewedJwt = await httpHelper.ReNewJwt(lcConfig, confObj, jwt, loggerHelper);
 
-                        response = await httpHelper.PostHttpObject(lcConfig, registerApiPath, lcConfig, jwt2, confObj);
+                        response = await httpHelper.PostHttpObject(lcConfig, registerApiPath, lcConfig, renewedJwt, confObj);
                     }
 
                     if (response.IsSuccessStatusCode)
