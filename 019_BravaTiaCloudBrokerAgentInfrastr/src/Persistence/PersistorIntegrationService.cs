@@ -45,7 +45,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// </summary>
         /// <param name="id">Integration ID.</param>
         /// <returns>Integration configuration.</returns>
-        public Integration? GetIntegrationByIdAsync(int id)
+        public Integration? GetIntegrationById(int id)
         {
             return integrationDatabase.GetIntegrationById(id);
         }
@@ -54,7 +54,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// Add new integration configuration.
         /// </summary>
         /// <param name="integration">Integration configuration to save.</param>
-        public void AddIntegrationAsync(Integration integration)
+        public void AddIntegration(Integration integration)
         {
             // Both the On and At timestamp pairs are set to UtcNow, and each call to UtcNow is
             // separate, so the values can differ by a few ticks.
@@ -70,7 +70,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// </summary>
         /// <param name="id">Integration ID.</param>
         /// <param name="integration">Integration configuration to save.</param>
-        public void UpdateIntegrationByIdAsync(int id, Integration integration)
+        public void UpdateIntegrationById(int id, Integration integration)
         {
             // The update replaces the whole document, so CreatedOn and CreatedAt must be carried
             // on the incoming object or they will be lost.
@@ -84,7 +84,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// </summary>
         /// <param name="id">Integration ID.</param>
         /// <param name="lastRun">Last run time.</param>
-        public void UpdateIntegrationLastRunAsync(int id, DateTime lastRun)
+        public void UpdateIntegrationLastRun(int id, DateTime lastRun)
         {
             integrationDatabase.UpdateIntegrationLastRun(id, lastRun);
         }
@@ -94,7 +94,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// </summary>
         /// <param name="id">Integration ID.</param>
         /// <returns>Boolean if item is removed.</returns>
-        public bool DeleteIntegrationByIdAsync(int id)
+        public bool DeleteIntegrationById(int id)
         {
             return integrationDatabase.RemoveIntegrationById(id);
         }
@@ -103,7 +103,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// Delete all integration configurations.
         /// </summary>
         /// <returns>Number of integration configurations removed.</returns>
-        public int DeleteAllIntegrationsAsync()
+        public int DeleteAllIntegrations()
         {
             return integrationDatabase.RemoveAllIntegrations();
         }
@@ -112,7 +112,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// Get list of integration configurations.
         /// </summary>
         /// <returns>List that contains integration configurations.</returns>
-        public List<Integration> GetAllIntegrationsAsync()
+        public List<Integration> GetAllIntegrations()
         {
             return integrationDatabase.GetAllIntegrations();
         }

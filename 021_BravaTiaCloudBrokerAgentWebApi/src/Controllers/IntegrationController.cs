@@ -43,7 +43,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         {
             try
             {
-                var integrations = _persistorIntegrationService.GetAllIntegrationsAsync();
+                var integrations = _persistorIntegrationService.GetAllIntegrations();
                 return Task.FromResult<ActionResult<List<Integration>>>(Ok(integrations));
             }
             catch (Exception ex)
@@ -60,7 +60,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         {
             try
             {
-                var integration = _persistorIntegrationService.GetIntegrationByIdAsync(id);
+                var integration = _persistorIntegrationService.GetIntegrationById(id);
                 if (integration == null)
                 {
                     return Task.FromResult<ActionResult<Integration>>(NotFound($"Integration with ID {id} not found"));
@@ -93,7 +93,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
                     return Task.FromResult<ActionResult<Integration>>(Conflict($"Integration with name '{integration.Name}' already exists"));
                 }
 
-                _persistorIntegrationService.AddIntegrationAsync(integration);
+                _persistorIntegrationService.AddIntegration(integration);
                 // The Location header is built from integration.Id as it stands after the add
                 // call, so it depends on that call having set the Id.
                 return Task.FromResult<ActionResult<Integration>>(CreatedAtAction(nameof(GetIntegration), new { id = integration.Id }, integration));
@@ -121,10 +121,10 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
                 // The route id overrides any Id in the body, so the URL alone decides which record
                 // is written.
                 integration.Id = id;
-                _persistorIntegrationService.UpdateIntegrationByIdAsync(id, integration);
+                _persistorIntegrationService.UpdateIntegrationById(id, integration);
                 // The record is read back after the update so the response shows what was stored,
                 // not the request body.
-                var updatedIntegration = _persistorIntegrationService.GetIntegrationByIdAsync(id);
+                var updatedIntegration = _persistorIntegrationService.GetIntegrationById(id);
                 return Task.FromResult<ActionResult<Integration>>(Ok(updatedIntegration));
             }
             catch (Exception ex)
@@ -147,7 +147,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
                     return Task.FromResult<ActionResult<bool>>(NotFound($"Integration with ID {id} not found"));
                 }
 
-                var result = _persistorIntegrationService.DeleteIntegrationByIdAsync(id);
+                var result = _persistorIntegrationService.DeleteIntegrationById(id);
                 return Task.FromResult<ActionResult<bool>>(Ok(result));
             }
             catch (Exception ex)
@@ -165,7 +165,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
         {
             try
             {
-                var deletedCount = _persistorIntegrationService.DeleteAllIntegrationsAsync();
+                var deletedCount = _persistorIntegrationService.DeleteAllIntegrations();
                 return Task.FromResult<ActionResult<int>>(Ok(deletedCount));
             }
             catch (Exception ex)
@@ -188,7 +188,7 @@ namespace BravaTia.CloudBrokerAgent.WebApi.Controllers
                     return Task.FromResult<ActionResult>(NotFound($"Integration with ID {id} not found"));
                 }
 
-                _persistorIntegrationService.UpdateIntegrationLastRunAsync(id, lastRun);
+                _persistorIntegrationService.UpdateIntegrationLastRun(id, lastRun);
                 return Task.FromResult<ActionResult>(NoContent());
             }
             catch (Exception ex)

@@ -9,11 +9,11 @@ public interface IPersistorIntegrationService
     /// <summary>
     /// The return is nullable, so an absent id is reported as null.
     /// </summary>
-    Integration? GetIntegrationByIdAsync(int id);
+    Integration? GetIntegrationById(int id);
 
-    void AddIntegrationAsync(Integration integration);
+    void AddIntegration(Integration integration);
 
-    void UpdateIntegrationByIdAsync(int id, Integration integration);
+    void UpdateIntegrationById(int id, Integration integration);
 
     /// <summary>
     /// Updates only the LastRun timestamp of an integration.
@@ -22,13 +22,13 @@ public interface IPersistorIntegrationService
     /// </summary>
     /// <param name="id">The integration id.</param>
     /// <param name="lastRun">The timestamp of the last extraction run.</param>
-    void UpdateIntegrationLastRunAsync(int id, DateTime lastRun);
+    void UpdateIntegrationLastRun(int id, DateTime lastRun);
 
-    bool DeleteIntegrationByIdAsync(int id);
+    bool DeleteIntegrationById(int id);
 
-    int DeleteAllIntegrationsAsync();
+    int DeleteAllIntegrations();
 
-    List<Integration> GetAllIntegrationsAsync();
+    List<Integration> GetAllIntegrations();
 
     /// <summary>
     /// These are existence checks, by id or by name, that return no document.
@@ -38,7 +38,7 @@ public interface IPersistorIntegrationService
     bool IsIntegrationPresentByName(string name);
 
     /// <summary>
-    /// These are narrow updates of one field each, like UpdateIntegrationLastRunAsync.
+    /// These are narrow updates of one field each, like UpdateIntegrationLastRun.
     /// </summary>
     void UpdateIntegrationExecutionCount(int id);
     void UpdateIntegrationError(int id, string message);
