@@ -313,7 +313,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// </summary>
         /// <param name="id">Buffer message ID.</param>
         /// <returns>A buffer message.</returns>
-        public BufferMessage GetBufferMessageByIdAsync(int id)
+        public BufferMessage GetBufferMessageById(int id)
         {
             BufferMessage? bufferMessage = _bufferMessageCollection.FindOne(x => x.Id == id);
             // Returns null when nothing is found, even though the declared return type is not

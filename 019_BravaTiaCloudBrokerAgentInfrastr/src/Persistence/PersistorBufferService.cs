@@ -34,7 +34,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         }
         public BufferMessage GetBufferMessageByIdAsync(int id)
         {
-            return OfflineMessagesDatabase.GetBufferMessageByIdAsync(id);
+            return OfflineMessagesDatabase.GetBufferMessageById(id);
         }
         public List<BufferMessage> GetBufferMessages()
         {
