@@ -32,7 +32,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
             Logger.Information("Initializing PersistorBufferService with database: {DbFileName}", dbFileName);
             OfflineMessagesDatabase = new OfflineMessagesDatabase(Logger, dbFileName);
         }
-        public BufferMessage GetBufferMessageByIdAsync(int id)
+        public BufferMessage GetBufferMessageById(int id)
         {
             return OfflineMessagesDatabase.GetBufferMessageById(id);
         }
@@ -50,30 +50,30 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// The caller's object is stamped in place, and CreatedOn is overwritten even if it was
         /// already set.
         /// </summary>
-        public void AddBufferMessageAsync(BufferMessage bufferMessage)
+        public void AddBufferMessage(BufferMessage bufferMessage)
         {
             BufferMessage bufferMessageToSave = bufferMessage;
             bufferMessageToSave.UpdatedOn = DateTime.UtcNow;
             bufferMessageToSave.CreatedOn = DateTime.UtcNow;
             OfflineMessagesDatabase.InsertBufferMessage(bufferMessageToSave);
         }
-        public void UpdateBufferMessageByIdAsync(int id, BufferMessage bufferMessage)
+        public void UpdateBufferMessageById(int id, BufferMessage bufferMessage)
         {
             // Only UpdatedOn is changed, and CreatedOn is passed through as given. Because the
             // update replaces the whole document, it must hold the original value.
             bufferMessage.UpdatedOn = DateTime.UtcNow;
             OfflineMessagesDatabase.ModifyBufferMessage(id, bufferMessage);
         }
-        public bool DeleteBufferMessageByIdAsync(int id)
+        public bool DeleteBufferMessageById(int id)
         {
             return OfflineMessagesDatabase.RemoveBufferMessageById(id);
         }
 
-        public bool DeleteBufferMessagesByReceiverIdAsync(int id)
+        public bool DeleteBufferMessagesByReceiverId(int id)
         {
             return OfflineMessagesDatabase.RemoveBufferMessagesByReceiverId(id);
         }
-        public bool DeleteBufferMessageAsync(BufferMessage bufferMessage)
+        public bool DeleteBufferMessage(BufferMessage bufferMessage)
         {
             return OfflineMessagesDatabase.RemoveBufferMessage(bufferMessage);
         }

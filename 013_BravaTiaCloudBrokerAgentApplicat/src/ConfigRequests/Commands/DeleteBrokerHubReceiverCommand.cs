@@ -18,7 +18,7 @@ public class DeleteBrokerHubReceiverHandler(
         var result = persistorService.DeleteBrokerHubReceiver(request.Id);
         // The returned task is not awaited, so the handler can answer before the buffer is cleared
         // and any error from it goes unobserved.
-        persistorBufferService.DeleteBufferMessagesByReceiverIdAsync(request.Id);
+        persistorBufferService.DeleteBufferMessagesByReceiverId(request.Id);
         if (!result)
             return Task.FromResult("Failed to delete BrokerHubReceiver.");
         return Task.FromResult("BrokerHubReceiver deleted successfully.");

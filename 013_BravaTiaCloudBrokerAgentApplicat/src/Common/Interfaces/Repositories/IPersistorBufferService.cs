@@ -6,7 +6,7 @@ public interface IPersistorBufferService
 {
     void Initialize(string dbFileName);
 
-    BufferMessage? GetBufferMessageByIdAsync(int id);
+    BufferMessage? GetBufferMessageById(int id);
 
     List<BufferMessage> GetBufferMessages();
 
@@ -15,18 +15,18 @@ public interface IPersistorBufferService
     /// </summary>
     List<(BufferMessage BufferMessage, int SizeInBytes)> GetBufferMessagesInBytes();
 
-    void AddBufferMessageAsync(BufferMessage bufferMessage);
+    void AddBufferMessage(BufferMessage bufferMessage);
 
-    void UpdateBufferMessageByIdAsync(int id, BufferMessage bufferMessage);
+    void UpdateBufferMessageById(int id, BufferMessage bufferMessage);
 
-    bool DeleteBufferMessageByIdAsync(int id);
+    bool DeleteBufferMessageById(int id);
 
     /// <summary>
     /// Here the id is a receiver id, not a message id.
     /// </summary>
-    bool DeleteBufferMessagesByReceiverIdAsync(int id);
+    bool DeleteBufferMessagesByReceiverId(int id);
 
-    bool DeleteBufferMessageAsync(BufferMessage bufferMessage);
+    bool DeleteBufferMessage(BufferMessage bufferMessage);
 
     int DeleteAllBufferMessages();
 

@@ -40,7 +40,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Rec
             }
             if (CheckBufferAvailabilityByReceiverId(message.ReceiverId))
             {
-                persistorBufferService.AddBufferMessageAsync(message);
+                persistorBufferService.AddBufferMessage(message);
             }
             else
             {
@@ -53,24 +53,24 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Rec
                 while ((!CheckBufferAvailabilityByReceiverId(message.ReceiverId)) && bufferedMessages.Any())
                 {
                     var msg = bufferedMessages.First();
-                    persistorBufferService.DeleteBufferMessageAsync(msg);
+                    persistorBufferService.DeleteBufferMessage(msg);
                     bufferedMessages.RemoveAt(0);
 
                 }
                 // The new message is always added after eviction, even when its own size exceeds
                 // the limit.
-                persistorBufferService.AddBufferMessageAsync(message);
+                persistorBufferService.AddBufferMessage(message);
             }
         }
 
         public bool ClearByReceiverId(int receiverId)
         {
-            return persistorBufferService.DeleteBufferMessagesByReceiverIdAsync(receiverId);
+            return persistorBufferService.DeleteBufferMessagesByReceiverId(receiverId);
         }
 
         public void ClearById(int id)
         {
-            persistorBufferService.DeleteBufferMessageByIdAsync(id);
+            persistorBufferService.DeleteBufferMessageById(id);
         }
 
         public void ClearAll()
