@@ -61,11 +61,10 @@ namespace BravaTia.Ldap.Dal.DataAccess
         public async Task<int> AddNewJobAsync(SyncJobData job)
         {
             SetIpAndDate(job);
-            var jobData = job;
             // The job id comes from the insert and must be set before the history row is added, or
             // the history would carry a zero job id.
             int id = await this.InsertObjectAsync<SyncJobData>(job);
-            jobData.JobId = id;
+            job.JobId = id;
             await this.AddJobHistory(job);
             return job.JobId;
         }

@@ -52,10 +52,9 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// </summary>
         public void AddBufferMessage(BufferMessage bufferMessage)
         {
-            BufferMessage bufferMessageToSave = bufferMessage;
-            bufferMessageToSave.UpdatedOn = DateTime.UtcNow;
-            bufferMessageToSave.CreatedOn = DateTime.UtcNow;
-            OfflineMessagesDatabase.InsertBufferMessage(bufferMessageToSave);
+            bufferMessage.UpdatedOn = DateTime.UtcNow;
+            bufferMessage.CreatedOn = DateTime.UtcNow;
+            OfflineMessagesDatabase.InsertBufferMessage(bufferMessage);
         }
         public void UpdateBufferMessageById(int id, BufferMessage bufferMessage)
         {

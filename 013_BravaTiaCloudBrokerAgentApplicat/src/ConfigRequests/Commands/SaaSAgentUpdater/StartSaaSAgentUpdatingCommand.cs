@@ -37,9 +37,7 @@ namespace BravaTia.CloudBrokerAgent.Application.ConfigRequests.Commands.SaaSAgen
             {
                 // Get the configured location
                 _logger.LogInformation("Getting SaaS Agent update location");
-                var locationResult = await _mediator.Send(new GetSaaSAgentUpdateLocationCommand(), cancellationToken);
-
-                var updatesDirectory = locationResult;
+                var updatesDirectory = await _mediator.Send(new GetSaaSAgentUpdateLocationCommand(), cancellationToken);
                 _logger.LogInformation("Updates directory: {UpdatesDirectory}", updatesDirectory);
 
                 // Find MSI file with naming prefix BravaTiaSaaSAgent_ and the latest version
