@@ -76,7 +76,7 @@ public class CommandsWorker : ICommandsWorker
                                 {
                                     // Stored with Pending status so a later job picks it up for
                                     // execution; the result of this call is not awaited.
-                                    _persistorService.AddCommandAsync(new Command
+                                    _persistorService.AddCommand(new Command
                                     {
                                         ReceiverId = receiverInfo.Id,
                                         ClientId = receiverInfo.ClientId,
@@ -98,7 +98,7 @@ public class CommandsWorker : ICommandsWorker
                                     // dropped after logging.
                                     if (String.Equals(command.CommandKey, "Update_SaaSAgent_Command", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        _persistorService.AddCommandAsync(new Command
+                                        _persistorService.AddCommand(new Command
                                         {
                                             ReceiverId = receiverInfo.Id,
                                             ClientId = receiverInfo.ClientId,
@@ -148,10 +148,10 @@ public class CommandsWorker : ICommandsWorker
             // Status and deletion run only after the hub accepted the result; on failure the
             // command stays in the store with its previous status.
             request.SendStatus = ExecutionStatus.Sent;
-            _persistorService.UpdateCommandByIdAsync(request.Id, request);
+            _persistorService.UpdateCommandById(request.Id, request);
             // The record is deleted straight after the update, so Sent is never seen by later
             // reads of the store.
-            _persistorService.DeleteCommandByIdAsync(request.Id);
+            _persistorService.DeleteCommandById(request.Id);
         }
         catch (Exception ex)
         {

@@ -46,7 +46,7 @@ public class CredentialsWorker : ICredentialsWorker
 
         try
         {
-            Credential? credential = _persistorService.GetCredentialByIdAsync(credentialId);
+            Credential? credential = _persistorService.GetCredentialById(credentialId);
             // An unknown id is not an error, so deleting twice is harmless.
             if (credential is null)
             {
@@ -65,7 +65,7 @@ public class CredentialsWorker : ICredentialsWorker
             _logger.LogDebug("Deleted job for credential ID: {CredentialId}", credentialId);
 
             // Delete credential from database
-            _persistorService.DeleteCredentialByIdAsync(credential.Id);
+            _persistorService.DeleteCredentialById(credential.Id);
             _logger.LogDebug("Deleted credential from database: {CredentialId}", credentialId);
 
             // Delete protected data if applicable

@@ -37,7 +37,7 @@ namespace BravaTia.CloudBrokerAgent.Application.Workers
             // last sync.
             if (credential is not null && credential.Plugin.IsDBQueryApplicable())
             {
-                _credentialList = _persistorService.GetCredentialsByPluginAsync(credential.PluginType);
+                _credentialList = _persistorService.GetCredentialsByPlugin(credential.PluginType);
                 if (_credentialList.Count != 0)
                 {
                     // When several credentials share the plugin type, the first one's last update

@@ -53,7 +53,7 @@ namespace BravaTia.CloudBrokerAgent.Application.Workers
         private List<string> GetWhiteListData(int credentialId)
         {
             _logger.LogDebug("Getting whitelist data for CredentialId: {CredentialId}", credentialId);
-            var whiteList = _persistorService.GetListedTenantsDataByCredentialIdAsync(credentialId);
+            var whiteList = _persistorService.GetListedTenantsDataByCredentialId(credentialId);
             // Returns null, not an empty list, when there is no whitelist record or it holds no
             // tenant entries.
             var whiteListamap = whiteList?.WhiteListedTenantData.Any() == true ? whiteList.WhiteListedTenantContextId : null;

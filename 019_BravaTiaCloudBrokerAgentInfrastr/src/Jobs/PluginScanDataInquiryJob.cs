@@ -148,7 +148,7 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
     /// </summary>
     private List<string>? GetWhiteListData(int credentialId)
     {
-        var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialIdAsync(credentialId);
+        var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialId(credentialId);
         if (listedTenantsData != null)
         {
             if (!listedTenantsData.WhiteListedTenantData.Any())
@@ -507,7 +507,7 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
             _logger.LogDebug("Plugin type {PluginType} supports listed tenants - checking for existing data", 
                 pluginType);
             
-            var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialIdAsync(credentialId);
+            var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialId(credentialId);
             if (listedTenantsData == null)
             {
                 _logger.LogInformation("No existing listed tenants data found for CredentialId: {CredentialId} - scheduling extraction job", 
@@ -589,7 +589,7 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
 
                 // The record is marked as synchronizing before the plugin call, which can take a
                 // long time, so the in-progress state is visible to others while it runs.
-                var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialIdAsync(credentialId);
+                var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialId(credentialId);
                 if (listedTenantsData == null)
                 {
                     listedTenantsData = new ListedTenantsData()
@@ -634,7 +634,7 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
                 // The record is read again after the plugin call rather than reusing the earlier
                 // instance, so changes made while the call ran are picked up. AvailableTenantData
                 // is replaced as a whole. The whitelist itself is left unchanged.
-                var existsListedTenantsData = _persistorService.GetListedTenantsDataByCredentialIdAsync(credentialId);
+                var existsListedTenantsData = _persistorService.GetListedTenantsDataByCredentialId(credentialId);
                 if (existsListedTenantsData != null)
                 {
                     existsListedTenantsData.AvailableTenantData = result;
@@ -655,7 +655,7 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
                     // Clearing the in-progress flag on failure keeps the record from staying
                     // marked as synchronizing. If this cleanup fails too, it is only logged, and
                     // the original exception is the one rethrown.
-                    var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialIdAsync(credentialId);
+                    var listedTenantsData = _persistorService.GetListedTenantsDataByCredentialId(credentialId);
                     if (listedTenantsData != null)
                     {
                         listedTenantsData.IsSynchronizationInProcess = false;

@@ -47,7 +47,7 @@ public class PersistorService : IPersistorService
     /// Builds one summary row per plugin type that has at least one stored credential. With no
     /// credentials the result is an empty list, not an error.
     /// </summary>
-    public IEnumerable<PluginRecordDto> GetNumberOfCredentialsAsync()
+    public IEnumerable<PluginRecordDto> GetNumberOfCredentials()
     {
         try
         {
@@ -166,7 +166,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get credential by id from local databse
     /// </summary>
-    public Credential GetCredentialByIdAsync(int id)
+    public Credential GetCredentialById(int id)
     {
         return cloudBrokerDatabase.GetCredentialByIdAsync(id);
     }
@@ -174,7 +174,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get credential by plugin from local database
     /// </summary>
-    public List<Credential> GetCredentialsByPluginAsync(PluginType plugin)
+    public List<Credential> GetCredentialsByPlugin(PluginType plugin)
     {
         return cloudBrokerDatabase.GetCredentialbyPlugIntype((int)plugin);
     }
@@ -182,7 +182,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Add credential in local database
     /// </summary>
-    public void AddCredentialAsync(Credential cred, string customerName)
+    public void AddCredential(Credential cred, string customerName)
     {
         // The two stamps come from separate clock reads, so they can differ by a few ticks.
         // Customer is always overwritten with customerName.
@@ -195,7 +195,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Update credential by id in local database
     /// </summary>
-    public void UpdateCredentialByIdAsync(int id, Credential cred)
+    public void UpdateCredentialById(int id, Credential cred)
     {
         cloudBrokerDatabase.ModifyCredential(id, cred);
     }
@@ -203,7 +203,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Update credential status in local database
     /// </summary>
-    public void UpdateCredentialStatusAsync(int id, ScanStatus status)
+    public void UpdateCredentialStatus(int id, ScanStatus status)
     {
         cloudBrokerDatabase.ModifyCredentialByStatus(id, status);
     }
@@ -211,7 +211,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Delete credential by id from local database
     /// </summary>
-    public bool DeleteCredentialByIdAsync(int id)
+    public bool DeleteCredentialById(int id)
     {
         return cloudBrokerDatabase.RemoveCredentialById(id);
     }
@@ -219,7 +219,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Delete credentials by plugin from local database
     /// </summary>
-    public int DeleteCredentialsByPluginAsync(PluginType plugin)
+    public int DeleteCredentialsByPlugin(PluginType plugin)
     {
         return cloudBrokerDatabase.RemoveCredentialByPlugInType((int)plugin);
     }
@@ -227,7 +227,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Update credential lac enabled in local database
     /// </summary>
-    public void UpdateCredentialLacEnableAsync(int id, bool statusLac)
+    public void UpdateCredentialLacEnable(int id, bool statusLac)
     {
         cloudBrokerDatabase.ModifyCredentialByLAC(id, statusLac);
     }
@@ -235,7 +235,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get all credentials from local database
     /// </summary>
-    public List<Credential> GetAllCredentialsAsync()
+    public List<Credential> GetAllCredentials()
     {
         return cloudBrokerDatabase.GetCredential();
     }
@@ -243,12 +243,12 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get all credentials from local database by customer
     /// </summary>
-    public List<Credential> GetCredentialsByCustomerAsync()
+    public List<Credential> GetCredentialsByCustomer()
     {
         return cloudBrokerDatabase.GetCredential();
     }
 
-    public CloudBrokerAgentID GetCloudBrokerAgentIDByIdAsync(int id)
+    public CloudBrokerAgentID GetCloudBrokerAgentIDById(int id)
     {
         return cloudBrokerDatabase.GetCloudBrokerAgentIDByIdAsync(id);
     }
@@ -267,7 +267,7 @@ public class PersistorService : IPersistorService
         cloudBrokerDatabase.InsertCloudBrokerAgentID(cred);
     }
 
-    public bool DeleteCloudBrokerAgentIDByIdAsync(int Id)
+    public bool DeleteCloudBrokerAgentIDById(int Id)
     {
         return cloudBrokerDatabase.RemoveCloudBrokerAgentID(Id);
     }
@@ -278,7 +278,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get BrokerHubReceiver by id from local database
     /// </summary>
-    public BrokerHubReceiver GetBrokerHubReceiverByIdAsync(int brokerhubReceiverId)
+    public BrokerHubReceiver GetBrokerHubReceiverById(int brokerhubReceiverId)
     {
         return cloudBrokerDatabase.GetBrokerHubReceiverByIdAsync(brokerhubReceiverId);
     }
@@ -374,7 +374,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get command by id from local databse
     /// </summary>
-    public Command GetCommandByIdAsync(int id)
+    public Command GetCommandById(int id)
     {
         return cloudBrokerDatabase.GetCommandByIdAsync(id);
     }
@@ -382,7 +382,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get commands by plugin from local database
     /// </summary>
-    public List<Command> GetCommandsByPluginAsync(PluginType plugin)
+    public List<Command> GetCommandsByPlugin(PluginType plugin)
     {
         return cloudBrokerDatabase.GetCommandbyPlugIntype((int)plugin);
     }
@@ -390,7 +390,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Add command in local database
     /// </summary>
-    public void AddCommandAsync(Command cred)
+    public void AddCommand(Command cred)
     {
         cred.UpdatedOn = DateTime.UtcNow;
         cred.CreatedOn = DateTime.UtcNow;
@@ -400,7 +400,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Update command by id in local database
     /// </summary>
-    public void UpdateCommandByIdAsync(int id, Command cred)
+    public void UpdateCommandById(int id, Command cred)
     {
         cloudBrokerDatabase.ModifyCommand(id, cred);
     }
@@ -408,7 +408,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Delete command by id from local database
     /// </summary>
-    public bool DeleteCommandByIdAsync(int id)
+    public bool DeleteCommandById(int id)
     {
         return cloudBrokerDatabase.RemoveCommandById(id);
     }
@@ -416,7 +416,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Delete commands by plugin from local database
     /// </summary>
-    public int DeleteCommandsByPluginAsync(PluginType plugin)
+    public int DeleteCommandsByPlugin(PluginType plugin)
     {
         return cloudBrokerDatabase.RemoveCommandByPlugInType((int)plugin);
     }
@@ -424,7 +424,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get all commands from local database
     /// </summary>
-    public List<Command> GetAllCommandsAsync()
+    public List<Command> GetAllCommands()
     {
         return cloudBrokerDatabase.GetCommand();
     }
@@ -432,7 +432,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get all pending commands from local database, oldest first
     /// </summary>
-    public List<Command> GetAllNewCommandsAsync()
+    public List<Command> GetAllNewCommands()
     {
         var allCommands = cloudBrokerDatabase.GetCommand();
         var newCommands = new List<Command>();
@@ -445,7 +445,7 @@ public class PersistorService : IPersistorService
     /// <summary>
     /// Get all commands from local database by customer
     /// </summary>
-    public List<Command> GetCommandsByCustomerAsync()
+    public List<Command> GetCommandsByCustomer()
     {
         return cloudBrokerDatabase.GetCommand();
     }
@@ -453,7 +453,7 @@ public class PersistorService : IPersistorService
     #endregion
 
     #region [ProtectedDataLenght]
-    public ProtectedDataLenght GetProtectedDataLenghtByIdAsync(int id)
+    public ProtectedDataLenght GetProtectedDataLenghtById(int id)
     {
         return cloudBrokerDatabase.GetProtectedDataLenghtAsync(id);
     }
@@ -485,12 +485,12 @@ public class PersistorService : IPersistorService
         }
     }
 
-    public bool DeleteProtectedDataLenghtAsync(ProtectedDataLenght protectedDataLenght)
+    public bool DeleteProtectedDataLenght(ProtectedDataLenght protectedDataLenght)
     {
         return cloudBrokerDatabase.RemoveProtectedDataLenght(protectedDataLenght);
     }
 
-    public bool DeleteProtectedDataLenghtByIdAsync(int Id)
+    public bool DeleteProtectedDataLenghtById(int Id)
     {
         return cloudBrokerDatabase.RemoveProtectedDataLenghtById(Id);
     }
@@ -498,12 +498,12 @@ public class PersistorService : IPersistorService
     #endregion
 
     #region ListedTenantsData
-    public ListedTenantsData GetListedTenantsDataByIdAsync(int id)
+    public ListedTenantsData GetListedTenantsDataById(int id)
     {
         return cloudBrokerDatabase.GetListedTenantsDataByIdAsync(id);
     }
 
-    public ListedTenantsData GetListedTenantsDataByCredentialIdAsync(int credentialId)
+    public ListedTenantsData GetListedTenantsDataByCredentialId(int credentialId)
     {
         return cloudBrokerDatabase.GetListedTenantsDataByCredentialIdAsync(credentialId);
     }

@@ -45,7 +45,7 @@ public class AddBrokerHubReceiverHandler(
                 persistorService.UpdateBrokerHubReceiver(persistedCommand.Id, updCommand);
                 // Configuration is resent only to an updated receiver and only when credentials
                 // exist; a newly inserted one is not sent it here.
-                if (persistorService.GetAllCredentialsAsync().Count > 0)
+                if (persistorService.GetAllCredentials().Count > 0)
                 {
                     var id = persistedCommand.Id;
                     var configurationRequest = await mediator.Send(new GetCloudBrokerAgentConfigurationRequest(), cancellationToken);

@@ -20,7 +20,7 @@ public class GetBrokerHubReceiverHandler : IRequestHandler<GetBrokerHubReceiver,
 
     public Task<BrokerHubReceiverDto> Handle(GetBrokerHubReceiver request, CancellationToken cancellationToken)
     {
-        var userData = _persistorService.GetBrokerHubReceiverByIdAsync(request.BrokerReceiverId);
+        var userData = _persistorService.GetBrokerHubReceiverById(request.BrokerReceiverId);
 
         return Task.FromResult(_mapper.Map<BrokerHubReceiverDto>(userData));
     }

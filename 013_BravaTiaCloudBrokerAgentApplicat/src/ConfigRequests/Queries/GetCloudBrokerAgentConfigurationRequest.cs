@@ -70,7 +70,7 @@ public class GetCloudBrokerAgentConfigurationRequestHandler : BaseCredentialsExt
     /// </summary>
     private IList<CredentialsConvertedDto> GetAllCredentialsByPluginQuery()
     {
-        var credentials =  _persistorService.GetAllCredentialsAsync();
+        var credentials =  _persistorService.GetAllCredentials();
         var credentialsDtos = new List<CredentialsConvertedDto>();
 
         foreach (var credential in credentials)
@@ -97,7 +97,7 @@ public class GetCloudBrokerAgentConfigurationRequestHandler : BaseCredentialsExt
                     brokerSpecificConfiguration.Type = SpecificConfigurationType.Tenants;
 
                     var listedTenantsData =
-                        _persistorService.GetListedTenantsDataByCredentialIdAsync(credential.Id);
+                        _persistorService.GetListedTenantsDataByCredentialId(credential.Id);
 
                     if (listedTenantsData is not null)
                     {

@@ -30,7 +30,7 @@ public class GetAllCredentialsByPluginForConfiguartionQueryHandler : BaseCredent
         // Every returned credential is marked enabled, replacing the IsEnabled value copied from
         // storage.
         const Boolean validToken = true;
-        var credentials = _persistorService.GetAllCredentialsAsync();
+        var credentials = _persistorService.GetAllCredentials();
         var credentialsExtendedConnector = new List<CredentialsConvertedDto>();
         foreach (var credential in credentials)
         {

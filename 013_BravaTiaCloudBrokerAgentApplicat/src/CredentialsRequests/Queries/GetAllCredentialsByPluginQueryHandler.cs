@@ -30,7 +30,7 @@ public class GetAllCredentialsByPluginQueryHandler : BaseCredentialsExtensions, 
         // Every returned credential is marked enabled, replacing the IsEnabled value copied from
         // storage.
         const Boolean validToken = true;
-        var credentials = _persistorService.GetCredentialsByPluginAsync(request.Plugin);
+        var credentials = _persistorService.GetCredentialsByPlugin(request.Plugin);
         var credentialsExtendedConnector = new List<CredentialsConvertedDto>();
         foreach (var credential in credentials)
         {

@@ -29,7 +29,7 @@ public class GetAllCredentialsPluginsDetailsHandler :BaseCredentialsExtensions, 
     /// </summary>
     public async Task<IList<PluginCredentialDetailsDto>> Handle(GetAllCredentialsPluginsDetailsQuery request, CancellationToken cancellationToken)
     {
-        var credentials = _persistorService.GetAllCredentialsAsync();
+        var credentials = _persistorService.GetAllCredentials();
 
         var credentialsExtendedConnector = new List<PluginCredentialDetailsDto>();
 

@@ -21,6 +21,6 @@ public class GetAvailableWhiteListDataQueryHandler : IRequestHandler<GetAvailabl
     public Task<ListedTenantsData> Handle(GetAvailableWhiteListDataCommand request, CancellationToken cancellationToken)
     {
         // The lookup runs synchronously; its result is only wrapped in a completed task.
-        return Task.FromResult(_persistorService.GetListedTenantsDataByCredentialIdAsync(request.CredentialId));
+        return Task.FromResult(_persistorService.GetListedTenantsDataByCredentialId(request.CredentialId));
     }
 }

@@ -34,7 +34,7 @@ public class GetCredentialByIdConvertedHandler : BaseCredentialsExtensions, IReq
         {
             // The repository call is synchronous despite its name, so the handler wraps results in
             // completed tasks instead of awaiting.
-            Credential? cred = _persistorService.GetCredentialByIdAsync(request.Id);
+            Credential? cred = _persistorService.GetCredentialById(request.Id);
 
             return Task.FromResult(cred != null ? GetCredentialObject(cred) : null);
         }

@@ -38,7 +38,7 @@ public class GetCredentialByPlugInNameConvertedHandler : BaseCredentialsExtensio
         {
             if (!EnumExtension.TryGetEnumBy(request.PlugInName, out pType))
                 return Task.FromResult<CredentialsConvertedDto>(null);
-            var creds = _persistorService.GetCredentialsByPluginAsync(pType);
+            var creds = _persistorService.GetCredentialsByPlugin(pType);
             if (creds != null && creds.Count > 0)
             {
                 var item = creds.FirstOrDefault();
@@ -49,7 +49,7 @@ public class GetCredentialByPlugInNameConvertedHandler : BaseCredentialsExtensio
                 int id = (int)prop.GetValue(item, null);
                 // Reloads the same credential by id so that the base conversion receives the full
                 // Credential entity.
-                var cred = _persistorService.GetCredentialByIdAsync(id);
+                var cred = _persistorService.GetCredentialById(id);
                 return Task.FromResult(cred != null ? GetCredentialObject(cred) : null);
             }
             return Task.FromResult<CredentialsConvertedDto>(null);

@@ -40,7 +40,7 @@ public class GetCredentialByPluginIdHandler : IRequestHandler<GetCredentialByPlu
         // Always true here, so the pending-status branch below never runs.
         var isActivated = true;
 
-        Credential? credential = _persistorService.GetCredentialByIdAsync(request.Id);
+        Credential? credential = _persistorService.GetCredentialById(request.Id);
 
         if (credential == null)
         {

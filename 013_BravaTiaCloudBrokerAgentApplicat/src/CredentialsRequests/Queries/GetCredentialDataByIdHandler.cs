@@ -29,9 +29,9 @@ namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries
 
         public Task<ExternalCredentialsDto> Handle(GetCredentialDataByIdQuery request, CancellationToken cancellationToken)
         {
-            // GetCredentialByIdAsync is used as a synchronous call here; if it returns null, the
+            // GetCredentialById is used as a synchronous call here; if it returns null, the
             // mapper result and the line after it decide the outcome.
-            Credential credential = _persistorService.GetCredentialByIdAsync(request.Id);
+            Credential credential = _persistorService.GetCredentialById(request.Id);
 
             ExternalCredentialsDto result = _mapper.Map<ExternalCredentialsDto>(credential);
             // The SSO options are recomputed from the plugin type on every load and are not read

@@ -52,7 +52,7 @@ public class GetCredentialsByPluginHandler : IRequestHandler<GetCredentialsByPlu
         CredentialsResponseDto response = new CredentialsResponseDto();
         var isActivated = true;
 
-        var credlist = _persistorService.GetCredentialsByPluginAsync(request.Plugin);
+        var credlist = _persistorService.GetCredentialsByPlugin(request.Plugin);
 
         // The projection runs eagerly through ToList. A plugin type without a
         // PluginOptionAttribute gives a null typeOfPlugin and throws on the next line.

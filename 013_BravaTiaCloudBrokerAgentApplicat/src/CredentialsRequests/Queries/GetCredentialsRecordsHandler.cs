@@ -30,7 +30,7 @@ namespace BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries
             {
                 // The counts come straight from the persistor with no filter by tenant or
                 // customer.
-                var allNumberOfCredentials = _persistorService.GetNumberOfCredentialsAsync();
+                var allNumberOfCredentials = _persistorService.GetNumberOfCredentials();
 
                 PluginsRecordsResponseDto result = new PluginsRecordsResponseDto
                 {

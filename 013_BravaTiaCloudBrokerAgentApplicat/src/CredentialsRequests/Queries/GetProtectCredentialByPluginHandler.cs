@@ -59,7 +59,7 @@ public class GetProtectCredentialByPluginHandler : IRequestHandler<GetProtectCre
 
         _logger.LogDebug("Retrieving credentials for plugin type: {PluginType}", type);
         // The persistor call is not awaited; its result is used directly as a list.
-        var credentials = _persistorService.GetCredentialsByPluginAsync(type);
+        var credentials = _persistorService.GetCredentialsByPlugin(type);
         if (credentials.Count == 0)
         {
             _logger.LogWarning("No credentials found for plugin type: {PluginType}", type);
@@ -81,7 +81,7 @@ public class GetProtectCredentialByPluginHandler : IRequestHandler<GetProtectCre
         _logger.LogDebug("Verifying credential exists in database, ID: {CredentialId}", credential.Id);
         // The credential is looked up again by its Id; a null result stops the request even though
         // it was just listed for the plugin.
-        var dbCredential = _persistorService.GetCredentialByIdAsync(credential.Id);
+        var dbCredential = _persistorService.GetCredentialById(credential.Id);
         if (dbCredential == null)
         {
             _logger.LogWarning("Credential not found in database, ID: {CredentialId}", credential.Id);

@@ -50,7 +50,7 @@ public class GetProtectCredentialByPluginIdHandler : IRequestHandler<GetProtectC
         _logger.LogDebug("Verifying credential exists in database, ID: {CredentialId}", request.Id);
         // The persistor call is not awaited; the null check only guards against the service
         // returning no credential, and the result is used for nothing beyond this check.
-        var credential = _persistorService.GetCredentialByIdAsync(request.Id);
+        var credential = _persistorService.GetCredentialById(request.Id);
         if (credential == null)
         {
             _logger.LogWarning("Credential not found in database, ID: {CredentialId}", request.Id);

@@ -36,7 +36,7 @@ public class GetSyncStatusByCredentialIdHandler : IRequestHandler<GetScanStatusB
     {
         // The persistor call is not awaited; the result is read synchronously and the handler
         // wraps it with Task.FromResult.
-        var credential = _persistorService.GetCredentialByIdAsync(request.CredentialId);
+        var credential = _persistorService.GetCredentialById(request.CredentialId);
         // Unlike the credential lookups, a missing credential here throws NotFoundException
         // instead of returning null.
         if (credential == null)

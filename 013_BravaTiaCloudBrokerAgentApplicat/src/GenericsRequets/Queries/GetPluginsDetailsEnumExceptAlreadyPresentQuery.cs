@@ -86,7 +86,7 @@ namespace BravaTia.CloudBrokerAgent.Application.GenericsRequets.Queries
 
 			// we are getting all the credentials
 
-			var alreadyPresent = _persistorService.GetAllCredentialsAsync();
+			var alreadyPresent = _persistorService.GetAllCredentials();
 
 
 			// checking if the values already present, if yes skiping the record and returning the rest

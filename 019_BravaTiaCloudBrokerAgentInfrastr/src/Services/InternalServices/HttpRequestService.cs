@@ -452,7 +452,7 @@ public class HttpRequestService : IHttpRequestService
     /// </summary>
     private TokenRequestDto TokenRequest(int receiverId)
     {
-        var entityData = _persistorService.GetBrokerHubReceiverByIdAsync(receiverId);
+        var entityData = _persistorService.GetBrokerHubReceiverById(receiverId);
         try
         {
             var cachedToken = _cloudBrokerAgentCache.GetData<TokenRequestDto>(

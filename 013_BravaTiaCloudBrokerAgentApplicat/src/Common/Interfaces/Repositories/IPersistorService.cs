@@ -8,37 +8,36 @@ namespace BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 
 /// <summary>
 /// Synchronous store for credentials, agent IDs, hub receivers, commands, protected data lengths
-/// and tenant lists. Members ending in Async still return plain values, not tasks, so callers do
-/// not await them.
+/// and tenant lists.
 /// </summary>
 public interface IPersistorService
 {
     int DeleteALL();
     
     // credentials
-    IEnumerable<PluginRecordDto> GetNumberOfCredentialsAsync();
+    IEnumerable<PluginRecordDto> GetNumberOfCredentials();
     /// <summary>
     /// Looks up one credential by its stored integer id.
     /// </summary>
-    Credential GetCredentialByIdAsync(int id);
-    List<Credential> GetCredentialsByPluginAsync(PluginType plugin);
-    List<Credential> GetCredentialsByCustomerAsync();
+    Credential GetCredentialById(int id);
+    List<Credential> GetCredentialsByPlugin(PluginType plugin);
+    List<Credential> GetCredentialsByCustomer();
     /// <summary>
     /// The customer name is passed separately because the credential entity is stored under it.
     /// </summary>
-    void AddCredentialAsync(Credential cred, string customerName);
-    void UpdateCredentialByIdAsync(int id, Credential cred);
+    void AddCredential(Credential cred, string customerName);
+    void UpdateCredentialById(int id, Credential cred);
     /// <summary>
     /// Changes only the scan status and leaves the other credential fields as they are.
     /// </summary>
-    void UpdateCredentialStatusAsync(int id, ScanStatus status);
-    bool DeleteCredentialByIdAsync(int id);
-    int DeleteCredentialsByPluginAsync(PluginType plugin);
-    List<Credential> GetAllCredentialsAsync();
+    void UpdateCredentialStatus(int id, ScanStatus status);
+    bool DeleteCredentialById(int id);
+    int DeleteCredentialsByPlugin(PluginType plugin);
+    List<Credential> GetAllCredentials();
     /// <summary>
     /// Sets only the flag named statusLac on one credential.
     /// </summary>
-    void UpdateCredentialLacEnableAsync(int id, bool statusLac);
+    void UpdateCredentialLacEnable(int id, bool statusLac);
 
     /// <summary>
     /// Takes the database file name, so it is expected to run before the other members.
@@ -46,12 +45,12 @@ public interface IPersistorService
     void Initialize(string dbFileName);
     
     //CloudBrokerAgent ID
-    CloudBrokerAgentID GetCloudBrokerAgentIDByIdAsync(int id);
+    CloudBrokerAgentID GetCloudBrokerAgentIDById(int id);
     List<CloudBrokerAgentID> GetCloudBrokerAgentID();
     void AddCloudBrokerAgentID(CloudBrokerAgentID cred);
-    bool DeleteCloudBrokerAgentIDByIdAsync(int Id);
+    bool DeleteCloudBrokerAgentIDById(int Id);
     // brokerhub receiver 
-    BrokerHubReceiver GetBrokerHubReceiverByIdAsync(int brokerhubReceiverId);
+    BrokerHubReceiver GetBrokerHubReceiverById(int brokerhubReceiverId);
     List<BrokerHubReceiver>  GetBrokerHubReceivers();
     /// <summary>
     /// Finds a receiver by its field values rather than its id, for data that has not been saved
@@ -77,26 +76,26 @@ public interface IPersistorService
     // commands
     //Command
     public int DeleteALLCommand();
-    Command GetCommandByIdAsync(int id);
-    List<Command> GetCommandsByPluginAsync(PluginType plugin);
-    void AddCommandAsync(Command cred);
-    void UpdateCommandByIdAsync(int id, Command cred);
-    bool DeleteCommandByIdAsync(int id);
-    int DeleteCommandsByPluginAsync(PluginType plugin);
-    List<Command> GetAllCommandsAsync();
-    List<Command> GetCommandsByCustomerAsync();
-    List<Command> GetAllNewCommandsAsync();
+    Command GetCommandById(int id);
+    List<Command> GetCommandsByPlugin(PluginType plugin);
+    void AddCommand(Command cred);
+    void UpdateCommandById(int id, Command cred);
+    bool DeleteCommandById(int id);
+    int DeleteCommandsByPlugin(PluginType plugin);
+    List<Command> GetAllCommands();
+    List<Command> GetCommandsByCustomer();
+    List<Command> GetAllNewCommands();
     
     // protectedDataLenght
-    ProtectedDataLenght GetProtectedDataLenghtByIdAsync(int id);
+    ProtectedDataLenght GetProtectedDataLenghtById(int id);
     List<ProtectedDataLenght> GetProtectedDataLenght();
     void AddUpdateProtectedDataLenght(ProtectedDataLenght protectedDataLenght);
-    bool DeleteProtectedDataLenghtAsync(ProtectedDataLenght protectedDataLenght);
-    bool DeleteProtectedDataLenghtByIdAsync(int Id);
+    bool DeleteProtectedDataLenght(ProtectedDataLenght protectedDataLenght);
+    bool DeleteProtectedDataLenghtById(int Id);
     
     // ListedTenantsData
-    ListedTenantsData GetListedTenantsDataByIdAsync(int id);
-    ListedTenantsData GetListedTenantsDataByCredentialIdAsync(int credentialId);
+    ListedTenantsData GetListedTenantsDataById(int id);
+    ListedTenantsData GetListedTenantsDataByCredentialId(int credentialId);
     List<ListedTenantsData> GetListedTenantsData();
     /// <summary>
     /// Keyed by the record id, while the whitelist update below is keyed by credential id.

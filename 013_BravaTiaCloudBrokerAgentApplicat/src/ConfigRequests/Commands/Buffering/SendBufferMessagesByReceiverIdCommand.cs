@@ -50,7 +50,7 @@ public class SendBufferMessagesByReceiverIdCommandHandler : IRequestHandler<Send
 
             // ClientId is used only in log lines; an empty string stands in when the receiver
             // record is missing.
-            var clientId = _persistorService.GetBrokerHubReceiverByIdAsync(receiverId)?.ClientId ?? string.Empty;
+            var clientId = _persistorService.GetBrokerHubReceiverById(receiverId)?.ClientId ?? string.Empty;
 
             if (!messages.Any())
             {

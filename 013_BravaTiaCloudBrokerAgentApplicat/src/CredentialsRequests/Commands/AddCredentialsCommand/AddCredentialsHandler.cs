@@ -47,7 +47,7 @@ public class AddCredentialsHandler : BaseCredentialsExtensions, IRequestHandler<
             // using static readonly credential library so no need to have user input for credentials
             model.Credentials = "<STATIC_CREDENTIALS_PLACEHOLDER>";
             
-            var getCredentialsByPluginCount = _persistorService.GetCredentialsByPluginAsync(request.PluginType).Count;
+            var getCredentialsByPluginCount = _persistorService.GetCredentialsByPlugin(request.PluginType).Count;
             validateServiceId(getCredentialsByPluginCount);
             model.SampleRateOptions = request.SampleRateOptions;
             model.IsRelease = true;
@@ -55,7 +55,7 @@ public class AddCredentialsHandler : BaseCredentialsExtensions, IRequestHandler<
             model.LACEnabled = PluginOptionAttribute.IsLACAvailable(request.PluginType);
             // Enable LocalStorage when the plugin allows it
             model.LocalStorageEnabled = PluginOptionAttribute.IsLocalStorageAllowed(request.PluginType);
-            _persistorService.AddCredentialAsync(model, _serviceRequest.TenantId);
+            _persistorService.AddCredential(model, _serviceRequest.TenantId);
 
             if (request.IsEnabled)
             {

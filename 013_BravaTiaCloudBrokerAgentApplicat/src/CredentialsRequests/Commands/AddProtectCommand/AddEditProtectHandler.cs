@@ -38,7 +38,7 @@ public class AddEditProtectHandler : IRequestHandler<AddEditProtectCommand>
             model.UpdatedOn = DateTime.UtcNow;
 
             _logger.LogDebug("Retrieving existing credentials for plugin type: {PluginType}", request.PluginType);
-            var credentialList = _persistorService.GetCredentialsByPluginAsync(request.PluginType);
+            var credentialList = _persistorService.GetCredentialsByPlugin(request.PluginType);
             if (credentialList == null || credentialList.Count == 0)
             {
                 _logger.LogError("Service data not found for plugin type: {PluginType}", request.PluginType);

@@ -59,7 +59,7 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
             // sees them in the same pass.
             await _commandsWorker.GetBrokersCommands(cancellationToken);
 
-            var protectCommands = _persistorService.GetAllNewCommandsAsync();
+            var protectCommands = _persistorService.GetAllNewCommands();
 
             foreach (var command in protectCommands)
             {
@@ -93,7 +93,7 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
             // leaves it marked in progress rather than new.
             command.SendStatus = ExecutionStatus.InProgress;
 
-            _persistorService.UpdateCommandByIdAsync(command.Id, command);
+            _persistorService.UpdateCommandById(command.Id, command);
 
             await Mediator.Send(new UploadSaaSAgentMsiUpdaterCommand(command.ReceiverId), cancellationToken);
 
@@ -161,12 +161,12 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
 
         command.SendStatus = ExecutionStatus.InProgress;
 
-        _persistorService.UpdateCommandByIdAsync(command.Id, command);
+        _persistorService.UpdateCommandById(command.Id, command);
 
         // The stored numeric plugin type is cast straight to the enum, and no range check is made.
         var pluginType = (PluginType)command.PluginType;
 
-        var cred = _persistorService.GetCredentialsByPluginAsync(pluginType);
+        var cred = _persistorService.GetCredentialsByPlugin(pluginType);
 
         // Deserialize throws on malformed JSON, which ends up in the wrapping exception in Handle.
         // It returns null only for a literal JSON null, and that case is handled by the else
@@ -225,7 +225,7 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
                 // This branch only persists the Error result and does not call
                 // SendResponseCommand, so the broker learns of it only if something else sends
                 // stored responses.
-                _persistorService.UpdateCommandByIdAsync(command.Id, command);
+                _persistorService.UpdateCommandById(command.Id, command);
 
             }
             else
@@ -244,7 +244,7 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
                 // and only the execution status is set here.
                 command.SendStatus = ExecutionStatus.Completed;
 
-                _persistorService.UpdateCommandByIdAsync(command.Id, command);
+                _persistorService.UpdateCommandById(command.Id, command);
             }
 
         }
@@ -255,7 +255,7 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
             command.SendStatus = ExecutionStatus.Failed;
             command.Status = BrokerCommandResultStatus.Error;
 
-            _persistorService.UpdateCommandByIdAsync(command.Id, command);
+            _persistorService.UpdateCommandById(command.Id, command);
         }
     }
 
@@ -295,7 +295,7 @@ public class CallBrokerHandler : IRequestHandler<CallBrokerCommand>
         // A null errorMessage keeps any existing message instead of clearing it.
         command.Message = errorMessage ?? command.Message;
 
-        _persistorService.UpdateCommandByIdAsync(command.Id, command);
+        _persistorService.UpdateCommandById(command.Id, command);
         await _commandsWorker.SendResponseCommand(command, cancellationToken);
     }
 }

@@ -24,7 +24,7 @@ public class DeleteCredentialsByPluginHandler : IRequestHandler<DeleteCredential
 	public async Task Handle(DeleteCredentialsByPluginCommand request, CancellationToken cancellationToken)
 	{
 		// An empty result still reaches the worker, with an empty id sequence.
-		var credentials = _persistorService.GetCredentialsByPluginAsync(request.Plugin);
+		var credentials = _persistorService.GetCredentialsByPlugin(request.Plugin);
 
 		// Deletion goes through the worker by id, so deleting by plugin and deleting by id follow
 		// the same path.

@@ -37,7 +37,7 @@ public class ImportAvailableWhiteListDataCommandHandler : BaseCredentialsExtensi
 	/// </summary>
 	public async Task<ListedTenantsData> Handle(ImportAvailableWhiteListDataCommand request, CancellationToken cancellationToken)
 	{
-		var credential = _persistorService.GetCredentialByIdAsync(request.CredentialId)
+		var credential = _persistorService.GetCredentialById(request.CredentialId)
 		                 ?? throw new NotFoundException($"Credential with ID {request.CredentialId} not found.");
 		
 		var type = (Plugins.BaseModels.Enums.PluginType)credential.PluginType;
@@ -49,7 +49,7 @@ public class ImportAvailableWhiteListDataCommandHandler : BaseCredentialsExtensi
 			throw new NotImplementedException($"WhiteList is not available for plugin type {type}.");
 		}
 
-		var savedPriorData = _persistorService.GetListedTenantsDataByCredentialIdAsync(request.CredentialId);
+		var savedPriorData = _persistorService.GetListedTenantsDataByCredentialId(request.CredentialId);
 
 		ListedTenantsData result;
 		// The first import creates an empty record so callers see the syncing flag at once; later

@@ -31,7 +31,7 @@ public record PauseCredentialsByIdCommand(int Id) : IRequest;
             {
                 // An unknown id throws NotFoundException, and a disabled credential throws
                 // DisabledCredentialException, so both fail before any job is touched.
-                var credential = _persistorService.GetCredentialByIdAsync(request.Id) ?? throw new NotFoundException();
+                var credential = _persistorService.GetCredentialById(request.Id) ?? throw new NotFoundException();
                 
                 if (!credential.IsEnabled)
                 {
@@ -44,7 +44,7 @@ public record PauseCredentialsByIdCommand(int Id) : IRequest;
                 // IsRelease stays unchanged in storage.
                 await _pluginScanDataInquiryJob.DeleteJobAsync(credential.Id, _serviceRequest.TenantId);
                 
-                _persistorService.UpdateCredentialByIdAsync(credential.Id, credential);
+                _persistorService.UpdateCredentialById(credential.Id, credential);
                 _logger.LogDebug("Delete jobs for credential '{CredentialId}' successfully.", credential.Id);
             }
         }

@@ -53,7 +53,7 @@ public class ProcessBrokerHandler(
         {
             // The method name ends in Async but the result is used directly as a sequence, with no
             // await.
-            var newCommands = _persistorService.GetAllNewCommandsAsync();
+            var newCommands = _persistorService.GetAllNewCommands();
             foreach (var command in newCommands)
             {
                 // The match is exact and case-sensitive, so a renamed or differently qualified
@@ -89,7 +89,7 @@ public class ProcessBrokerHandler(
             command.SendStatus = ExecutionStatus.Processing;
             // The Processing status is persisted before the update starts, so a crash partway
             // through leaves the command marked Processing instead of New.
-            _persistorService.UpdateCommandByIdAsync(command.Id, command);
+            _persistorService.UpdateCommandById(command.Id, command);
             await mediator.Send(new UploadSaaSAgentMsiUpdaterCommand(command.ReceiverId), cancellationToken);
             var response = new DeployLacRulesCommandResponse()
             {
@@ -134,9 +134,9 @@ public class ProcessBrokerHandler(
     private async Task DeployLacRuleCommand(Command command, CancellationToken cancellationToken)
     {
         command.SendStatus = ExecutionStatus.Processing;
-        _persistorService.UpdateCommandByIdAsync(command.Id, command);
+        _persistorService.UpdateCommandById(command.Id, command);
         var thisPlugin = (PluginType)command.PluginType;
-        var cred = _persistorService.GetCredentialsByPluginAsync(thisPlugin);
+        var cred = _persistorService.GetCredentialsByPlugin(thisPlugin);
         // A JSON literal null returns null and takes the else branch. Malformed JSON throws
         // instead, and Handle wraps that exception.
         var deployLacRulesCommand = JsonSerializer.Deserialize<DeployLacRulesCommand>(command.Request.CommandData);
@@ -181,7 +181,7 @@ public class ProcessBrokerHandler(
                 // result Status is ERROR. The two fields track separate things.
                 command.SendStatus = ExecutionStatus.Succeeded;
                     command.Status = BravaTia.BrokerClient.Models.Enums.BrokerCommandResultStatus.ERROR;
-                _persistorService.UpdateCommandByIdAsync(command.Id, command);
+                _persistorService.UpdateCommandById(command.Id, command);
                 await _commandsWorker.SendResponseCommand(command, cancellationToken);
                 return;
             }
@@ -197,7 +197,7 @@ public class ProcessBrokerHandler(
             await _pluginScanDataInquiryJob.ScheduleOneTimeJobAsync(cred.FirstOrDefault()!.Id, _serviceRequest.Name,
                 TimeSpan.FromSeconds(_pluginsSettings.PuppeteerOptions.PublishDelay));
             command.SendStatus = ExecutionStatus.Succeeded;
-            _persistorService.UpdateCommandByIdAsync(command.Id, command);
+            _persistorService.UpdateCommandById(command.Id, command);
         }
         else
         {
@@ -207,7 +207,7 @@ public class ProcessBrokerHandler(
                 command.Id, thisPlugin);
             command.SendStatus = ExecutionStatus.Failed;
             command.Status = BravaTia.BrokerClient.Models.Enums.BrokerCommandResultStatus.ERROR;
-            _persistorService.UpdateCommandByIdAsync(command.Id, command);
+            _persistorService.UpdateCommandById(command.Id, command);
         }
     }
 
@@ -251,7 +251,7 @@ public class ProcessBrokerHandler(
         command.Message = errorMessage ?? command.Message;
         // The command is persisted before sending, so the final status is stored even if the send
         // throws.
-        _persistorService.UpdateCommandByIdAsync(command.Id, command);
+        _persistorService.UpdateCommandById(command.Id, command);
         await _commandsWorker.SendResponseCommand(command, cancellationToken);
     }
 }

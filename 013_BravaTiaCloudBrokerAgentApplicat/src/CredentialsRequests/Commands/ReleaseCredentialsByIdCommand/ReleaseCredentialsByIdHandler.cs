@@ -29,7 +29,7 @@ public class ReleaseCredentialsByIdHandler(
     /// </summary>
     public async Task Handle(ReleaseCredentialsByIdCommand request, CancellationToken cancellationToken)
     {
-        Credential? credential = _persistorService.GetCredentialByIdAsync(request.Id) ?? throw new NotFoundException();
+        Credential? credential = _persistorService.GetCredentialById(request.Id) ?? throw new NotFoundException();
 
         // Disabled credentials are rejected here too, but no one-minute limit applies to release.
         if (!credential.IsEnabled)
@@ -42,7 +42,7 @@ public class ReleaseCredentialsByIdHandler(
             SampleRate = PluginOptionAttribute.GetJobDetails((Plugins.BaseModels.Enums.PluginType)credential.PluginType).SampleRateOptions.SampleRate
         };
 
-        _persistorService.UpdateCredentialByIdAsync(credential.Id, credential);
+        _persistorService.UpdateCredentialById(credential.Id, credential);
 
         await _pluginScanDataInquiryJob.AddJobAsync(credential.Id, credential.SampleRateOptions, _serviceRequest.TenantId, cancellationToken);
 

@@ -25,7 +25,7 @@ public class SyncCredentialsByIdHandler(
     /// </summary>
     public async Task Handle(SyncCredentialsByIdCommand request, CancellationToken cancellationToken)
     {
-        Credential? credential = _persistorService.GetCredentialByIdAsync(request.Id) ?? throw new NotFoundException();
+        Credential? credential = _persistorService.GetCredentialById(request.Id) ?? throw new NotFoundException();
 
         ValidatedRequirements(credential);
 

@@ -20,12 +20,12 @@ public class UpdateCredentialRequestTimeHandler(IPersistorService persistorServi
         {
             // A missing credential throws inside the try, so callers never see NotFoundException
             // from this handler.
-            Credential? credential = _persistorService.GetCredentialByIdAsync(request.Id)
+            Credential? credential = _persistorService.GetCredentialById(request.Id)
                 ?? throw new NotFoundException($"Update Failed for {request.Id} not found");
             
             // Stamped in UTC so it compares directly with other UtcNow-based times in the agent.
             credential.LastSuccessfulRequestTime = DateTime.UtcNow;
-            _persistorService.UpdateCredentialByIdAsync(request.Id,credential);
+            _persistorService.UpdateCredentialById(request.Id,credential);
         }
         catch (Exception e)
         {

@@ -29,7 +29,7 @@ public class UpdateCredentialStatusHandler : IRequestHandler<UpdateCredentialSta
     {
         var scanStatus = new ScanStatus { Message = request.Message, Status = request.SyncStatus };
 
-        _persistorService.UpdateCredentialStatusAsync(request.Id, scanStatus);
+        _persistorService.UpdateCredentialStatus(request.Id, scanStatus);
         
         return Task.CompletedTask;
     }

@@ -56,7 +56,7 @@ public class UpdateCredentialsHandler : BaseCredentialsExtensions, IRequestHandl
         {
             // The lookup result is compared to null without awaiting, so this check is made on the
             // returned task rather than on the stored credential.
-            if (_persistorService.GetCredentialByIdAsync(request.Id) == null)
+            if (_persistorService.GetCredentialById(request.Id) == null)
             {
                 throw new NotFoundException();
             }
@@ -67,7 +67,7 @@ public class UpdateCredentialsHandler : BaseCredentialsExtensions, IRequestHandl
             // The stored credential is always stamped with the current request's tenant, whatever
             // the body contains.
             credential.Customer = _serviceRequest.TenantId;
-            _persistorService.UpdateCredentialByIdAsync(request.Id, credential);
+            _persistorService.UpdateCredentialById(request.Id, credential);
             await PublishAsync(credential, cancellationToken);
         }
         catch (Exception)

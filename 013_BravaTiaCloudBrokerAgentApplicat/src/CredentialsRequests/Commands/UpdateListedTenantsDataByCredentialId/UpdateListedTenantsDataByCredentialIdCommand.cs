@@ -24,7 +24,7 @@ public class UpdateListedTenantsDataByCredentialIdHandler : IRequestHandler<Upda
     /// </summary>
     public async Task Handle(UpdateListedTenantsDataByCredentialId request, CancellationToken cancellationToken)
     {
-        var oldListedTenantsData = _persistorService.GetListedTenantsDataByCredentialIdAsync(request.CredentialId);
+        var oldListedTenantsData = _persistorService.GetListedTenantsDataByCredentialId(request.CredentialId);
         var areEqual = AreEqual(oldListedTenantsData, request.ListedTenantsData);
 
         if (!areEqual)

@@ -45,7 +45,7 @@ internal sealed class AIUsageReportingService : IAIUsageReportingService
         try
         {
             // Load credential and its stored metadata to determine the last sync time
-            Credential? dbCredential = _persistorService.GetCredentialByIdAsync(credentialId);
+            Credential? dbCredential = _persistorService.GetCredentialById(credentialId);
             // If the credential or its metadata is missing, the last sync time is null, which asks
             // the plugin for its full lookback.
             CursorAiMetadata metadata = dbCredential != null
@@ -110,7 +110,7 @@ internal sealed class AIUsageReportingService : IAIUsageReportingService
             if (dbCredential != null)
             {
                 CredentialMetadataService.SetMetadata(dbCredential, metadata);
-                _persistorService.UpdateCredentialByIdAsync(credentialId, dbCredential);
+                _persistorService.UpdateCredentialById(credentialId, dbCredential);
             }
         }
         catch (Exception ex)

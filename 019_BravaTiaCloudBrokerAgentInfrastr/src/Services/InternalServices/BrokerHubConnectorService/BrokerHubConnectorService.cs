@@ -530,7 +530,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
         private async Task<bool> GetCheckConnectionById(string methodPath, int receiverId, CancellationToken cancellationToken = default)
         {
             //get broker hub receiver by id
-            var brokerHubReceiver = _persistorService.GetBrokerHubReceiverByIdAsync(receiverId);
+            var brokerHubReceiver = _persistorService.GetBrokerHubReceiverById(receiverId);
             //map brokerhub receiver to brokerhub receiver dto
             var brokerhubReceiver = _mapper.Map<BrokerHubReceiverDto>(brokerHubReceiver);
 

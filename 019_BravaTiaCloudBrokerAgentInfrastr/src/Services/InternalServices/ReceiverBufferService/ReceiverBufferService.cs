@@ -28,7 +28,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Rec
 
         public void AddMessage(BufferMessage message)
         {
-            var receiver = persistorService.GetBrokerHubReceiverByIdAsync(message.ReceiverId);
+            var receiver = persistorService.GetBrokerHubReceiverById(message.ReceiverId);
             if (receiver != null)
             {
                 // A receiver that is found but has buffering turned off never gets messages
@@ -82,7 +82,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Rec
         {
             var existingBuffer = persistorBufferService.GetBufferMessages().FindAll(x => x.ReceiverId == receiverId).ToList();
 
-            BrokerHubReceiver receiver = persistorService.GetBrokerHubReceiverByIdAsync(receiverId);
+            BrokerHubReceiver receiver = persistorService.GetBrokerHubReceiverById(receiverId);
             // An unknown receiver or one with buffering off is never reported as available.
             if (receiver == null)
                 return false;

@@ -47,7 +47,7 @@ public class CheckCredentialsPluginByIdHandler : BaseCredentialsExtensions, IReq
 	public async Task Handle(CheckCredentialsPluginByIdCommand request, CancellationToken cancellationToken)
 	{
 
-		var credential = _persistorService.GetCredentialByIdAsync(request.Id);
+		var credential = _persistorService.GetCredentialById(request.Id);
 
 		// A missing credential raises NotFoundException before any plugin is built.
 		if (credential == null)
