@@ -173,7 +173,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
             return delete;
         }
 
-        public ProtectedDataLenght GetProtectedDataLenghtAsync(int id)
+        public ProtectedDataLenght GetProtectedDataLenght(int id)
         {
             return _protectedDataLenghtCollection.FindOne(x => x.Id == id);
         }
@@ -224,12 +224,12 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         #endregion
         #region ListedTenantsData — persistence CRUD methods (WhiteListData collection).
 
-        public ListedTenantsData? GetListedTenantsDataByIdAsync(int id)
+        public ListedTenantsData? GetListedTenantsDataById(int id)
         {
             return _listedTenantsDataCollection.FindOne(x => x.Id == id);
         }
 
-        public ListedTenantsData? GetListedTenantsDataByCredentialIdAsync(int credentialId)
+        public ListedTenantsData? GetListedTenantsDataByCredentialId(int credentialId)
         {
             return _listedTenantsDataCollection.FindOne(x => x.CredentialId == credentialId);
         }
@@ -293,7 +293,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
             _liteDatabase.Checkpoint();
             return delete;
         }
-        public Command GetCommandByIdAsync(int id)
+        public Command GetCommandById(int id)
         {
             return _commandsCollection.FindOne(x => x.Id == id);
         }
@@ -317,9 +317,9 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         /// The debug flag is kept as a single row with Id 1. It is updated if present, otherwise
         /// created, and the stored row is read back and returned.
         /// </summary>
-        public ChromeDebug ModifyChromeDebugAsync(bool enable)
+        public ChromeDebug ModifyChromeDebug(bool enable)
         {
-            var ChromeDebugExist = GetChromeDebugAsync();
+            var ChromeDebugExist = GetChromeDebug();
             if (ChromeDebugExist != null)
             {
                 ChromeDebugExist.DebugEnable = enable;
@@ -337,14 +337,14 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
             }
             return _chromeDebugCollection.FindById(1);
         }
-        public ChromeDebug GetChromeDebugAsync()
+        public ChromeDebug GetChromeDebug()
         {
             return _chromeDebugCollection.FindOne(x => x.Id == 1);
         }
         #endregion
 
         #region Brokerhub Receiver
-        public BrokerHubReceiver? GetBrokerHubReceiverByIdAsync(int id)
+        public BrokerHubReceiver? GetBrokerHubReceiverById(int id)
         {
             return _brokerhubReceiverCollection.FindOne(x => x.Id == id);
         }
@@ -418,7 +418,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
         #endregion
 
         #region CloudBrokerAgentID
-        public CloudBrokerAgentID? GetCloudBrokerAgentIDByIdAsync(int id)
+        public CloudBrokerAgentID? GetCloudBrokerAgentIDById(int id)
         {
             return _cloudBrokerCollection.FindOne(x => x.Id == id);
         }
@@ -505,7 +505,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Persistence
             return delete;
         }
 
-        public Credential GetCredentialByIdAsync(int id)
+        public Credential GetCredentialById(int id)
         {
             return _credentialCollection.FindOne(x => x.Id == id);
         }

@@ -168,7 +168,7 @@ public class PersistorService : IPersistorService
     /// </summary>
     public Credential GetCredentialById(int id)
     {
-        return cloudBrokerDatabase.GetCredentialByIdAsync(id);
+        return cloudBrokerDatabase.GetCredentialById(id);
     }
 
     /// <summary>
@@ -250,7 +250,7 @@ public class PersistorService : IPersistorService
 
     public CloudBrokerAgentID GetCloudBrokerAgentIDById(int id)
     {
-        return cloudBrokerDatabase.GetCloudBrokerAgentIDByIdAsync(id);
+        return cloudBrokerDatabase.GetCloudBrokerAgentIDById(id);
     }
 
     public List<CloudBrokerAgentID> GetCloudBrokerAgentID()
@@ -280,7 +280,7 @@ public class PersistorService : IPersistorService
     /// </summary>
     public BrokerHubReceiver GetBrokerHubReceiverById(int brokerhubReceiverId)
     {
-        return cloudBrokerDatabase.GetBrokerHubReceiverByIdAsync(brokerhubReceiverId);
+        return cloudBrokerDatabase.GetBrokerHubReceiverById(brokerhubReceiverId);
     }
 
     /// <summary>
@@ -376,7 +376,7 @@ public class PersistorService : IPersistorService
     /// </summary>
     public Command GetCommandById(int id)
     {
-        return cloudBrokerDatabase.GetCommandByIdAsync(id);
+        return cloudBrokerDatabase.GetCommandById(id);
     }
 
     /// <summary>
@@ -455,7 +455,7 @@ public class PersistorService : IPersistorService
     #region [ProtectedDataLenght]
     public ProtectedDataLenght GetProtectedDataLenghtById(int id)
     {
-        return cloudBrokerDatabase.GetProtectedDataLenghtAsync(id);
+        return cloudBrokerDatabase.GetProtectedDataLenght(id);
     }
 
     public List<ProtectedDataLenght> GetProtectedDataLenght()
@@ -500,12 +500,12 @@ public class PersistorService : IPersistorService
     #region ListedTenantsData
     public ListedTenantsData GetListedTenantsDataById(int id)
     {
-        return cloudBrokerDatabase.GetListedTenantsDataByIdAsync(id);
+        return cloudBrokerDatabase.GetListedTenantsDataById(id);
     }
 
     public ListedTenantsData GetListedTenantsDataByCredentialId(int credentialId)
     {
-        return cloudBrokerDatabase.GetListedTenantsDataByCredentialIdAsync(credentialId);
+        return cloudBrokerDatabase.GetListedTenantsDataByCredentialId(credentialId);
     }
 
     public List<ListedTenantsData> GetListedTenantsData()
@@ -545,18 +545,18 @@ public class PersistorService : IPersistorService
     #region MyRegion
 
     /// <summary>
-    /// Returns the DebugEnable value of the record returned by ModifyChromeDebugAsync, not the
+    /// Returns the DebugEnable value of the record returned by ModifyChromeDebug, not the
     /// enable argument.
     /// </summary>
     public bool UpdateChromeDebug(bool enable)
     {
-        return cloudBrokerDatabase.ModifyChromeDebugAsync(enable).DebugEnable;
+        return cloudBrokerDatabase.ModifyChromeDebug(enable).DebugEnable;
     }
 
     public bool GetChromeDebug()
     {
         // When no debug setting is stored, debugging is reported as off.
-        var debug = cloudBrokerDatabase.GetChromeDebugAsync();
+        var debug = cloudBrokerDatabase.GetChromeDebug();
         if(debug != null)
         {
             return debug.DebugEnable;
