@@ -772,10 +772,9 @@ namespace BravaTia.Ldap.Agent.Jobs
 				count++;
 			}
 
-			var ccc = _chunksList.Count;
 			// Must be set before the Saving status update, which sends TotalChunksFromAgent so the
 			// server can tell which chunks never arrived.
-			_totalChunks = ccc;
+			_totalChunks = _chunksList.Count;
 			_logger!.Info($"For job {CurrentExecutingJobName} defined chunks count to send: {_totalChunks}");
 
 			var parallelism = SyncJobHelper.GetCountThreadsUpload(confObj, _logger);
