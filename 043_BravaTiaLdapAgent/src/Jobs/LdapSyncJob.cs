@@ -393,7 +393,7 @@ namespace BravaTia.Ldap.Agent.Jobs
 					_hasError = true;
 					// A fixed three-second pause between attempts; the total wait is about 3 s
 					// times CountAttempts.
-					await Task.Delay(3000);
+					await Task.Delay(JobsConstants.ReSendDelay);
 				}
 			}
 
@@ -466,7 +466,7 @@ namespace BravaTia.Ldap.Agent.Jobs
 					                resultUpdateJobStatus.ReasonPhrase;
 					_logger.Error(_errorMessage);
 					_hasError = true;
-					await Task.Delay(3000);
+					await Task.Delay(JobsConstants.ReSendDelay);
 				}
 			}
 			
@@ -720,7 +720,7 @@ namespace BravaTia.Ldap.Agent.Jobs
 					_errorMessage = "Attempt " + i.ToString() + "for saving chunk on server failed with error: " + result.StatusCode.ToString() + "; " + result.ReasonPhrase;
 					_logger!.Error(_errorMessage);
 					_hasError = true;
-					await Task.Delay(3000);
+					await Task.Delay(JobsConstants.ReSendDelay);
 				}
 
 				if (!flagSuccessStatus)
@@ -839,7 +839,7 @@ namespace BravaTia.Ldap.Agent.Jobs
 					                resultReset.ReasonPhrase;
 					_logger!.Error(_errorMessage);
 					_hasError = true;
-					await Task.Delay(3000);
+					await Task.Delay(JobsConstants.ReSendDelay);
 				}
 			}
 
