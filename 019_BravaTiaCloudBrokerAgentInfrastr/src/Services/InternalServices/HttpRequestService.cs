@@ -66,7 +66,7 @@ public class HttpRequestService : IHttpRequestService
     /// <summary>
     /// Same as PostAsync but sends the raw UTF-8 JSON with no Content-Encoding header.
     /// </summary>
-    public Task PostithoutCompressAsync<T>(int receiverId, string methodPath, T data,
+    public Task PostWithoutCompressAsync<T>(int receiverId, string methodPath, T data,
         CancellationToken cancellationToken = default)
     {
         return SendWithoutCompressAsync(receiverId, methodPath, data,
@@ -74,7 +74,7 @@ public class HttpRequestService : IHttpRequestService
             cancellationToken: cancellationToken);
     }
 
-    public Task PutithoutCompressAsync<T>(int receiverId, string methodPath, T data,
+    public Task PutWithoutCompressAsync<T>(int receiverId, string methodPath, T data,
         CancellationToken cancellationToken = default)
     {
         return SendWithoutCompressAsync(receiverId, methodPath, data,
@@ -82,7 +82,7 @@ public class HttpRequestService : IHttpRequestService
             cancellationToken: cancellationToken);
     }
 
-    public Task PatchithoutCompressAsync<T>(int receiverId, string methodPath, T data,
+    public Task PatchWithoutCompressAsync<T>(int receiverId, string methodPath, T data,
         CancellationToken cancellationToken = default)
     {
         return SendWithoutCompressAsync(receiverId, methodPath, data,

@@ -27,12 +27,12 @@ public interface IHttpRequestService
     /// <summary>
     /// Counterparts of Post, Put and Patch that all accept null data.
     /// </summary>
-    Task PostithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
+    Task PostWithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
         CancellationToken cancellationToken = default);
 
-    Task PutithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
+    Task PutWithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
         CancellationToken cancellationToken = default);
 
-    Task PatchithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
+    Task PatchWithoutCompressAsync<T>(int receiverId, string methodPath, T? data,
         CancellationToken cancellationToken = default);
 }

@@ -172,7 +172,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                         }
                         else
                         {
-                            await _httpRequestService.PatchithoutCompressAsync<CloudBrokerAgentCommandResponse>(receiverId, $"api/v2/cloudbroker/commands", cloudBrokerAgentCommandResponse, cancellationToken);
+                            await _httpRequestService.PatchWithoutCompressAsync<CloudBrokerAgentCommandResponse>(receiverId, $"api/v2/cloudbroker/commands", cloudBrokerAgentCommandResponse, cancellationToken);
                         }
                         
                     }
@@ -285,7 +285,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                         }
                         else
                         {
-                            await _httpRequestService.PostithoutCompressAsync<CloudBrokerAgentConfigurationRequest>(receiverId, $"api/v2/cloudbroker/configuration", brokerConfigurationRequest, cancellationToken);
+                            await _httpRequestService.PostWithoutCompressAsync<CloudBrokerAgentConfigurationRequest>(receiverId, $"api/v2/cloudbroker/configuration", brokerConfigurationRequest, cancellationToken);
                         }
                         
                     }
@@ -331,7 +331,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                     }
                     else
                     {
-                        await _httpRequestService.PostithoutCompressAsync<CloudBrokerAgentCompositeMessage>(receiverId, $"api/v2/cloudbroker/composite", brokerCompositeMessage, cancellationToken);
+                        await _httpRequestService.PostWithoutCompressAsync<CloudBrokerAgentCompositeMessage>(receiverId, $"api/v2/cloudbroker/composite", brokerCompositeMessage, cancellationToken);
                     }
                     
                 }
@@ -379,7 +379,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                     }
                     else
                     {
-                        await _httpRequestService.PostithoutCompressAsync<AIProxyUsageBatchRequest>(
+                        await _httpRequestService.PostWithoutCompressAsync<AIProxyUsageBatchRequest>(
                             receiverId, $"api/v3/aiproxy/usage", batchRequest, cancellationToken);
                     }
                 }
@@ -423,7 +423,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                     }
                     else
                     {
-                        await _httpRequestService.PostithoutCompressAsync<CloudBrokerAgentLACMessage>(receiverId, $"api/v2/cloudbroker/lac", cloudBrokerAgentLACMessage, cancellationToken);
+                        await _httpRequestService.PostWithoutCompressAsync<CloudBrokerAgentLACMessage>(receiverId, $"api/v2/cloudbroker/lac", cloudBrokerAgentLACMessage, cancellationToken);
                     }
                     
                 }
@@ -466,7 +466,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                     }
                     else
                     {
-                        await _httpRequestService.PostithoutCompressAsync<CloudBrokerAgentAlertMessage<SAASAgentAlert>>(receiverId, $"api/v2/cloudbroker/alert", cloudBrokerAgentAlertMessage, cancellationToken);
+                        await _httpRequestService.PostWithoutCompressAsync<CloudBrokerAgentAlertMessage<SAASAgentAlert>>(receiverId, $"api/v2/cloudbroker/alert", cloudBrokerAgentAlertMessage, cancellationToken);
                     }
                     
                 }
@@ -499,7 +499,7 @@ namespace BravaTia.CloudBrokerAgent.Infrastructure.Services.InternalServices.Bro
                     }
                     else
                     {
-                        await _httpRequestService.PostithoutCompressAsync<BrokerUsageReportMessage>(receiverId, $"api/v2/cloudbroker/usagereport", cloudBrokerAgentUsageReportMessage, cancellationToken);
+                        await _httpRequestService.PostWithoutCompressAsync<BrokerUsageReportMessage>(receiverId, $"api/v2/cloudbroker/usagereport", cloudBrokerAgentUsageReportMessage, cancellationToken);
                     }
                     
                 }
