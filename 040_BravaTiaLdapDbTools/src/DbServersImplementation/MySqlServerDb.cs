@@ -316,7 +316,7 @@ internal class MySqlServerDb : DbServerBase
     {
         if (credentials.GetType() == typeof(MySqlConnectionCredentials))
         {
-            var credentials2 = (MySqlConnectionCredentials)credentials;
+            var mySqlCredentials = (MySqlConnectionCredentials)credentials;
 
             Logger.Debug("Building connection string");
 
@@ -324,11 +324,11 @@ internal class MySqlServerDb : DbServerBase
             // off.
             var connectionStringBuilder = new MySqlConnectionStringBuilder
             {
-                Server = credentials2.Server,
-                Port = Convert.ToUInt32(credentials2.Port),
-                Database = credentials2.DbName,
-                UserID = credentials2.UserName,
-                Password = credentials2.Password,
+                Server = mySqlCredentials.Server,
+                Port = Convert.ToUInt32(mySqlCredentials.Port),
+                Database = mySqlCredentials.DbName,
+                UserID = mySqlCredentials.UserName,
+                Password = mySqlCredentials.Password,
                 DefaultCommandTimeout = 0,
                 IgnoreCommandTransaction = true,
                 AllowUserVariables = true,

@@ -187,11 +187,11 @@ namespace BravaTia.Ldap.Agent.Models
 
                     // The day of week and a running counter in the trigger name keep the names
                     // unique, even when two intervals fall on the same day.
-                    var trigger3 = TriggerBuilder.Create().WithIdentity($"{jobName}Trigger{weekDay}{num}", jobGroup)
+                    var cronTrigger = TriggerBuilder.Create().WithIdentity($"{jobName}Trigger{weekDay}{num}", jobGroup)
                         .WithCronSchedule(cron)
                         .ForJob(jobDef)
                         .Build();
-                    triggersList.Add(trigger3);
+                    triggersList.Add(cronTrigger);
                     num++;
                 }
                 jobs.Add(jobDef, triggersList);
