@@ -755,8 +755,7 @@ public class MsDirectoryWorker : BaseLdapServiceImplementation
         {
             // If the forest lookup itself fails, the search falls back to the root entry of this
             // domain only.
-            var result = GetChildrenTreeNodesForGroups(rootDirectoryEntry, filter, searchScope);
-            return result;
+            return GetChildrenTreeNodesForGroups(rootDirectoryEntry, filter, searchScope);
         }
         catch (Exception e)
         {

@@ -80,8 +80,7 @@ namespace BravaTia.Ldap.AzureAd
             // this client id, as the client-credentials flow requires.
             var authProvider = new Microsoft.Graph.Auth.ClientCredentialProvider(app, "https://graph.microsoft.com/.default");
             var httpprovider=new HttpProvider() { OverallTimeout = TimeSpan.FromSeconds(_agentConfig.AzureAdClientTimeoutSec) };
-            var graphClient = new GraphServiceClient(authProvider, httpprovider);
-            return graphClient;
+            return new GraphServiceClient(authProvider, httpprovider);
         }
         /// <summary>
         /// Paths look like "groups/{id}" or "adminunits/{id}"; an empty path or the organization

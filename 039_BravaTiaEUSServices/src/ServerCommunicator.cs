@@ -188,20 +188,17 @@ namespace BravaTia.EUS.Services
             var isPersonalDashboardToken = await _authenticationProvider.IsPersonalDashboardToken();
             var endpoint = isPersonalDashboardToken ? "projects/AssignProject" : "projects/AssignProject/eus";
 
-            var assignerResult = await HttpManager.PostJsonAsync<ProjectAssigneesResponse, ProjectAssignModel>(endpoint, projectAssignModel);
-            return assignerResult;
+            return await HttpManager.PostJsonAsync<ProjectAssigneesResponse, ProjectAssignModel>(endpoint, projectAssignModel);
         }
 
         public async Task<ServiceResult<AdminRoleCheckResponse>> HasAdminRole(string userName)
         {
-            var adminRole = await HttpManager.PostJsonAsync<AdminRoleCheckResponse, AdminRoleCheckRequest>("BravaTia.Server.Services/AdminAPI/web/IsUserInAdminRole", new AdminRoleCheckRequest(userName), useApiKey: true);
-            return adminRole;
+            return await HttpManager.PostJsonAsync<AdminRoleCheckResponse, AdminRoleCheckRequest>("BravaTia.Server.Services/AdminAPI/web/IsUserInAdminRole", new AdminRoleCheckRequest(userName), useApiKey: true);
         }
 
         public async Task<ServiceResult<ProjectsUsageForUserResponse>> GetAllProjectsUsageForUser(ProjectUsageForUserRequest request)
         {
-            var allProjectsUsageResponse = await HttpManager.GetJsonAsync<ProjectsUsageForUserResponse>($"projects/user-projects-usage?userId={request.UserId}&timeFrame={request.TimeFrame}");
-            return allProjectsUsageResponse;
+            return await HttpManager.GetJsonAsync<ProjectsUsageForUserResponse>($"projects/user-projects-usage?userId={request.UserId}&timeFrame={request.TimeFrame}");
         }
 
         public async Task<ServiceResult<ConfigResponse>> GetServerConfig(IConfig eusConfig)
@@ -259,14 +256,12 @@ namespace BravaTia.EUS.Services
 
         public async Task<ServiceResult<string>> GetWorkstations(ULMMessageRoot request)
         {
-            var response = await HttpManager.PostAsync(request.ToXML());
-            return response;
+            return await HttpManager.PostAsync(request.ToXML());
         }
 
         public async Task<ServiceResult<LookupResponse>> GetProductsLookup()
         {
-            var response = await HttpManager.GetJsonAsync<LookupResponse>("products/lookup");
-            return response;
+            return await HttpManager.GetJsonAsync<LookupResponse>("products/lookup");
         }
     }
 }

@@ -1339,8 +1339,7 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
     private static DateTime GetDateTimeByTimeZone(TimeZoneInfo timeZoneInfo)
     {
         var timeZone = TimeZoneInfo.FindSystemTimeZoneById(timeZoneInfo.Id);
-        var dateTime = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, timeZone);
-        return dateTime;
+        return TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, timeZone);
     }
     
     private async Task<(CloudBrokerAgentCompositeMessage,CloudBrokerAgentAlertMessage<SAASAgentAlert>)> GetBrokerCompositeMessageFromCustomAnalysisDataAsync(CredentialsConvertedDto credential,CancellationToken cancellationToken)

@@ -46,8 +46,7 @@ namespace BravaTia.Ldap.Agent.Models
             }
 
             var factory = new StdSchedulerFactory(properties);
-            var scheduler = await factory.GetScheduler();
-            return scheduler;
+            return await factory.GetScheduler();
         }
 
         /// <summary>

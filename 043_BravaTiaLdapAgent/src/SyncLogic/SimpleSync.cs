@@ -533,8 +533,7 @@ namespace BravaTia.Ldap.Agent.SyncLogic
                 return null;
             }
 
-            var whenChangedUtc = Utils.GetDateTimeUtc(whenChanged);
-            return whenChangedUtc;
+            return Utils.GetDateTimeUtc(whenChanged);
         }
 
         /// <summary>

@@ -92,8 +92,7 @@ namespace BravaTia.ExtPlatformService.Common.Services.OAuth
             var uri = new Uri(url);
             var baseUrl = uri.GetLeftPart(UriPartial.Authority).ToLower();
 
-            var response = _cache.Get<ServiceNowCredentials>(baseUrl);
-            return response;
+            return _cache.Get<ServiceNowCredentials>(baseUrl);
         }
 
 

@@ -502,8 +502,7 @@ public class LdapServiceConfigWorker : BaseWorker, ILdapServiceConfigWorker
          builder.InitialCatalog = dbName;
       }
 
-      var connectionString = builder.ConnectionString;
-      return connectionString;
+      return builder.ConnectionString;
    }
 
    private async Task<IList<string>> GetDbNamesFromMsSqlServer(LdapServiceDbConfigDto configDto)

@@ -24,8 +24,7 @@ namespace BravaTia.Ldap.Service.Workers
         public static async Task<JobKey> GetJobKey<TJob>(this IScheduler scheduler, string customer)
         {
             var jobs = await scheduler.GetJobKeys(GroupMatcher<JobKey>.GroupEquals(JobKeys.GetGroupName(customer)));
-            var jobKey = jobs.FirstOrDefault(j => j.Name == JobKeys.GetJobName<TJob>());
-            return jobKey;
+            return jobs.FirstOrDefault(j => j.Name == JobKeys.GetJobName<TJob>());
         }
 
         /// <summary>
