@@ -162,38 +162,14 @@ public class NovellDirecoryWorker : BaseLdapServiceImplementation, ILdapService
             e => LoadChildren(e, domainNameCheck, forCheck));
     }
 
-    private IEnumerable<TreeNode> LoadChildren(Novell.Directory.Ldap.LdapEntry ldapEntry, string domainNameCheck, bool forCheck)
-    {
-        using var connection = GetConnection(domainNameCheck, forCheck);
-
-        var items = (ldapEntry.IsGroup())
-            ? connection.LoadChildrenOfGroup(ldapEntry, _domain.Type.GetValueOrDefault())
-            : connection.LoadHierarchyChildren(ldapEntry.Dn, null, null);
-
-        foreach (var tn in items.Select(e => MapTreeNode(e, domainNameCheck, forCheck)))
-        {
-            yield return tn;
-        }
-    }
-
-    private TreeNode MapTreeNode(Novell.Directory.Ldap.LdapEntry entry)
-    {
-        var attributes = entry.GetAttributes();
-
-        return new TreeNode(
-            entry,
-            attributes,
-            LoadChildren);
-    }
-
     /// <summary>
     /// Children are loaded lazily with a fresh connection that stays open until enumeration
     /// finishes or is abandoned.
     /// </summary>
-    private IEnumerable<TreeNode> LoadChildren(Novell.Directory.Ldap.LdapEntry ldapEntry)
+    private IEnumerable<TreeNode> LoadChildren(Novell.Directory.Ldap.LdapEntry ldapEntry, string domainNameCheck, bool forCheck)
     {
         var rootDn = ldapEntry.Dn;
-        using var connection = GetConnection();
+        using var connection = GetConnection(domainNameCheck, forCheck);
         
         // A group's children are its members; any other entry's children are the entries under it
         // in the tree.
@@ -201,7 +177,7 @@ public class NovellDirecoryWorker : BaseLdapServiceImplementation, ILdapService
             ? connection.LoadChildrenOfGroup(ldapEntry, _domain.Type.GetValueOrDefault())
             : connection.LoadHierarchyChildren(rootDn, null, null);
 
-        foreach (var tn in items.Select(MapTreeNode))
+        foreach (var tn in items.Select(e => MapTreeNode(e, domainNameCheck, forCheck)))
         {
             yield return tn;
         }
