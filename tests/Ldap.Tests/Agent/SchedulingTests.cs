@@ -29,7 +29,7 @@ public class SchedulingTests
 
         await JobsSchedulingLogic.ScheduleJobByCycle(new SyncDef { SyncDefId = 5, Cycle = cycle }, scheduler, name, JobsConstants.JobLdapSyncDefGroup, job, "", LogManager.GetCurrentClassLogger());
 
-        var triggers = (await scheduler.GetTriggersOfJob(job.Key)).OrderBy(t => t.GetNextFireTimeUtc()).ToList();
+        var triggers = (await scheduler.GetTriggersOfJob(job.Key)).OrderBy(t => t.GetNextFireTimeUtc()!.Value.UtcDateTime.DayOfWeek).ToList();
         Assert.Equal(cycle.Intervals.Count, triggers.Count);
         foreach (var (trigger, interval) in triggers.Zip(cycle.Intervals.OrderBy(i => i.WeekDay)))
         {
