@@ -17,6 +17,10 @@ namespace BravaTia.Infrastructure.Messaging.Produce;
 public class BravaTiaKafkaBatchProducer
     : BravaTiaKafkaProducerBase, IBravaTiaKafkaBatchProducer
 {
+    // A producer holds one transaction at a time, so concurrent batches through the shared
+    // singleton wait for each other.
+    private readonly SemaphoreSlim _transactionLock = new(1, 1);
+
     public BravaTiaKafkaBatchProducer(ProducerSettings settings, ILogger<BravaTiaKafkaBatchProducer> logger)
         : base(settings, logger)
     {
@@ -58,6 +62,7 @@ public class BravaTiaKafkaBatchProducer
         Logger.LogDebug("BravaTiaKafkaBatchProducer::ProduceAsync. Starting transaction for batch of {TotalMessages} messages. ProducerIdentifier: {ProducerIdentifier}.",
             messages.Count, Identifier);
 
+        await _transactionLock.WaitAsync(cancellationToken);
         try
         {
             // Begin transaction
@@ -113,6 +118,10 @@ public class BravaTiaKafkaBatchProducer
                 Result = Abstractions.Enums.Result.Failure,
                 RawResult = null
             };
+        }
+        finally
+        {
+            _transactionLock.Release();
         }
     }
 

@@ -4,7 +4,9 @@ using BravaTia.Infrastructure.Messaging.Abstractions.Enums;
 using BravaTia.Infrastructure.Messaging.Abstractions.Extensions;
 using BravaTia.Infrastructure.Messaging.Abstractions.Models;
 using BravaTia.Infrastructure.Messaging.Abstractions.Models.Exceptions;
+using BravaTia.Infrastructure.Messaging.Produce;
 using Confluent.Kafka;
+using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 
 namespace Libraries.Tests.Infrastructure;
@@ -44,5 +46,19 @@ public class MessagingTests
 
         Assert.Equal(throws, ex is ProducerResultException);
         if (throws) Assert.Contains("broker down", ex.Message);
+    }
+
+    [Fact]
+    public async Task BatchProducer_TwoBatchesSentAtOnceThroughTheSharedProducer_BothCommit()
+    {
+        var settings = new ProducerSettings { Identifier = "batch", TopicName = "batch-topic", ProducerConfig = new ProducerConfig { TransactionalId = "batch-test" } };
+        // No Kafka broker can be had: librdkafka's mock cluster takes the transactions.
+        settings.ProducerConfig.Set("test.mock.num.brokers", "1");
+        var producer = new BravaTiaKafkaBatchProducer(settings, NullLogger<BravaTiaKafkaBatchProducer>.Instance);
+        var batch = new[] { new ProducerBatchMessage<string> { Value = "{\"n\":1}" }, new ProducerBatchMessage<string> { Value = "{\"n\":2}" } };
+
+        var results = await Task.WhenAll(producer.ProduceAsync(batch, "tenant"), producer.ProduceAsync(batch, "tenant"));
+
+        Assert.All(results, r => Assert.Equal(Result.Success, r.Result));
     }
 }
