@@ -1,4 +1,5 @@
 using System.Net;
+using BravaTia.EUS.Orchestration.Services.Redis;
 using Microsoft.AspNetCore.SignalR.Client;
 using Xunit;
 using static Eus.Tests.EusFixture;
@@ -32,6 +33,13 @@ public class CloudAndSecurityTests(EusFixture eus)
         await dashboard.InvokeAsync("SetClientInformation", new BravaTia.Shared.Models.PersonalDashboardAgentActionsClientInfo { Username = "erin" });
         await dashboard.InvokeAsync("RestartTheAgent", "ws-erin", "erin");
         await toAgent.Next("RestartAgent");
+    }
+
+    [Fact]
+    public void ARedisPoolSlotRefusedAfterFiveReconnectsReconnectsOnALaterError()
+    {
+        var answers = Enumerable.Range(0, 7).Select(_ => RedisConnectionFactory.CanReconnect(19)).ToArray();
+        Assert.Equal(new[] { true, true, true, true, true, false, true }, answers);
     }
 
     [Theory]

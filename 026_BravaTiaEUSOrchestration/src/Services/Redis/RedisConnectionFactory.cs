@@ -50,10 +50,12 @@ public static class RedisConnectionFactory
 
     public static readonly Func<int, bool> CanReconnect = connectionIndex =>
     {
-        // The counter is never reset and the increment is not atomic, so a slot allows 5
-        // reconnects in total: the sixth call returns false.
-        ErrorCountForConnections[connectionIndex] += 1;
-        return ErrorCountForConnections[connectionIndex] <= MaxRetryCountPerConnection;
+        // A slot allows 5 reconnects; the call after them returns false and starts the count
+        // again, so a later error may reconnect the slot.
+        if (Interlocked.Increment(ref ErrorCountForConnections[connectionIndex]) <= MaxRetryCountPerConnection)
+            return true;
+        Interlocked.Exchange(ref ErrorCountForConnections[connectionIndex], 0);
+        return false;
     };
 
     static RedisConnectionFactory()
