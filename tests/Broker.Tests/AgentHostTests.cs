@@ -1,11 +1,13 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using BravaTia.CloudBrokerAgent.Application.ConfigRequests.Commands.SaaSAgentUpdater;
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 using BravaTia.CloudBrokerAgent.Helpers.Utils;
 using BrokerHub;
 using FluentValidation;
 using Hangfire;
+using MediatR;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -190,6 +192,20 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
         Assert.Equal(status, (string)result["Status"]);
         if (status == "SUCCESS")
             Assert.Equal("alice", (string)(await f.Received("lac-autodeskcloud"))[0]["Data"]["Allow"]);
+    }
+
+    [Fact]
+    public async Task An_agent_update_whose_installer_the_hub_lacks_keeps_the_installer_in_the_update_folder()
+    {
+        using var scope = f.Agent.Services.CreateScope();
+        var kept = Path.Combine(await scope.ServiceProvider.GetRequiredService<IMediator>().Send(new GetSaaSAgentUpdateLocationCommand()), "BravaTiaSaaSAgent_25.9.16.954.msi");
+        await File.WriteAllBytesAsync(kept, [1, 2, 3]);
+        (await f.HubClient.PostAsJsonAsync("hub/commands", new { Id = "update-1", GeneratedId = "g2", BrokerId = "b", HostName = "h", CommandKey = "Update_SaaSAgent_Command",
+            PlugInType = "", CommandName = "Update_SaaSAgent_Command", CommandData = "" })).EnsureSuccessStatusCode();
+        f.Trigger("CloudBrokerGetCommandJob");
+        JsonNode result = null;
+        await f.Until(async () => { f.Trigger("CloudBrokerProcessCommandJob"); return (result = (await f.Received("commandresults")).FirstOrDefault(r => (string)r["Id"] == "update-1")) != null; }, "the command result");
+        Assert.Equal(("ERROR", true), ((string)result["Status"], File.Exists(kept)));
     }
 
     [Fact]

@@ -28,14 +28,11 @@ public class UploadSaaSAgentMsiUpdaterCommandHandler : IRequestHandler<UploadSaa
     }
 
     /// <summary>
-    /// Clears the existing updater file, downloads the new one for the receiver, validates it, then
-    /// hands it to the update handler.
+    /// Downloads the new updater file for the receiver and validates it, then clears the existing
+    /// updater file and hands the new one to the update handler.
     /// </summary>
     public async Task Handle(UploadSaaSAgentMsiUpdaterCommand request, CancellationToken cancellationToken)
     {
-        // The delete runs first, so if the download or validation fails afterwards the old file is
-        // already gone.
-        await _mediator.Send(new DeleteSaaSAgentMsiUpdaterFileCommand(), cancellationToken);
         var file = await _brokerHubConnectorService.UploadNewMsiInstallerVersion(request.ReceiverId, cancellationToken);
         
         // Validate the uploaded file
@@ -47,6 +44,9 @@ public class UploadSaaSAgentMsiUpdaterCommandHandler : IRequestHandler<UploadSaa
             throw new FluentValidation.ValidationException(validationResult.Errors);
         }
         
+        // The old file is deleted only once a valid new one is in hand, so a failed download or
+        // validation leaves it in place.
+        await _mediator.Send(new DeleteSaaSAgentMsiUpdaterFileCommand(), cancellationToken);
         // Update the SaaS Agent MSI updater file
         await _mediator.Send(new UpdateSaaSAgentMsiUpdaterFileCommand(file, cancellationToken), cancellationToken);
     }
