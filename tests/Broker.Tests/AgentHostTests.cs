@@ -1,8 +1,11 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
+using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Workers;
 using BravaTia.CloudBrokerAgent.Application.ConfigRequests.Commands.SaaSAgentUpdater;
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
+using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries;
 using BravaTia.CloudBrokerAgent.Helpers.Utils;
 using BrokerHub;
 using FluentValidation;
@@ -148,6 +151,23 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
         Assert.Contains(await f.Received("configuration"), c => c.ToJsonString().Contains("AutodeskCloud"));
         await f.Until(async () => (await f.Received("lac")).Count > 0 && (await f.Received("usagereport")).Count > 0, "LAC and usage report");
         Assert.Contains("alice", (string)(await f.Received("usagereport"))[0]["Data"]);
+    }
+
+    [Fact]
+    public async Task A_second_credential_of_a_database_plugin_resumes_from_its_own_last_scan()
+    {
+        var first = await f.CredentialOf("Platform_LSF");
+        using var scope = f.Agent.Services.CreateScope();
+        var persistor = scope.ServiceProvider.GetRequiredService<IPersistorService>();
+        var second = persistor.GetCredentialById(first);
+        second.Id = 0;
+        second.ScanStatus.SetLastUpdate(DateTime.UtcNow.AddMinutes(-90));
+        persistor.AddCredential(second, second.Customer);
+        var credential = await scope.ServiceProvider.GetRequiredService<IMediator>().Send(new GetCredentialByIdConvertedQuery(second.Id, second.Customer));
+        var (server, _) = await scope.ServiceProvider.GetRequiredService<IPluginLicScannerWithLACWorker>().GetServerLicenseDataAsync(credential);
+        (await Api.DeleteAsync("Credentials/plugins/Platform_LSF")).EnsureSuccessStatusCode();
+        // Only alice took her licence (an hour ago) since the second credential's last scan.
+        Assert.Equal(["alice"], server.Features.SelectMany(x => x.Allocations).Select(a => a.Name));
     }
 
     [Fact]

@@ -40,10 +40,10 @@ namespace BravaTia.CloudBrokerAgent.Application.Workers
                 _credentialList = _persistorService.GetCredentialsByPlugin(credential.PluginType);
                 if (_credentialList.Count != 0)
                 {
-                    // When several credentials share the plugin type, the first one's last update
+                    // When several credentials share the plugin type, the scanned one's last update
                     // is used as the resume point.
-                    _credential = _credentialList[0];
-                    lastSync = _credential.ScanStatus.LastUpdate;
+                    _credential = _credentialList.Find(c => c.Id == credential.CredentialId);
+                    lastSync = _credential?.ScanStatus.LastUpdate;
                 }
                 else
                 {
