@@ -1,8 +1,9 @@
 // Stands in for the BrokerHub (the hub the Cloud Broker Agent reports to) and its identity token
 // endpoint, and for the SaaS vendors' portals the agent's plug-ins read (under vendor/). It keeps
 // every report it is sent (readable back under hub/received/{kind}), hands the commands queued
-// under hub/commands to the agent once, records the command results the agent sends back, and
-// answers 503 while switched offline (hub/offline/true). Request bodies may be gzip JSON.
+// under hub/commands to the agent once, records the command results the agent sends back,
+// answers 503 while switched offline (hub/offline/true) and 500 to the reports of a kind switched
+// failing (hub/failing/{kind}/true). Request bodies may be gzip JSON.
 // Start: dotnet run --project stubs/BrokerHub -- --urls http://127.0.0.1:5200 [--UseSecurity true]
 using System.Collections.Concurrent;
 using System.IO.Compression;
@@ -25,6 +26,7 @@ public static class BrokerHubApp
 
         var useSecurity = app.Configuration.GetValue("UseSecurity", false);
         var offline = false;
+        var failing = new ConcurrentDictionary<string, bool>();
         var tokens = new ConcurrentDictionary<string, string>();
         var received = new ConcurrentDictionary<string, ConcurrentQueue<JsonNode>>();
         var commands = new ConcurrentQueue<JsonNode>();
@@ -92,6 +94,8 @@ public static class BrokerHubApp
         {
             if (kind is not ("configuration" or "composite" or "lac" or "alert" or "usagereport"))
                 return Results.NotFound();
+            if (failing.GetValueOrDefault(kind))
+                return Results.StatusCode(StatusCodes.Status500InternalServerError);
             Keep(kind, body);
             return Results.Ok();
         });
@@ -103,6 +107,7 @@ public static class BrokerHubApp
         app.MapPost("hub/commands", (JsonNode command) => { commands.Enqueue(command); return Results.Ok(); });
         app.MapGet("hub/received/{kind}", (string kind) => Results.Json(received.TryGetValue(kind, out var list) ? list.ToArray() : []));
         app.MapPost("hub/offline/{value}", (bool value) => { offline = value; return Results.Ok(); });
+        app.MapPost("hub/failing/{kind}/{value}", (string kind, bool value) => { failing[kind] = value; return Results.Ok(); });
         app.MapPut("hub/installer/{fileName}", async (string fileName, HttpRequest request) =>
         {
             using var buffer = new MemoryStream();

@@ -252,6 +252,21 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
     }
 
     [Fact]
+    public async Task A_buffered_message_the_hub_answers_with_a_server_error_stays_buffered()
+    {
+        await f.HubClient.PostAsync("hub/failing/configuration/true", null);
+        await f.AddCredential("Platform_LSF");
+        var buffered = (await Get("Buffer/GetAll")).AsArray().Select(m => (int)m["id"]).ToList();
+        Assert.NotEmpty(buffered);
+        var receiverId = (int)(await Get("BrokerhubReceivers/GetAll"))[0]["id"];
+        (await Api.PostAsync($"BrokerhubReceivers/CheckConnection/ById?brokerHubReceiverId={receiverId}", null)).EnsureSuccessStatusCode();
+        var kept = (await Get("Buffer/GetAll")).AsArray().Select(m => (int)m["id"]).ToList();
+        await f.HubClient.PostAsync("hub/failing/configuration/false", null);
+        (await Api.DeleteAsync("Credentials/plugins/Platform_LSF")).EnsureSuccessStatusCode();
+        Assert.All(buffered, id => Assert.Contains(id, kept));
+    }
+
+    [Fact]
     public async Task Integrations_are_kept_and_their_runs_recorded()
     {
         Assert.True(await Api.GetFromJsonAsync<bool>("Integration/developer-mode"));

@@ -14,8 +14,8 @@ public record SendBufferMessageCommand(BufferMessage Message) : IRequest<bool>;
 
 /// <summary>
 /// Sends one buffered message. False means it was not sent for a known reason (no type, receiver
-/// gone, payload could not be rebuilt); send failures are only logged and still return true, so
-/// callers remove the message either way.
+/// gone, payload could not be rebuilt); send failures are logged and rethrown, so callers keep the
+/// message for a later attempt.
 /// </summary>
 public class SendBufferMessageHandler : IRequestHandler<SendBufferMessageCommand, bool>
 {
@@ -83,8 +83,8 @@ public class SendBufferMessageHandler : IRequestHandler<SendBufferMessageCommand
 
             try
             {
-                // Only POST and PATCH are supported; any other value throws into the catch below
-                // and is logged like a failed send.
+                // Only POST and PATCH are supported; any other value throws into the catch below,
+                // is logged like a failed send but not rethrown, so the message is skipped.
                 switch (message.HttpMethodType)
                 {
                     case HttpMethodType.Post:
@@ -106,14 +106,19 @@ public class SendBufferMessageHandler : IRequestHandler<SendBufferMessageCommand
             {
                 _logger.LogError(ex, "Failed to send buffer message of type {MessageType} to receiver {ReceiverId}: {ErrorMessage}",
                     message.MessageTypeName, message.ReceiverId, ex.Message);
+                if (ex is not ArgumentOutOfRangeException)
+                {
+                    throw;
+                }
             }
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "Unexpected error processing buffer message: {ErrorMessage}", ex.Message);
+            throw;
         }
 
-        // Also reached after a logged send or unexpected failure, so true does not prove delivery.
+        // Also reached after an unhandled HttpMethodType, so true does not prove delivery.
         return true;
     }
 }

@@ -8,7 +8,7 @@ namespace BravaTia.CloudBrokerAgent.Application.ConfigRequests.Commands.Bufferin
 public record SendBufferMessagesByReceiverIdCommand(int ReceiverId) : IRequest<bool>;
 
 /// <summary>
-/// Sends one receiver's buffered messages oldest first and removes each after its send attempt.
+/// Sends one receiver's buffered messages oldest first and removes each once sent or skipped.
 /// Returns false if the receiver is missing, nothing is buffered, or any step throws.
 /// </summary>
 public class SendBufferMessagesByReceiverIdCommandHandler : IRequestHandler<SendBufferMessagesByReceiverIdCommand, bool>

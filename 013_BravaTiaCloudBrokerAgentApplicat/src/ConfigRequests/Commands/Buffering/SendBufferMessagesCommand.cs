@@ -62,7 +62,7 @@ public class SendBufferMessagesCommandHandler : IRequestHandler<SendBufferMessag
                         // The single-message handler's result is ignored, so messages it rejects
                         // are removed as well.
                         await _mediator.Send(new SendBufferMessageCommand(message), cancellationToken);
-                        // clear message from buffer after sending or error handling
+                        // clear message from buffer once sent; a failed send throws and keeps it
                         _receiverBufferService.ClearById(message.Id);
                     }
                     catch (Exception ex)
