@@ -4,10 +4,10 @@ using BravaTia.Ldap.Models.Enum;
 namespace BravaTia.Ldap.Models.Response
 {
     /// <summary>
-    /// The Agent property has no modifier, so it is private and not seen outside the class.
+    /// A response carrying the agent's configuration.
     /// </summary>
     public class BaseAgentConfigResponse : BaseResponse
     {
-        BaseLdapAgentConfig Agent { get; set; }
+        public BaseLdapAgentConfig Agent { get; set; }
     }
 }
