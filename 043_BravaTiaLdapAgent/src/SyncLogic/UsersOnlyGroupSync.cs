@@ -74,11 +74,10 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         private static bool IsAddGroup(LdapCommonSyncType synType, LdapEntityType? entityType, DirectorySyncSettings syncSettings)
         {
             var isGroup = false;
-            // HasFlag with the combined mask is true only when all four hierarchical bits are set.
-            // PureHierarchical alone is enough.
-            if (synType.HasFlag(LdapCommonSyncType.PureHierarchical) || synType.HasFlag(LdapCommonSyncType.AttributeHierarchical | 
+            // PureHierarchical, or any one of the other hierarchical bits, is enough.
+            if (synType.HasFlag(LdapCommonSyncType.PureHierarchical) || (synType & (LdapCommonSyncType.AttributeHierarchical | 
                 LdapCommonSyncType.RolesHierarchical | LdapCommonSyncType.FlatHierarchical | 
-                LdapCommonSyncType.NestedContents))
+                LdapCommonSyncType.NestedContents)) != 0)
             {
                 if (!isGroup)
                     isGroup = entityType == syncSettings.OrganizationUnitLdapEntityType;

@@ -77,6 +77,16 @@ public class SyncLogicTests
     }
 
     [Fact]
+    public void Active_objects_scan_with_nested_contents_gives_the_users_their_containers()
+    {
+        var def = Def(false, LdapSyncType.NestedContents, LdapProjectSyncType.NoProject);
+        def.ActiveObjectsOnly = 1;
+        var active = new JalderenActiveObjectsResponse { Objects = new[] { "alice", "carol" }.Select(n => new ActiveObject { ObjectName = n }).ToList() };
+
+        Assert.Equal("People<bravatia Sales<People alice<People bravatia< carol<Sales", Relations(new SyncWorker(LogManager.GetCurrentClassLogger(), def, active, Conf).Synchronize()));
+    }
+
+    [Fact]
     public void Sync_of_one_entity_scans_only_that_entry()
     {
         var worker = new SyncWorker(LogManager.GetCurrentClassLogger(), Def(false, LdapSyncType.Attribute, LdapProjectSyncType.NoProject), null, Conf);
