@@ -262,9 +262,8 @@ namespace BravaTia.Ldap.Okta
                     builder.Append(" or ");
                 }
 
-                // Logins are inserted unescaped, so callers must remove quotes and backslashes
-                // beforehand; FindUsers does this.
-                builder.Append($"profile.login eq \"{login}\"");
+                // Backslashes and double quotes in a login are escaped inside the quoted literal.
+                builder.Append($"profile.login eq \"{EscapeSearchValue(login)}\"");
 
                 firstFilter = false;
             }
@@ -274,7 +273,12 @@ namespace BravaTia.Ldap.Okta
         
         private string GetGroupSearchQuery(string login)
         {
-            return $"profile.name eq \"{login}\"";
+            return $"profile.name eq \"{EscapeSearchValue(login)}\"";
+        }
+
+        private static string EscapeSearchValue(string value)
+        {
+            return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
     }
 }

@@ -158,8 +158,7 @@ namespace BravaTia.Ldap.Okta
             var usernamesList = new List<string>(usernames);
             foreach(var username in usernames) 
             {
-                // Names containing a quote or backslash are dropped, because they would break the
-                // unescaped search filter.
+                // Names containing a quote or backslash are dropped.
                 if (OktaUnsupportedSymbols.Symbols.Any(symbol => username.Contains(symbol)))
                 {
                     Logger.Warn($"Ignoring user '{username}' due to unsupported characters by Okta({string.Join(",", OktaUnsupportedSymbols.Symbols)})");

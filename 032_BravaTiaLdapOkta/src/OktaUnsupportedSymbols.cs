@@ -5,7 +5,7 @@ namespace BravaTia.Ldap.Okta
     static class OktaUnsupportedSymbols
     {
         /// <summary>
-        /// Characters that would break the quoted literal in the Okta search filter.
+        /// Characters for which FindUsers drops a name before searching.
         /// </summary>
         internal static readonly List<string> Symbols = new List<string>() { "\"", "\\" };
     }

@@ -59,7 +59,7 @@ public static class OktaRoutes
                 {
                     return Json(new JsonObject { ["errorCode"] = "E0000031", ["errorSummary"] = "Invalid search criteria." }, 400);
                 }
-                clauses.Add((match.Groups[1].Value, match.Groups[2].Value));
+                clauses.Add((match.Groups[1].Value, Regex.Replace(match.Groups[2].Value, @"\\(.)", "$1")));
             }
             items = items.Where(i => clauses.Any(c => string.Equals(PathValue(i, c.Field), c.Value, StringComparison.OrdinalIgnoreCase)));
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using BravaTia.Ldap.AzureAd;
 using BravaTia.Ldap.GoogleDS;
 using BravaTia.Ldap.LdapConnector.Access;
@@ -99,6 +100,25 @@ public class CloudConnectorTests(CloudDirectoriesFixture fixture)
         var gina = service.FindUsers(new[] { "gina@bravatia.test", "bad\"name" }, "email").Single();
         Assert.Equal(("gina@bravatia.test", "users/gina@bravatia.test"), (gina.Name, gina.Path));
         Assert.Equal(new[] { "groups/Everyone", "groups/Developers" }, gina.Groups.Select(g => g.Path));
+    }
+
+    [Fact]
+    public void Okta_group_with_a_double_quote_in_its_name_is_found_by_name()
+    {
+        // Added to the stand-in's data for this case only, so that the other cases' listings stay as they are.
+        var groups = fixture.Data.Okta["groups"]!.AsArray();
+        var group = new JsonObject { ["id"] = "00g3standin", ["type"] = "OKTA_GROUP", ["profile"] = new JsonObject { ["name"] = "Team \"Blue\"" }, ["users"] = new JsonArray("00u3stand3in") };
+        groups.Add(group);
+        try
+        {
+            var service = Connect(CloudDirectoriesFixture.SyncDef(LdapServerType.Okta, "login"));
+
+            Assert.Equal("groups/Team \"Blue\"", service.GetTree("groups/Team \"Blue\"").Dn);
+        }
+        finally
+        {
+            groups.Remove(group);
+        }
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.SyncDefinition;
 using CloudDirectories;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Ldap.Tests.Cloud;
@@ -24,6 +25,11 @@ public sealed class CloudDirectoriesFixture : IAsyncLifetime
         AzureAdClientTimeoutSec = 30, GoogleClientTimeoutSec = 30,
         AzureUserBatchSize = "2", GoogleUserBatchSize = "2", OktaUserBatchSize = "2",
     };
+
+    /// <summary>
+    /// The stand-in's directory data, as its routes read it.
+    /// </summary>
+    public DirectoryData Data => _server.Services.GetRequiredService<DirectoryData>();
 
     public async Task InitializeAsync()
     {
