@@ -70,8 +70,18 @@ namespace BravaTia.Ldap.Okta
                 throw new OktaException("Status code with error when listing users, message: " + allUsersResponse.RawContent);
             }
             
-            // Only the first page is requested, so at most pageSize users are returned.
-            return allUsersResponse.Content as IEnumerable<User>;
+            // The pages after the first follow the Link header's next cursor, pageSize users each.
+            var users = new List<User>(allUsersResponse.Data);
+            for (var after = GetNextPageCursor(allUsersResponse); after != null; after = GetNextPageCursor(allUsersResponse))
+            {
+                allUsersResponse = await new UserApi(oktaConfig).ListUsersWithHttpInfoAsync(after: after, limit: pageSize);
+                if (allUsersResponse.StatusCode != HttpStatusCode.OK)
+                {
+                    throw new OktaException("Status code with error when listing users, message: " + allUsersResponse.RawContent);
+                }
+                users.AddRange(allUsersResponse.Data);
+            }
+            return users;
         }
 
         public  async Task<IEnumerable<Group>> GetAllGroups(int pageSize)
@@ -92,8 +102,18 @@ namespace BravaTia.Ldap.Okta
                 throw new OktaException("Status code with error when listing groups, message: " + allGroupsResponse.RawContent);
             }
             
-            // Like GetAllUsers, only the first page of at most pageSize groups is returned.
-            return allGroupsResponse.Content as IEnumerable<Group>;
+            // Like GetAllUsers, the pages after the first follow the Link header's next cursor.
+            var groups = new List<Group>(allGroupsResponse.Data);
+            for (var after = GetNextPageCursor(allGroupsResponse); after != null; after = GetNextPageCursor(allGroupsResponse))
+            {
+                allGroupsResponse = await new GroupApi(oktaConfig).ListGroupsWithHttpInfoAsync(after: after, limit: pageSize);
+                if (allGroupsResponse.StatusCode != HttpStatusCode.OK)
+                {
+                    throw new OktaException("Status code with error when listing groups, message: " + allGroupsResponse.RawContent);
+                }
+                groups.AddRange(allGroupsResponse.Data);
+            }
+            return groups;
         }
 
         public async Task<IEnumerable<User>> GetUsersByGroup(string groupId, int pageSize)
@@ -112,7 +132,17 @@ namespace BravaTia.Ldap.Okta
                 throw new OktaException("Status code with error when listing group users, message: " + listGroupsResponse.RawContent);
             }
 
-            return listGroupsResponse.Content as IEnumerable<User>;
+            var users = new List<User>(listGroupsResponse.Data);
+            for (var after = GetNextPageCursor(listGroupsResponse); after != null; after = GetNextPageCursor(listGroupsResponse))
+            {
+                listGroupsResponse = await new GroupApi(oktaConfig).ListGroupUsersWithHttpInfoAsync(groupId, after: after, limit: pageSize);
+                if (listGroupsResponse.StatusCode != HttpStatusCode.OK)
+                {
+                    throw new OktaException("Status code with error when listing group users, message: " + listGroupsResponse.RawContent);
+                }
+                users.AddRange(listGroupsResponse.Data);
+            }
+            return users;
         }
 
         public async Task<Group> GetGroupByName(string groupName)
@@ -274,6 +304,21 @@ namespace BravaTia.Ldap.Okta
         private string GetGroupSearchQuery(string login)
         {
             return $"profile.name eq \"{EscapeSearchValue(login)}\"";
+        }
+
+        /// <summary>
+        /// The after cursor of the page a Link header names rel="next", e.g.
+        /// &lt;https://host/api/v1/users?after=00u2&amp;limit=2&gt;; rel="next"; null on the last page.
+        /// </summary>
+        private static string GetNextPageCursor<T>(ApiResponse<T> response)
+        {
+            var next = response.Headers?
+                .Where(header => header.Key.Equals("Link", StringComparison.OrdinalIgnoreCase))
+                .SelectMany(header => header.Value)
+                .Select(link => System.Text.RegularExpressions.Regex.Match(link, "<([^>]*)>\\s*;\\s*rel=\"next\""))
+                .FirstOrDefault(match => match.Success);
+            var after = next?.Groups[1].Value.Split('?', '&').FirstOrDefault(parameter => parameter.StartsWith("after="));
+            return after == null ? null : Uri.UnescapeDataString(after.Substring("after=".Length));
         }
 
         private static string EscapeSearchValue(string value)

@@ -1,7 +1,8 @@
 // Stands in for Okta.Sdk.Api's UserApi and GroupApi list calls: GET /api/v1/users,
 // /api/v1/users/{id}/groups, /api/v1/groups and /api/v1/groups/{id}/users on the configured
-// Okta domain with the configured bearer token. An answer other than 2xx comes back as a
-// response with its status code and raw body, which the callers check.
+// Okta domain with the configured bearer token. Each answer carries its headers (the Link header
+// names the next page); an answer other than 2xx comes back as a response with its status code
+// and raw body, which the callers check.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -35,9 +36,15 @@ namespace Okta.Sdk.Api
                 : new AuthenticationHeaderValue("Bearer", _configuration.AccessToken);
             using var response = await Http.SendAsync(request);
             var raw = await response.Content.ReadAsStringAsync();
+            var headers = new Multimap<string, string>();
+            foreach (var header in response.Headers.Concat(response.Content.Headers))
+            {
+                headers[header.Key] = header.Value.ToList();
+            }
             return new ApiResponse<List<T>>
             {
                 StatusCode = response.StatusCode,
+                Headers = headers,
                 RawContent = raw,
                 Data = response.IsSuccessStatusCode ? JsonSerializer.Deserialize<List<T>>(raw, JsonOptions) : new List<T>(),
             };

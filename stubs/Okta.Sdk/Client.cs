@@ -120,11 +120,19 @@ namespace Okta.Sdk.Client
     }
 
     /// <summary>
-    /// One answer of the API: its status, raw body and, on success, the parsed data.
+    /// Keys to their values, as the SDK holds a response's headers.
+    /// </summary>
+    public class Multimap<TKey, TValue> : Dictionary<TKey, IList<TValue>>
+    {
+    }
+
+    /// <summary>
+    /// One answer of the API: its status, headers, raw body and, on success, the parsed data.
     /// </summary>
     public class ApiResponse<T>
     {
         public HttpStatusCode StatusCode { get; init; }
+        public Multimap<string, string> Headers { get; init; }
         public string RawContent { get; init; }
         public T Data { get; init; }
         public object Content => Data;

@@ -7,6 +7,7 @@ using BravaTia.Ldap.GoogleDS;
 using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models.Enum;
 using BravaTia.Ldap.Models.LdapModels;
+using BravaTia.Ldap.Okta;
 using BravaTia.Ldap.Okta.Extensions;
 using Microsoft.Graph;
 using Microsoft.Identity.Client;
@@ -132,6 +133,18 @@ public class CloudConnectorTests(CloudDirectoriesFixture fixture)
         // Google: member pages of two by page token; the customer entry is left out.
         var google = new GoogleLdapService(fixture.Config, CloudDirectoriesFixture.SyncDef(LdapServerType.Google, "").Domain, null).GetService();
         Assert.Equal(new[] { "USER", "USER", "GROUP" }, GoogleLdapWorker.LoadAllGroupMembers(google, "20000000000000000001", 500).Select(m => m.Type));
+    }
+
+    [Fact]
+    public void Okta_listing_follows_next_links_to_the_last_page()
+    {
+        // Pages of one entry each: the users, the groups and a group's members.
+        var syncDef = CloudDirectoriesFixture.SyncDef(LdapServerType.Okta, "login");
+        var children = new OktaLdapService(fixture.Config, syncDef.Domain, syncDef, 1).GetTree(null).ChildrenOkta.ToList();
+
+        Assert.Equal(new[] { "frank", "gina", "hugo", "ida" }.Select(u => $"users/{u}@bravatia.test").Concat(new[] { "groups/Everyone", "groups/Developers" }),
+            children.Select(c => c.Dn));
+        Assert.Equal(4, children[4].ChildrenOkta.Count());
     }
 
     [Fact]
