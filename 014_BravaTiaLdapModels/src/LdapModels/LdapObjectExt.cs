@@ -473,8 +473,10 @@ namespace BravaTia.Ldap.Models.LdapModels
 
             if (entry.IsSchemaEntry("domainDNS", syncDef)) return LdapEntityType.domainDNS;
             // "top" is on nearly every LDAP object, so any class not matched above ends here as
-            // domainDNS, and the checks below run only for entries without it.
-            if (entry.IsSchemaEntry("top", syncDef)) return LdapEntityType.domainDNS;
+            // domainDNS, unless one of the entry's classes is a known unhandled one, which the
+            // skip below drops.
+            if (entry.IsSchemaEntry("top", syncDef) &&
+                !entry.GetSchemas().Append(schemaClassName).Any(KnownUnhandledClassNames.Contains)) return LdapEntityType.domainDNS;
 
             // An entry with no class name at all is treated as a domain root.
             if (string.IsNullOrEmpty(schemaClassName))
@@ -489,7 +491,7 @@ namespace BravaTia.Ldap.Models.LdapModels
             }
 
 
-            if (KnownUnhandledClassNames.Contains(schemaClassName))
+            if (entry.GetSchemas().Append(schemaClassName).Any(KnownUnhandledClassNames.Contains))
             {
                 Log.Debug($"Entry {entry.Name} has SchemaClassName {schemaClassName}, which is known unhandled class names and will be skipped. return NULL");
                 return null;

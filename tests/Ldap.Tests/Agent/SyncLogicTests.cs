@@ -5,6 +5,7 @@ using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.Config;
 using BravaTia.Ldap.Models.Enum;
+using BravaTia.Ldap.Models.LdapModels;
 using BravaTia.Ldap.Models.Response;
 using BravaTia.Ldap.Models.SyncDefinition;
 using BravaTia.Ldap.Nis;
@@ -84,6 +85,16 @@ public class SyncLogicTests
         var active = new JalderenActiveObjectsResponse { Objects = new[] { "alice", "carol" }.Select(n => new ActiveObject { ObjectName = n }).ToList() };
 
         Assert.Equal("People<bravatia Sales<People alice<People bravatia< carol<Sales", Relations(new SyncWorker(LogManager.GetCurrentClassLogger(), def, active, Conf).Synchronize()));
+    }
+
+    [Fact]
+    public void Entry_of_a_known_unhandled_class_is_not_taken_for_a_domain_root()
+    {
+        var domain = Slapd();
+        domain.Type = LdapServerType.EDirectory;
+        var server = new LdapElement { Path = "cn=FS1,o=bravatia", Attributes = { ["ObjectClass"] = new LdapAttribute(new[] { "ncpServer", "Top" }) } };
+
+        Assert.Null(server.GetLdapEntityType(LdapCommonSyncType.PureHierarchical, new SyncDef { Domain = domain }));
     }
 
     [Fact]
