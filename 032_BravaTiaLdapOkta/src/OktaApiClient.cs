@@ -71,17 +71,9 @@ namespace BravaTia.Ldap.Okta
             }
             
             // The pages after the first follow the Link header's next cursor, pageSize users each.
-            var users = new List<User>(allUsersResponse.Data);
-            for (var after = GetNextPageCursor(allUsersResponse); after != null; after = GetNextPageCursor(allUsersResponse))
-            {
-                allUsersResponse = await new UserApi(oktaConfig).ListUsersWithHttpInfoAsync(after: after, limit: pageSize);
-                if (allUsersResponse.StatusCode != HttpStatusCode.OK)
-                {
-                    throw new OktaException("Status code with error when listing users, message: " + allUsersResponse.RawContent);
-                }
-                users.AddRange(allUsersResponse.Data);
-            }
-            return users;
+            return await WithFollowingPages(allUsersResponse,
+                after => new UserApi(oktaConfig).ListUsersWithHttpInfoAsync(after: after, limit: pageSize),
+                "Status code with error when listing users, message: ");
         }
 
         public  async Task<IEnumerable<Group>> GetAllGroups(int pageSize)
@@ -103,17 +95,9 @@ namespace BravaTia.Ldap.Okta
             }
             
             // Like GetAllUsers, the pages after the first follow the Link header's next cursor.
-            var groups = new List<Group>(allGroupsResponse.Data);
-            for (var after = GetNextPageCursor(allGroupsResponse); after != null; after = GetNextPageCursor(allGroupsResponse))
-            {
-                allGroupsResponse = await new GroupApi(oktaConfig).ListGroupsWithHttpInfoAsync(after: after, limit: pageSize);
-                if (allGroupsResponse.StatusCode != HttpStatusCode.OK)
-                {
-                    throw new OktaException("Status code with error when listing groups, message: " + allGroupsResponse.RawContent);
-                }
-                groups.AddRange(allGroupsResponse.Data);
-            }
-            return groups;
+            return await WithFollowingPages(allGroupsResponse,
+                after => new GroupApi(oktaConfig).ListGroupsWithHttpInfoAsync(after: after, limit: pageSize),
+                "Status code with error when listing groups, message: ");
         }
 
         public async Task<IEnumerable<User>> GetUsersByGroup(string groupId, int pageSize)
@@ -132,17 +116,9 @@ namespace BravaTia.Ldap.Okta
                 throw new OktaException("Status code with error when listing group users, message: " + listGroupsResponse.RawContent);
             }
 
-            var users = new List<User>(listGroupsResponse.Data);
-            for (var after = GetNextPageCursor(listGroupsResponse); after != null; after = GetNextPageCursor(listGroupsResponse))
-            {
-                listGroupsResponse = await new GroupApi(oktaConfig).ListGroupUsersWithHttpInfoAsync(groupId, after: after, limit: pageSize);
-                if (listGroupsResponse.StatusCode != HttpStatusCode.OK)
-                {
-                    throw new OktaException("Status code with error when listing group users, message: " + listGroupsResponse.RawContent);
-                }
-                users.AddRange(listGroupsResponse.Data);
-            }
-            return users;
+            return await WithFollowingPages(listGroupsResponse,
+                after => new GroupApi(oktaConfig).ListGroupUsersWithHttpInfoAsync(groupId, after: after, limit: pageSize),
+                "Status code with error when listing group users, message: ");
         }
 
         public async Task<Group> GetGroupByName(string groupName)
@@ -304,6 +280,26 @@ namespace BravaTia.Ldap.Okta
         private string GetGroupSearchQuery(string login)
         {
             return $"profile.name eq \"{EscapeSearchValue(login)}\"";
+        }
+
+        /// <summary>
+        /// The first page's entries followed by those of each next page that getPage reads from its
+        /// after cursor; a later page with an error status throws as the first one does.
+        /// </summary>
+        private static async Task<List<T>> WithFollowingPages<T>(ApiResponse<List<T>> response,
+            Func<string, Task<ApiResponse<List<T>>>> getPage, string errorMessage)
+        {
+            var items = new List<T>(response.Data);
+            for (var after = GetNextPageCursor(response); after != null; after = GetNextPageCursor(response))
+            {
+                response = await getPage(after);
+                if (response.StatusCode != HttpStatusCode.OK)
+                {
+                    throw new OktaException(errorMessage + response.RawContent);
+                }
+                items.AddRange(response.Data);
+            }
+            return items;
         }
 
         /// <summary>
