@@ -475,8 +475,8 @@ namespace BravaTia.Ldap.Models.LdapModels
             // "top" is on nearly every LDAP object, so any class not matched above ends here as
             // domainDNS, unless one of the entry's classes is a known unhandled one, which the
             // skip below drops.
-            if (entry.IsSchemaEntry("top", syncDef) &&
-                !entry.GetSchemas().Append(schemaClassName).Any(KnownUnhandledClassNames.Contains)) return LdapEntityType.domainDNS;
+            var isKnownUnhandled = entry.GetSchemas().Append(schemaClassName).Any(KnownUnhandledClassNames.Contains);
+            if (entry.IsSchemaEntry("top", syncDef) && !isKnownUnhandled) return LdapEntityType.domainDNS;
 
             // An entry with no class name at all is treated as a domain root.
             if (string.IsNullOrEmpty(schemaClassName))
@@ -491,7 +491,7 @@ namespace BravaTia.Ldap.Models.LdapModels
             }
 
 
-            if (entry.GetSchemas().Append(schemaClassName).Any(KnownUnhandledClassNames.Contains))
+            if (isKnownUnhandled)
             {
                 Log.Debug($"Entry {entry.Name} has SchemaClassName {schemaClassName}, which is known unhandled class names and will be skipped. return NULL");
                 return null;
