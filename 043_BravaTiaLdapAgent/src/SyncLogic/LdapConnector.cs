@@ -388,7 +388,8 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         /// <summary>
         /// Depth is 1 for an element with no groups, otherwise one more than the shallowest group.
         /// A depth that is already set and non-zero is only ever lowered, so a group reached by
-        /// several paths keeps its minimum.
+        /// several paths keeps its minimum. The element itself, which FilterGroupsByStartNodePath
+        /// adds to its groups for a Google OU start node, is not followed.
         /// </summary>
         private static void CalculateAndSaveDepth(LdapElement element)
         {
@@ -398,7 +399,7 @@ namespace BravaTia.Ldap.Agent.SyncLogic
                 return;
             }
 
-            foreach (var group in element.Groups)
+            foreach (var group in element.Groups.Where(g => g != element))
             {
                 CalculateAndSaveDepth(group);
             }
@@ -408,7 +409,8 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         }
 
         /// <summary>
-        /// One more than the shallowest group's depth, stopping early when a group has depth 1.
+        /// One more than the shallowest group's depth, stopping early when a group has depth 1. Like
+        /// CalculateAndSaveDepth, it does not follow the element itself.
         /// </summary>
         private static int CalculateDepth(LdapElement element)
         {
@@ -419,7 +421,7 @@ namespace BravaTia.Ldap.Agent.SyncLogic
                 return currentDepth;
             }
 
-            foreach (var temp in element.Groups.Select(CalculateDepth))
+            foreach (var temp in element.Groups.Where(g => g != element).Select(CalculateDepth))
             {
                 currentDepth = currentDepth == 1 ? temp + 1 : Math.Min(currentDepth, temp + 1);
                 if (temp == 1)

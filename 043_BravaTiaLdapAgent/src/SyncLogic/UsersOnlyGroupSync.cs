@@ -25,14 +25,13 @@ namespace BravaTia.Ldap.Agent.SyncLogic
         {
             if (entry is LdapElement elem)
             {
-                var domainType = SyncDef.Domain.Type;
-
                 // A depth of zero lets every non-null group through the depth check,
-                // before the later filters run.
+                // before the later filters run. The element itself, which a Google OU start node
+                // puts among its groups, is never its own container.
                 var groupSyncEntities = elem.Groups
                     .Where(g => g != null && (g.Depth <= ContainerSyncDepth || ContainerSyncDepth == 0))
                     .Where(g => IsAddGroup(SyncType, g.GetLdapEntityType(SyncType, SyncDef), SyncSettings))
-                    .Where(g => (domainType != LdapServerType.Ldap || g != elem) && (g.Groups?.Count > 0 || CreateContainerFromStartNode == '1'))
+                    .Where(g => g != elem && (g.Groups?.Count > 0 || CreateContainerFromStartNode == '1'))
                     .Select(
                         gr =>
                         {

@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using BravaTia.Ldap.Agent.Workers;
 using BravaTia.Ldap.AzureAd;
 using BravaTia.Ldap.GoogleDS;
 using BravaTia.Ldap.LdapConnector.Access;
 using BravaTia.Ldap.Models.Enum;
+using BravaTia.Ldap.Models.Class;
 using BravaTia.Ldap.Models.LdapModels;
+using BravaTia.Ldap.Models.Response;
 using BravaTia.Ldap.Okta;
 using BravaTia.Ldap.Okta.Extensions;
 using Microsoft.Graph;
@@ -79,6 +82,19 @@ public class CloudConnectorTests(CloudDirectoriesFixture fixture)
         var chris = service.FindUsers(new[] { "chris@bravatia.test", "nobody@bravatia.test" }, "email").Single();
         Assert.Equal(("chris@bravatia.test", "users/100000000000000000004"), (chris.Name, chris.Path));
         Assert.Equal("orgunits/Sales/EU", chris.Groups.Single().Path);
+    }
+
+    [Fact]
+    public void Google_active_users_in_an_OU_start_node_are_kept_under_a_depth_limit()
+    {
+        var syncDef = CloudDirectoriesFixture.SyncDef(LdapServerType.Google, "primaryemail;orgunitpath");
+        (syncDef.StartNodePath, syncDef.ActiveObjectsOnly, syncDef.ObjectSyncDepth, syncDef.ObjectNameAttribute, syncDef.SyncType) = ("ou=Sales", 1, 1, "email", (int)LdapSyncType.PureHierarchical);
+        var active = new JalderenActiveObjectsResponse { Objects = new[] { "anna@bravatia.test", "dora@bravatia.test" }.Select(n => new ActiveObject { ObjectName = n }).ToList() };
+
+        var result = new SyncWorker(Log, syncDef, active, fixture.Config).Synchronize();
+
+        // Dora is in another OU; Anna is kept under her OU, the start node.
+        Assert.Equal("anna@bravatia.test<Sales Sales<", string.Join(" ", result.Entities.SelectMany(e => e.SyncEntities.Select(s => $"{e.Name}<{s.ParentLdapSyncEntity?.Entity?.Name}"))));
     }
 
     [Fact]
