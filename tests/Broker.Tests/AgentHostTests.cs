@@ -1,12 +1,15 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Jobs;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Repositories;
 using BravaTia.CloudBrokerAgent.Application.Common.Interfaces.Workers;
 using BravaTia.CloudBrokerAgent.Application.ConfigRequests.Commands.SaaSAgentUpdater;
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Models;
 using BravaTia.CloudBrokerAgent.Application.CredentialsRequests.Queries;
 using BravaTia.CloudBrokerAgent.Helpers.Utils;
+using BravaTia.CloudBrokerAgent.Infrastructure.Jobs;
 using BrokerHub;
 using FluentValidation;
 using Hangfire;
@@ -168,6 +171,27 @@ public class AgentHostTests(AgentFixture f) : IClassFixture<AgentFixture>
         (await Api.DeleteAsync("Credentials/plugins/Platform_LSF")).EnsureSuccessStatusCode();
         // Only alice took her licence (an hour ago) since the second credential's last scan.
         Assert.Equal(["alice"], server.Features.SelectMany(x => x.Allocations).Select(a => a.Name));
+    }
+
+    [Fact]
+    public async Task A_scan_is_put_off_while_a_backend_browser_holds_the_profile()
+    {
+        var id = await f.CredentialOf("AutodeskCloud");
+        using var scope = f.Agent.Services.CreateScope();
+        var customer = scope.ServiceProvider.GetRequiredService<IPersistorService>().GetCredentialById(id).Customer;
+        // A process named chrome on the backend's debugging port (ServiceRemoteDebuggingPorts) with the profile directory.
+        var chrome = Path.Combine(Directory.CreateTempSubdirectory().FullName, "chrome");
+        File.CreateSymbolicLink(chrome, "/bin/bash");
+        using var backend = Process.Start(chrome, ["-c", "sleep 60; true", "--user-data-dir=ChromeProfile", "--remote-debugging-port=9223"]);
+        try
+        {
+            await ((PluginScanDataInquiryJob)scope.ServiceProvider.GetRequiredService<IPluginScanDataInquiryJob>()).ReportDataInquiryAsync(id, customer, null);
+        }
+        finally
+        {
+            backend.Kill();
+        }
+        Assert.Contains(await f.Received("alert"), a => a.ToJsonString().Contains("backend session on Port 9223"));
     }
 
     [Fact]

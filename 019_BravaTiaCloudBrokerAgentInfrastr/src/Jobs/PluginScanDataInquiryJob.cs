@@ -260,10 +260,9 @@ public class PluginScanDataInquiryJob : IPluginScanDataInquiryJob
                 
                 
                 _logger.LogInformation("Checking if Backend ports are already in use");
-                // This check passes the same GUI port list and directory as the first one. The two
-                // branches differ only in their log and alert text.
+                // The same check on the backend's own debugging ports, with the same directory.
                 var backendPortsUsageResult = _chromeProcessesHelper.IsChromeUsingAnyPortWithDirectory(
-                    _pluginsSettings.PuppeteerOptions.GUIRemoteDebuggingPorts,
+                    _pluginsSettings.PuppeteerOptions.ServiceRemoteDebuggingPorts,
                     _pluginsSettings.PuppeteerOptions.UserDataDirectory);
 
                 if (backendPortsUsageResult.IsUsing)
