@@ -23,16 +23,18 @@ public class RedisSubscriptionHostedService : IHostedService
     private readonly IProcessesRepository _processesRepository;
     private readonly IEUSInstanceIdentifierProvider _instanceIdentifierProvider;
     /// <summary>
-    /// These flags are static, so one value is shared by every instance of this class and every
-    /// thread in the process. A handler sets its flag before it acts. The matching ShouldPublish...
-    /// method reads the flag and clears it, so the next local call that would publish is told not
-    /// to. This keeps a message that came in from another instance from being sent back out on the
-    /// channel.
+    /// Each flag is held per asynchronous flow: a handler sets its flag before it acts, and only
+    /// the calls made within that handler see it, not other requests running at the same time. The
+    /// matching ShouldPublish... method reads the flag and clears it, so the handler's call that
+    /// would publish is told not to. This keeps a message that came in from another instance from
+    /// being sent back out on the channel.
     /// </summary>
-    private static bool IsCurrentlyHandlingRedisAgentRequest { get; set; }
-    private static bool IsCurrentlyHandlingRedisLogWindowRequest { get; set; }
-    private static bool IsCurrentlyHandlingRedisPersonalDashboardAgentActionsRequest { get; set; }
-    private static bool IsCurrentlyHandlingRedisProcessesRequest { get; set; }
+    private static readonly AsyncLocal<bool> HandlingRedisAgentRequest = new(), HandlingRedisLogWindowRequest = new(),
+        HandlingRedisPersonalDashboardAgentActionsRequest = new(), HandlingRedisProcessesRequest = new();
+    private static bool IsCurrentlyHandlingRedisAgentRequest { get => HandlingRedisAgentRequest.Value; set => HandlingRedisAgentRequest.Value = value; }
+    private static bool IsCurrentlyHandlingRedisLogWindowRequest { get => HandlingRedisLogWindowRequest.Value; set => HandlingRedisLogWindowRequest.Value = value; }
+    private static bool IsCurrentlyHandlingRedisPersonalDashboardAgentActionsRequest { get => HandlingRedisPersonalDashboardAgentActionsRequest.Value; set => HandlingRedisPersonalDashboardAgentActionsRequest.Value = value; }
+    private static bool IsCurrentlyHandlingRedisProcessesRequest { get => HandlingRedisProcessesRequest.Value; set => HandlingRedisProcessesRequest.Value = value; }
 
     public RedisSubscriptionHostedService(
         IConfig config,
